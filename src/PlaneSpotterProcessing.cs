@@ -1,0 +1,222 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using System.Net;
+
+using UnityEngine.Networking;
+using UnityEngine.UI;
+public class PlaneSpotterProcessing : MonoBehaviour
+{
+
+    private GameController.GameController gameController;
+    private DataController.DataController dataController;
+
+    // general API stuff
+    private string url;
+    private int errorCount=0;
+    private string webData;
+
+    // Element Refs
+    public HudElements hudElements;
+
+    // some varibles ot hold image links, etc
+    private string thumbLink;
+    private string photoLink;
+    private string thumbLgLink;
+
+    
+    public Uri planeSpotterExternalLink;
+    //event calls
+    public PlaneSpotterEvents planeSpotterEvents;
+    
+    // Start is called before the first frame update
+    void Start()
+    {
+        gameController = FindObjectOfType<GameController.GameController>();
+        dataController = FindObjectOfType<DataController.DataController>();
+    }
+
+    /// <summary>
+    /// Coroutine that looks up photos for one aircraft by its ICAO hex, shows the first photo's
+    /// small thumbnail, then starts the large one. Only Photos[0] is ever used.
+    /// </summary>
+    public IEnumerator LoadPlaneSpotterImageDeets(string IcaoHex)
+    {
+        url = "https://api.planespotters.net/pub/photos/hex/" + IcaoHex;
+        gameController.debugText.text = "LOADING PLANESPOTTER IMAGES FOR ICAO: " + IcaoHex;
+        using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
+        {
+            // The timeout comes from player settings, so a slow API stalls this coroutine for at
+            // most that many seconds.
+            webRequest.timeout = dataController.GetPlayerTimeout();
+            // Request and wait for the desired page.         
+            webRequest.SetRequestHeader("Content-Type", "application/json");
+            webRequest.SetRequestHeader("User-Agent", "DefaultBrowser");
+            webRequest.SetRequestHeader("Cookie", String.Format("DummyCookie"));
+
+            yield return webRequest.SendWebRequest();
+
+            // The last path segment of the URL is the hex code, used only to tag log lines.
+            string[] pages = url.Split('/');
+            int page = pages.Length - 1;
+
+            // Errors are logged and counted but do not stop the coroutine; the body text below is
+            // still read whatever the result.
+            switch (webRequest.result)
+            {
+                case UnityWebRequest.Result.ConnectionError:
+                case UnityWebRequest.Result.DataProcessingError:
+                    Debug.LogError(pages[page] + ": Error: " + webRequest.error);
+                    errorCount++;
+                    gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + webRequest.error;
+                    break;
+                case UnityWebRequest.Result.ProtocolError:
+                    Debug.LogError(pages[page] + ": HTTP Error: " + webRequest.error);
+                    errorCount++;
+                    gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + webRequest.error;
+                    break;
+                case UnityWebRequest.Result.Success:
+                    break;
+            }
+
+
+
+
+
+            webData = webRequest.downloadHandler.text;
+            // An exact string match: an empty list written with any other spacing is not caught
+            // here and goes to the parse branch.
+            if (webData == "{\"photos\":[]}")
+            {
+                // no photos: bring down the image slug
+                hudElements.planeSpotterImageSmall.SetActive(false);
+                hudElements.planeSpotterImageLarge.SetActive(false);
+                hudElements.imageNotAvailableSm.SetActive(true);
+                hudElements.imageNotAvailableLg.SetActive(true);
+                hudElements.imageSlugSm.SetActive(true);
+                hudElements.imageSlugLg.SetActive(true);
+                gameController.debugText.text = "Plane Spotter EMPTY Result: " + webData;
+
+            }
+            else
+            {
+                PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult = PlaneSpotterApi.PlaneSpotterHexResult.FromJson(webData);
+                // Thumbnail links are taken before any image request, so the large-image coroutine
+                // gets its own copy of the URL and the result.
+                thumbLink = planeSpotterHexResult.Photos[0].Thumbnail.Src.OriginalString;
+                thumbLgLink = planeSpotterHexResult.Photos[0].ThumbnailLarge.Src.OriginalString;
+                // Backslashes are stripped from the photo page link before it is stored.
+                photoLink = planeSpotterHexResult.Photos[0].Link.ToString().Replace("\\", "");
+                // Yields the raw JSON as a value, which costs one frame before the thumbnail
+                // request starts.
+                yield return webData;
+
+                
+                using (UnityWebRequest conditionRequest = UnityWebRequestTexture.GetTexture(thumbLink))
+                {
+                    yield return conditionRequest.SendWebRequest();
+
+                    switch (conditionRequest.result)
+                    {
+                        case UnityWebRequest.Result.ConnectionError:
+                        case UnityWebRequest.Result.DataProcessingError:
+                            Debug.LogError(pages[page] + ": Error: " + conditionRequest.error);
+                            errorCount++;
+                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + conditionRequest.error;
+                            break;
+                        case UnityWebRequest.Result.ProtocolError:
+                            Debug.LogError(pages[page] + ": HTTP Error: " + conditionRequest.error);
+                            errorCount++;
+                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + conditionRequest.error;
+                            break;
+                        case UnityWebRequest.Result.Success:
+
+
+                            var texture = DownloadHandlerTexture.GetContent(conditionRequest);
+
+                            // The sprite is built only when this URP 2D shader exists in the
+                            // build; otherwise the "not available" slugs are shown as if no photo
+                            // were found.
+                            if (Shader.Find("Universal Render Pipeline/2D/Sprite-Lit-Default") != null)
+                            {
+                                hudElements.planeSpotterImageSmall.SetActive(true);
+                                hudElements.planeSpotterImageLarge.SetActive(true);
+
+                                hudElements.imageNotAvailableSm.SetActive(false);
+                                hudElements.imageNotAvailableLg.SetActive(false);
+                                hudElements.imageSlugSm.SetActive(false);
+                                hudElements.imageSlugLg.SetActive(false);
+
+                                // The RectTransform is sized from the API's reported thumbnail
+                                // size, one pixel per unit, so the image shows at its native size.
+                                hudElements.planeSpotterImageSmall.GetComponent<RectTransform>().sizeDelta = new Vector2((float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value));
+                                // The sprite rect uses the reported size, not the texture's size;
+                                // if the API reports more than the downloaded texture holds,
+                                // Sprite.Create throws. The pivot is bottom centre.
+                                var tempSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                                hudElements.planeSpotterImageSmall.GetComponent<Image>().sprite = tempSprite;
+                                // call for the larger thumbnail
+                                StartCoroutine(LoadLargeImage(thumbLgLink, planeSpotterHexResult));
+                                hudElements.outsideLink = planeSpotterHexResult.Photos[0].Link.ToString();
+                            }
+                            else
+                            {
+                                hudElements.planeSpotterImageSmall.SetActive(false);
+                                hudElements.planeSpotterImageLarge.SetActive(false);
+                                hudElements.imageNotAvailableSm.SetActive(true);
+                                hudElements.imageNotAvailableLg.SetActive(true);
+
+                                hudElements.imageSlugSm.SetActive(true);
+                                hudElements.imageSlugLg.SetActive(true);
+
+                            }
+                            break;
+                    }
+
+                }
+
+            }
+        }
+
+    }
+    /// <summary>
+    /// Loads the large thumbnail into the large image and sets the photographer credit. On failure
+    /// it only logs, and the large image keeps whatever sprite it had before.
+    /// </summary>
+    public IEnumerator LoadLargeImage(string uriImage, PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult)
+    {
+        using (UnityWebRequest conditionRequestLg = UnityWebRequestTexture.GetTexture(uriImage))
+        {
+            yield return conditionRequestLg.SendWebRequest();
+
+            // Reads the shared url field, so if a new lookup has started meanwhile, the log tag
+            // names the newer hex.
+            string[] pages = url.Split('/');
+            int page = pages.Length - 1;
+
+            if (conditionRequestLg.isNetworkError || conditionRequestLg.isHttpError)
+
+            {
+                Debug.Log(pages[page] + ": Error: " + conditionRequestLg.error);
+
+            }
+            else
+            {
+                var texture = DownloadHandlerTexture.GetContent(conditionRequestLg);
+
+                if (Shader.Find("Universal Render Pipeline/2D/Sprite-Lit-Default") != null)
+                {
+
+                    var tempSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                    hudElements.planeSpotterImageLarge.GetComponent<Image>().sprite = tempSprite;
+                    hudElements.photographerCredit.text = "image by " + planeSpotterHexResult.Photos[0].Photographer;
+                    
+                }
+
+            }
+        }
+
+    }
+
+}//end class
