@@ -20,6 +20,7 @@ public class AcTypeDescriptionsLoader : MonoBehaviour
     void Start()
     {
         dataController = FindObjectOfType<DataController.DataController>();
+        dataController.saveSerial.ReadAcTypeDescString();
         
         // This needs dataController.acTypeDescriptions to be filled already. If it is loaded in a
         // later Start, the dictionary stays empty.

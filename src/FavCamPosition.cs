@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Button for a saved camera spot; its label is passed to the game controller to find the spot.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using Mapbox.Unity.Map;
-using Mapbox.Unity;
 using Newtonsoft.Json;
 using SkyGlass.Extensions;
 using System.Linq;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Debug = UnityEngine.Debug;
 using System.Net.Http;
 using UnityEngine;
@@ -91,4 +92,66 @@ public class snow
 {
     public string speed;
     public string deg;
+}
+
+/// <summary>
+/// Fetches the current weather for the home position from OpenWeatherMap and keeps the parsed
+/// reply. GameController.Update runs GetWeatherByLatLon on its own StartCoroutine every
+/// timeToRefreshWx seconds, and at once after UpdateMap.
+/// </summary>
+public class OpenWeatherHandler : MonoBehaviour
+{
+    // api key (its own field: every dataSources slot is taken)
+    public string KeyValue;
+
+    // the last weather returned
+    public OpenWeatherData openWeatherData;
+
+    // references
+    private GameController.GameController gameController;
+    private DataController.DataController dataController;
+
+    private string url;
+
+    void Start()
+    {
+        gameController = FindObjectOfType<GameController.GameController>();
+        dataController = FindObjectOfType<DataController.DataController>();
+    }
+
+    public IEnumerator GetWeatherByLatLon(string lat, string lon)
+    {
+        gameController.debugText.text = "WEATHER LOOKUP [OpenWeather]: " + lat + " / " + lon;
+
+        url = "https://api.openweathermap.org/data/2.5/weather?lat=" + lat + "&lon=" + lon + "&appid=" + KeyValue;
+
+        using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
+        {
+            webRequest.timeout = dataController.GetPlayerTimeout();
+
+            UnityWebRequestAsyncOperation operation = webRequest.SendWebRequest();
+
+            while (!operation.isDone)
+            {
+                gameController.debugText.text = "WEATHER LOOKUP [OpenWeather]: " + (operation.progress * 100) + "%";
+                yield return null;
+            }
+
+            if (webRequest.result == UnityWebRequest.Result.ConnectionError ||
+                webRequest.result == UnityWebRequest.Result.ProtocolError)
+            {
+                gameController.debugText.text = "[ DOWNLOADING ERROR : " + webRequest.error + " ]";
+            }
+            else
+            {
+                // The models are plain public fields, so JsonUtility binds them; rain's 1h/3h
+                // values stay at zero (see the rain class).
+                openWeatherData = JsonUtility.FromJson<OpenWeatherData>(webRequest.downloadHandler.text);
+
+                gameController.debugText.text = "WEATHER : " + openWeatherData.name + " "
+                                                + openWeatherData.weather[0].description + " "
+                                                + openWeatherData.main.temp.ToString();
+            }
+        }
+    }
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Mapbox.Unity.Utilities;
-using Mapbox.Unity.Utilities.DebugHelpers;
 using Mapbox.Utils;
 using Mapbox.Unity.Map;
 

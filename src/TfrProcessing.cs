@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using DataController;
 using GameController;
-using Mapbox.Examples;
 using Mapbox.Utils;
 using LaminarDataApi;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Toggles the sort order of the type buttons; the state is passed to the list manager on every

@@ -8,6 +8,36 @@ using System.Globalization;
 namespace ADSBFeeder
 {
     /// <summary>
+    /// Root of the receiver's aircraft.json: the snapshot time, the message count and the aircraft.
+    /// </summary>
+    public class DirectFeedReturn
+    {
+        [JsonProperty("now", NullValueHandling = NullValueHandling.Ignore)]
+        public double? Now { get; set; }
+
+        [JsonProperty("messages", NullValueHandling = NullValueHandling.Ignore)]
+        public long? Messages { get; set; }
+
+        [JsonProperty("aircraft", NullValueHandling = NullValueHandling.Ignore)]
+        public List<Aircraft> Aircraft { get; set; }
+
+        /// <summary>
+        /// The receiver writes "ground" as alt_baro for an aircraft on the ground, which the long?
+        /// AltBaro cannot hold. A value that does not fit its member is skipped (the member stays
+        /// null) rather than failing the whole snapshot, since the caller parses outside any try.
+        /// </summary>
+        public static DirectFeedReturn FromJson(string json)
+        {
+            JsonSerializer serializer = JsonSerializer.Create(ADSBFeeder.Converter.Settings);
+            serializer.Error += (sender, args) => args.ErrorContext.Handled = true;
+            using (JsonTextReader reader = new JsonTextReader(new System.IO.StringReader(json)))
+            {
+                return serializer.Deserialize<DirectFeedReturn>(reader);
+            }
+        }
+    }
+
+    /// <summary>
     /// One aircraft entry from the feed. Every member is nullable with NullValueHandling.Ignore. A
     /// key the feed leaves out stays null rather than becoming 0 or empty. Null members are left
     /// out on write, so a read-then-write pass adds no "key": null entries. New fields should

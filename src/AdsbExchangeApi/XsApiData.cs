@@ -242,4 +242,135 @@ namespace AdsbExchangeApi
         /// </summary>
         public static string ToJson(this XsApiData self) => JsonConvert.SerializeObject(self, AdsbExchangeApi.Converter.Settings);
     }
+
+    /// <summary>
+    /// Where readsb got the position from ("type"). A value not listed here reads as Unknown,
+    /// which is also readsb's own "unknown".
+    /// </summary>
+    public enum TypeEnum { Unknown, AdsbIcao, AdsbIcaoNt, AdsrIcao, TisbIcao, Adsc, Mlat, Other, ModeS, AdsbOther, AdsrOther, TisbOther, TisbTrackfile };
+
+    /// <summary>
+    /// Emergency state ("emergency"). "none" reads as None, which the traffic code tests by name.
+    /// </summary>
+    public enum Emergency { None, General, Lifeguard, Minfuel, Nordo, Unlawful, Downed, Reserved };
+
+    /// <summary>
+    /// Emitter category ("category"), A0 to D7.
+    /// </summary>
+    public enum Category { A0, A1, A2, A3, A4, A5, A6, A7, B0, B1, B2, B3, B4, B5, B6, B7, C0, C1, C2, C3, C4, C5, C6, C7, D0, D1, D2, D3, D4, D5, D6, D7 };
+
+    /// <summary>
+    /// How the source integrity level is counted ("sil_type").
+    /// </summary>
+    public enum SilType { Unknown, Perhour, Persample };
+
+    /// <summary>
+    /// One entry of the "mlat" and "tisb" lists: the name of a field that came from MLAT or TIS-B.
+    /// A field name not listed here reads as Other.
+    /// </summary>
+    public enum Mlat { Other, Altitude, AltGeom, BaroRate, Callsign, GeomRate, Gs, Lat, Lon, NacP, NacV, Nic, NicBaro, Rc, Sil, SilType, Squawk, Track };
+
+    /// <summary>
+    /// One entry of the "nav_modes" list. A mode not listed here reads as Other.
+    /// </summary>
+    public enum NavMode { Other, Autopilot, Vnav, Althold, Approach, Lnav, Tcas };
+
+    /// <summary>
+    /// The text form of "alt_baro": readsb writes "ground" instead of a number for an aircraft on
+    /// the ground.
+    /// </summary>
+    public enum AltBaroEnum { Ground };
+
+    internal static class Converter
+    {
+        /// <summary>
+        /// Shared by XsApiData and the v2 model, whose aircraft have the same shape. Like
+        /// ADSBFeeder.Converter, "$type"-style keys are plain data and date-like text stays text.
+        /// </summary>
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
+            DateParseHandling = DateParseHandling.None,
+            Converters =
+            {
+                new EnumNameConverter(),
+                new AltBaroUnionConverter()
+            },
+        };
+    }
+
+    /// <summary>
+    /// Reads the feed's snake_case text into the enums above, ignoring case: "adsb_icao" gives
+    /// AdsbIcao, "A3" gives A3, "none" gives None. A value the enum does not list leaves a
+    /// nullable member null and gives a plain member or list entry the enum's first value
+    /// (Unknown or Other), so one new feed value never fails the whole snapshot. Writing gives the
+    /// snake_case name.
+    /// </summary>
+    internal class EnumNameConverter : Newtonsoft.Json.Converters.StringEnumConverter
+    {
+        public EnumNameConverter() : base(new Newtonsoft.Json.Serialization.SnakeCaseNamingStrategy())
+        {
+        }
+
+        public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            try
+            {
+                return base.ReadJson(reader, objectType, existingValue, serializer);
+            }
+            catch (JsonSerializationException)
+            {
+                if (System.Nullable.GetUnderlyingType(objectType) != null)
+                {
+                    return null;
+                }
+                return System.Activator.CreateInstance(objectType);
+            }
+        }
+    }
+
+    /// <summary>
+    /// "alt_baro" is a number of feet, or the text "ground". A number sets Integer and "ground"
+    /// sets Enum; any other text sets neither.
+    /// </summary>
+    internal class AltBaroUnionConverter : JsonConverter
+    {
+        public override bool CanConvert(System.Type objectType) => objectType == typeof(AltBaroUnion) || objectType == typeof(AltBaroUnion?);
+
+        public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            switch (reader.TokenType)
+            {
+                case JsonToken.Null:
+                    return null;
+                case JsonToken.Integer:
+                case JsonToken.Float:
+                    return new AltBaroUnion { Integer = System.Convert.ToInt64(reader.Value) };
+                case JsonToken.String:
+                    if ((string)reader.Value == "ground")
+                    {
+                        return new AltBaroUnion { Enum = AltBaroEnum.Ground };
+                    }
+                    break;
+            }
+            return new AltBaroUnion();
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            AltBaroUnion altBaro = (AltBaroUnion)value;
+            if (altBaro.Integer != null)
+            {
+                writer.WriteValue(altBaro.Integer.Value);
+            }
+            else if (altBaro.Enum == AltBaroEnum.Ground)
+            {
+                writer.WriteValue("ground");
+            }
+            else
+            {
+                writer.WriteNull();
+            }
+        }
+    }
 }

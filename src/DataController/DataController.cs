@@ -6,7 +6,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using UnityEngine.Android;
 using TMPro;
 using System.IO;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using System.Linq;
 using Mapbox.Unity.Map;
 using Mapbox.Unity.Utilities;
 using Mapbox.Utils;
-using OpenSky.PlanespottersApi;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,0 +1,6 @@
+/// <summary>
+/// Pool of traffic markers (GameController.trafficPool).
+/// </summary>
+public class SimpleObjectPool : SimpleObjectPoolBase
+{
+}

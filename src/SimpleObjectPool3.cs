@@ -1,0 +1,6 @@
+/// <summary>
+/// Pool of aircraft trace lines (GameController.tracePool).
+/// </summary>
+public class SimpleObjectPool3 : SimpleObjectPoolBase
+{
+}

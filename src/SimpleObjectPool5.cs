@@ -1,0 +1,6 @@
+/// <summary>
+/// Pool of emergency list buttons (GameController.emerButtonPool); its container is the list.
+/// </summary>
+public class SimpleObjectPool5 : SimpleObjectPoolBase
+{
+}
