@@ -96,15 +96,6 @@ namespace ScenePlayer
             mover.mainCamZmax = -500f;
             var light = Make<Light>("SceneLight");
 
-            var jumper = Go("Jumper");
-            var relocator = Add<JumperRelocator>(jumper);
-            relocator.thisTarget = jumper;
-            var jumperScaler = Add<GeneralDynamicScaler>(jumper);
-            jumperScaler.scaleContainer = Go("JumperGfx", jumper.transform);
-            Add<MeshRenderer>(jumperScaler.scaleContainer);
-            mover.currentPlaceableObject = jumper;
-            mover.locationReadout = Label("NewCameraMover.locationReadout", jumper.transform);
-
             var favourites = Go("CamFavorites");
             var camFavorites = new GameObject[3];
             for (int i = 0; i < camFavorites.Length; i++)
@@ -231,6 +222,16 @@ namespace ScenePlayer
             gc.camFavButtonPrefab = CamFavButtonPrefab();
             gc.tfrButtonPrefab = tfrButtonPool.prefab;
             ui.acTypeButtonPrefab = gc.typeButtonPrefab;
+
+            // The jumper after the GameController: its Start reads the home and zoom that GameController.Start sets.
+            var jumper = Go("Jumper");
+            var relocator = Add<JumperRelocator>(jumper);
+            relocator.thisTarget = jumper;
+            var jumperScaler = Add<GeneralDynamicScaler>(jumper);
+            jumperScaler.scaleContainer = Go("JumperGfx", jumper.transform);
+            Add<MeshRenderer>(jumperScaler.scaleContainer);
+            mover.currentPlaceableObject = jumper;
+            mover.locationReadout = Label("NewCameraMover.locationReadout", jumper.transform);
 
             BuildPanels(gc, ui, prefs, zoom, geocode, watch, history, tfr, timeTravel, help, nav, emerPool, tfrButtonPool);
             BuildHud(gc, ui);

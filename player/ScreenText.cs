@@ -44,7 +44,7 @@ namespace ScenePlayer
             var center = gc.goMap.CenterLatitudeLongitude;
             Line(sb, "map", gc.goMap.ImageLayer.StyleName + " zoom " + Num(gc.goMap.Zoom) + " centre "
                 + center.x.ToString("0.#####", CultureInfo.InvariantCulture) + "," + center.y.ToString("0.#####", CultureInfo.InvariantCulture)
-                + " | light " + Num(gc.sceneLight.GetComponent<Light>().intensity));
+                + " | light " + Num(gc.sceneLight.GetComponent<Light>().intensity) + " | airspace " + Airspace());
             var rig = gc.cameraContainer.transform.position;
             Line(sb, "camera", Vec(rig) + " dist " + Num(gc.UIMainCamera.transform.localPosition.z));
             if (ui.jumper != null && ui.jumper.activeInHierarchy && gc.cameraMover != null) Line(sb, "jumper", gc.cameraMover.locationReadout.text.Replace("\n", " | "));
@@ -159,6 +159,21 @@ namespace ScenePlayer
         static void Line(StringBuilder sb, string label, string text)
         {
             sb.Append(label).Append(": ").Append((text ?? "").Replace("\n", " | ")).Append('\n');
+        }
+
+        // Shown airspace meshes of all those under "Airspace" objects, e.g. "2/2".
+        static string Airspace()
+        {
+            int shown = 0, all = 0;
+            foreach (var go in GameObject.FindGameObjectsWithTag("Airspace"))
+            {
+                foreach (var mesh in go.GetComponentsInChildren<MeshRenderer>())
+                {
+                    all++;
+                    if (mesh.enabled) shown++;
+                }
+            }
+            return shown + "/" + all;
         }
 
         static string OnOff(bool on) { return on ? "on" : "off"; }

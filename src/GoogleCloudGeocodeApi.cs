@@ -47,9 +47,8 @@ public class GoogleCloudGeocodeApi : MonoBehaviour
             string[] pages = url.Split('/');
             int page = pages.Length - 1;
 
-            // Only network errors take this branch. An HTTP error response falls through to
-            // parsing and then to indexing ResultsResults[0], which throws when there are no
-            // results.
+            // Only network errors take this branch. Any other reply is parsed; one without
+            // results (a place the service does not know) leaves the readouts as they were.
             if (webRequest.isNetworkError)
             {
                 gameController.debugText.text = "DATA LOAD ERROR:\n" + webRequest.error;
@@ -60,6 +59,10 @@ public class GoogleCloudGeocodeApi : MonoBehaviour
                 // google data return
                 webData = webRequest.downloadHandler.text;
                 googleGeocodeData = GoogleGeocodeData.Results.FromJson(webData);
+                if (googleGeocodeData.ResultsResults.Length == 0)
+                {
+                    yield break;
+                }
 
                 // google geocode call to see if it moves the map
                 latInputField.text  = googleGeocodeData.ResultsResults[0].Geometry.Location.Lat.ToString();

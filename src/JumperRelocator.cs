@@ -35,7 +35,7 @@ public class JumperRelocator : MonoBehaviour
         // Just start things off fresh
         cameraMover.jumpLat = dataController.playerSettings.playerLat;
         cameraMover.jumpLon = dataController.playerSettings.playerLon;
-        cameraMover.JumpPositionReverseGeocode(thisTarget.transform.position);
+        StartCoroutine(cameraMover.JumpPositionReverseGeocode(thisTarget.transform.position));
         // The readout shows the home name, then lat and lon, each on its own line.
         cameraMover.locationReadout.text = dataController.playerSettings.playerHomeLocString + 
             "\nlat: " + dataController.playerSettings.playerLat.ToString() + 

@@ -39,7 +39,7 @@ public abstract class SimpleObjectPoolBase : MonoBehaviour
 
     /// <summary>
     /// Deactivates the copy for reuse. A copy made by another pool is only deactivated and goes
-    /// back to the pool that made it (grid lines are returned to the trace pool, for example).
+    /// back to the pool that made it.
     /// </summary>
     public void ReturnObject(GameObject pooledObject)
     {

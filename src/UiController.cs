@@ -552,12 +552,13 @@ public class UIController : MonoBehaviour
     }
 
     /// <summary>
-    /// The saved lat/lon becomes the point of interest before the map is redrawn at the saved zoom.
+    /// The saved lat/lon becomes the point of interest (lon in x, lat in y) before the map is
+    /// redrawn at the saved zoom.
     /// </summary>
     public void SetupFlatMap()
     {
         Vector2d cordsImport = new Vector2d(dataController.playerSettings.playerLat, dataController.playerSettings.playerLon);
-        gameController.poiVector2D = cordsImport;
+        gameController.poiVector2D = new Vector2d(cordsImport.y, cordsImport.x);
         mapOptionsPanel.SetActive(dataController.playerSettings.showMapOptionsPanelBool);
         gameController.MapChangeStyle(dataController.playerSettings.currentMapStyle);
         gameController.goMap.UpdateMap(cordsImport, (float)dataController.playerSettings.mapzoom);
@@ -962,8 +963,8 @@ public class UIController : MonoBehaviour
     {
         gameController.debugText.text = "[ RESETTING MAP - PLEASE WAIT ]";
 
-        gameController.goMap.UpdateMap(gameController.poiVector2D, 16);
-        gameController.goMap.UpdateMap(gameController.poiVector2D, (int)dataController.playerSettings.mapzoom);
+        gameController.goMap.UpdateMap(new Vector2d(gameController.poiVector2D.y, gameController.poiVector2D.x), 16);
+        gameController.goMap.UpdateMap(new Vector2d(gameController.poiVector2D.y, gameController.poiVector2D.x), (int)dataController.playerSettings.mapzoom);
         gameController.debugText.text = "[ RESETTING MAP - COMPLETE ]";
     }
 

@@ -11,7 +11,7 @@ namespace SkyGlass.Tests
         {
             using var h = new Harness();
             string screen = h.Player.Show();
-            Assert.Contains("home: ENTER NEW LOCATION... | 37.09024 -95.712891", screen);
+            Assert.Contains(" | 37.09024 -95.712891", screen); // the name shown is the jumper's reverse geocode of home
             Assert.Contains("prefs: mil on | direct off | load-all off | auto-refresh off 5s | search 150", screen);
             Assert.True(File.Exists(Path.Combine(h.DataPath, "PlayerSettings.dat")));
             Assert.NotEmpty(Directory.GetFiles(h.DataPath));

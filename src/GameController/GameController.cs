@@ -688,7 +688,7 @@ namespace GameController
             foreach (var obj in traceObjects)
             {
                 obj.GetComponent<ACTraceDraw>().ClearPath();
-                tracePool.ReturnObject(obj);
+                gridLinesPool.ReturnObject(obj);
                 yield return true;
             }
         }

@@ -1,0 +1,142 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace SkyGlass.Tests
+{
+    // J27-J32 home, geodata, time zone, weather, device location; J40-J43 map style, zoom, globe, airspace, light.
+    public class HomeMapTests
+    {
+        static PlayerSettings Settings => UnityEngine.Object.FindObjectOfType<DataController.DataController>().playerSettings;
+
+        [Fact]
+        public void HomeByAddress_MovesHomeMapAndNextRefresh()
+        {
+            using var h = new Harness();
+            h.Do("UIController.AUXSetMilFlagButtonPress milFlagButtonImage");
+            string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver");
+            Assert.Contains("status: Forward geocode for Denver39.7392/-104.9903", s);
+            Assert.Contains("uiSeachReadoutLon: -104.9903", s);
+            s = h.Do("GameController.UpdateNewLocationFromInput", "UIController.AUXRefreshButtonPressed");
+            Assert.Contains("home: Denver | 39.7392 -104.9903", s);
+            Assert.Contains("centre 39.7392,-104.9903", s);
+            Assert.Contains("status: [ NO DATA RETURNED ]", s);
+
+            h.Restart();
+            Assert.Contains("centre 39.7392,-104.9903", h.Player.Show());
+            s = h.Do("GoogleCloudGeocodeApi.locationInputField = Coffeyville", "GameController.UpdateNewLocationFromInput", "UIController.AUXRefreshButtonPressed");
+            Assert.Contains("marker ae0001:", s);
+            Assert.Contains("marker a00002:", s);
+        }
+
+        [Fact]
+        public void UnknownPlace_LeavesReadoutsAsTheyWere()
+        {
+            using var h = new Harness();
+            string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Atlantis");
+            Assert.Contains("uiSearchReadoutLat: 37.09024", s);
+            Assert.DoesNotContain("Forward geocode", s);
+        }
+
+        [Fact]
+        public void HomeByJumper_TakesItsReverseGeocodedNameAndPosition()
+        {
+            using var h = new Harness();
+            Assert.Contains("jumper: Coffeyville, Kansas, United States | lat: 37.0902", h.Player.Show());
+            h.Do("GameController.LoadJumperLocation");
+            h.Restart();
+            Assert.Equal("Coffeyville, Kansas, United States", Settings.playerHomeLocString);
+            Assert.Equal(37.09024, Settings.playerLat, 4);
+            Assert.Equal(-95.712891, Settings.playerLon, 4);
+        }
+
+        [Fact]
+        public void SearchBox_SnapsTo50AndRedrawsOneLineAroundHome()
+        {
+            using var h = new Harness();
+            string s = h.Do("PreferencesSlidersUpdate.searchDistanceSlider = 130", "PreferencesSlidersUpdate.searchDistanceSlider = 320");
+            Assert.Contains("search 300", s);
+            Assert.Contains("uiSeachDistanceReadout: 300", s);
+            Assert.Single(GameObject.FindGameObjectsWithTag("gridLine"));
+            var line = GameObject.FindGameObjectsWithTag("gridLine")[0].GetComponent<LineRenderer>();
+            Assert.True(line.GetPosition(0).x < 0 && line.GetPosition(0).z < 0 && line.GetPosition(2).x > 0 && line.GetPosition(2).z > 0);
+
+            h.Do("PreferencesSlidersUpdate.HideSearchDistanceBox", "UIController.AUXClearAllTrafficButtonPress", "PreferencesSlidersUpdate.searchDistanceSlider = 130");
+            Assert.Empty(GameObject.FindGameObjectsWithTag("gridLine"));
+            Assert.Contains("search 150", h.Player.Show());
+            h.Do("PreferencesSlidersUpdate.ShowSearchDistanceBox", "PreferencesSlidersUpdate.searchDistanceSlider = 200");
+            Assert.Single(GameObject.FindGameObjectsWithTag("gridLine"));
+        }
+
+        [Fact]
+        public void TimeZoneOfHomeIsAsked_ClockShowsUtc()
+        {
+            using var h = new Harness();
+            Assert.Equal(-21600, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
+            string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver", "GameController.UpdateNewLocationFromInput");
+            Assert.Equal(-25200, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
+            Assert.Matches(@"clock: \S+ \d\d:\d\d UTC", s);
+        }
+
+        [Fact]
+        public void Weather_AtOnceAfterHomeChange_ThenEveryInterval()
+        {
+            using var h = new Harness();
+            string s = h.Do("GameController.timeToRefreshWx = 1", "GoogleCloudGeocodeApi.locationInputField = Denver", "GameController.UpdateNewLocationFromInput");
+            Assert.Contains("status: WEATHER : Denver clear sky 275.4", s);
+            Assert.Contains("status: [ RESETTING MAP - COMPLETE ]", h.Do("UIController.ResetMap"));
+            Assert.Contains("status: WEATHER", h.Do("wait 1.5"));
+        }
+
+        [Fact]
+        public void MapStyleZoomAndReset_AreKeptAndSaved()
+        {
+            using var h = new Harness();
+            string s = h.Do("GameController.MapChangeStyle 5", "MapZoom.mapSlider = 9", "UIController.ResetMap");
+            Assert.Contains("status: [ RESETTING MAP - COMPLETE ]", s);
+            const string map = "map: mapbox://styles/sample-studio/ck8ro9fo507yb1iqsnllvo2tn zoom 9 centre 37.09024,-95.71289";
+            Assert.Contains(map, s);
+            h.Restart();
+            Assert.Contains(map, h.Player.Show());
+
+            // An unknown style id changes nothing but is saved.
+            Assert.Contains(map, h.Do("GameController.MapChangeStyle 9"));
+            Assert.Equal(9, Settings.currentMapStyle);
+        }
+
+        [Fact]
+        public void Globe_PlacesMilitaryTrafficAsMarkers_ThenBackToFlat()
+        {
+            using var h = new Harness();
+            string s = h.Do("UIController.SwitchToRoundMap", "UIController.AUXRefreshButtonPressed");
+            Assert.Contains("== Traffic_RoundMap", s);
+            Assert.True(Settings.isRoundMapBool);
+            Assert.Contains("globe: 2 markers (ae0001, ae0002)", s);
+            Vector3 sphere = WPM.Conversion.GetSpherePointFromLatLon(37.3, -95.5, 0);
+            Vector3 marker = GameObject.Find("ae0001").transform.position;
+            Assert.Equal(sphere.x, marker.x, 2);
+            Assert.Equal(sphere.z, marker.z, 2);
+
+            Assert.Contains("== Traffic_FlatMap", h.Do("UIController.SwitchToFlatMap"));
+            Assert.False(Settings.isRoundMapBool);
+        }
+
+        [Fact]
+        public void AirspaceToggleAndLight()
+        {
+            using var h = new Harness();
+            string s = h.Do("GameController.AirspaceToggleButtonPressed", "GameController.SceneLightInc", "GameController.SceneLightInc", "GameController.SceneLightDec");
+            Assert.Contains("light 1.1 | airspace 0/2", s);
+            Assert.Contains("airspace 2/2", h.Do("GameController.AirspaceToggleButtonPressed"));
+        }
+
+        [Fact]
+        public void DeviceLocation_OffEndsAtOnce_OnShowsPosition()
+        {
+            using var h = new Harness();
+            Assert.DoesNotContain("status: Location", h.Do("DataController.StartLocationServices"));
+            Environment.SetEnvironmentVariable("DEVICE_LOCATION", "39.7392,-104.9903");
+            Assert.Contains("status: Location: 39.7392 -104.9903 0 0 ", h.Do("DataController.StartLocationServices"));
+        }
+    }
+}
