@@ -172,6 +172,11 @@ public class TypeListManager : MonoBehaviour
     public IEnumerator ClearACTypeButtons()
     {
         DestroyButtons(typeButtons);
+        // The traffic of the selected types loses its marks with the buttons.
+        foreach (string acType in dataController.typePanelActiveTypesList)
+        {
+            MarkTrafficOfType(acType, false);
+        }
         yield return true;
     }
 

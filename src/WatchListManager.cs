@@ -136,8 +136,8 @@ public class WatchListManager : MonoBehaviour
         
         foreach (WatchListAc FavAcIcao in dataController.acWatchlist)
         {
-            // check if list item exists in watchlist
-            if (GameObject.Find("favAcButton" + FavAcIcao.FavIcao) == null)
+            // check if list item exists in watchlist; a hidden panel gets its buttons when it is shown
+            if (GameObject.Find("favAcButton" + FavAcIcao.FavIcao) == null && gameController.FavAcListPanel.activeInHierarchy)
             {
                 // instantiate a new prefab with all the init'd vars
                 GameObject thisFavIcao = Instantiate(gameController.FavAcButtonPrefab,
