@@ -27,6 +27,8 @@ namespace ScenePlayer
             prefabComponents.Clear();
             string key = Environment.GetEnvironmentVariable("API_KEY") ?? "";
 
+            // The project renders with the URP 2D pipeline, so the build holds its sprite shader.
+            Shader.InBuild.Add("Universal Render Pipeline/2D/Sprite-Lit-Default");
             EngineHost.BeginLoad();
             var settings = Make<PlayerSettings>("PlayerSettings");
             Make<SaveSerial>("SaveSerial");

@@ -137,8 +137,8 @@ public class LoadAdsbxApisData : MonoBehaviour
 
     /// <summary>
     /// Loads the trace CSV of one aircraft for the window of seconds that ends at time, and hands
-    /// it to ProcessXsTraceData, which draws it. A reply shorter than 64 characters holds no rows
-    /// (ProcessXsTraceData drops the first 63 as the header), so it is only reported.
+    /// it to ProcessXsTraceData, which draws it. A reply shorter than the 63-character header
+    /// (ProcessXsTraceData drops the first 63) is only reported.
     /// </summary>
     public IEnumerator LoadTraces(string icao, DateTime time, float seconds)
     {
@@ -158,7 +158,7 @@ public class LoadAdsbxApisData : MonoBehaviour
             yield break;
         }
 
-        if (webData.Length < 64)
+        if (webData.Length < 63)
         {
             gameController.debugText.text = "NULL RETURN : " + icao + " | " + webData;
             yield break;

@@ -686,7 +686,7 @@ namespace DataController
             else
             {
                 gameController.debugText.text = "No Track Found | " + webData;
-
+                yield break;
             }
 
             AdsbXsTraceData =  global::AdsbXsTraceData.XsTraces.FromJson(jsonString);

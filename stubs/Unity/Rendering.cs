@@ -114,8 +114,10 @@ namespace UnityEngine
     {
         Shader() { }
 
-        // No shaders here.
-        public static Shader Find(string name) { return null; }
+        // The shaders the build holds (the scene adds its render pipeline's); any other name gives null.
+        public static readonly HashSet<string> InBuild = new HashSet<string>();
+
+        public static Shader Find(string name) { return InBuild.Contains(name) ? new Shader { name = name } : null; }
     }
 
     public class Texture : Object
