@@ -234,6 +234,7 @@ namespace ScenePlayer
 
             BuildPanels(gc, ui, prefs, zoom, geocode, watch, history, tfr, timeTravel, help, nav, emerPool, tfrButtonPool);
             BuildHud(gc, ui);
+            BuildAuxButtons(ui);
 
             WireSingletons();
             WireLeaves(new List<Component>(sceneComponents), c => canvas);
