@@ -31,8 +31,9 @@ namespace ScenePlayer
             Line(sb, "status", gc.debugText.text);
             Line(sb, "count", gc.trafficCountDisplayText.text);
             Line(sb, "clock", gc.LocationTimeDisplayText.text);
-            Line(sb, "home", gc.LocationReadoutText.text + " | " + p.playerLat.ToString(CultureInfo.InvariantCulture) + " "
+            Line(sb, "home", p.playerHomeLocString + " | " + p.playerLat.ToString(CultureInfo.InvariantCulture) + " "
                 + p.playerLon.ToString(CultureInfo.InvariantCulture));
+            Line(sb, "location", gc.LocationReadoutText.text);
             Line(sb, "prefs", "mil " + OnOff(p.milFlag) + " | direct " + OnOff(p.directFeedReceiverIPBool || p.directFeedUUIDBool)
                 + " | load-all " + OnOff(p.loadAllToggleBool) + " | auto-refresh " + OnOff(p.autoRefreshBool) + " " + p.refreshInterval + "s"
                 + " | search " + p.playerSearchDst + " | traces " + OnOff(p.showTracesPanelBool) + " " + p.traceHistorySearchInSecs + "s"

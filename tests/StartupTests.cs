@@ -22,8 +22,7 @@ namespace SkyGlass.Tests
         public void FirstStartShowsDefaultsAndWritesFiles_SecondStartRestoresThem()
         {
             using var h = new Harness();
-            // the name shown at start is the jumper's reverse geocode of home
-            Has(h.Player.Show(), " | 37.09024 -95.712891",
+            Has(h.Player.Show(), "home: ENTER NEW LOCATION... | 37.09024 -95.712891", "location: Coffeyville, Kansas, United States",
                 "prefs: mil on | direct off | load-all off | auto-refresh off 5s | search 150");
             Assert.True(File.Exists(Path.Combine(h.DataPath, "PlayerSettings.dat")));
             Assert.True(File.Exists(Path.Combine(h.DataPath, "PlayerTraceColors.dat")));
