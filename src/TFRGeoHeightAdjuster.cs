@@ -73,10 +73,8 @@ public class TFRGeoHeightAdjuster : MonoBehaviour
 
                 posVectorArrayIndex++;
             }
-                // The array is replaced by world positions, so the next pass feeds world
-                // coordinates back in as if they were latitude and longitude.
-                TFRTraceDraw.posVectorArray = posVectorArrayCopy;
-                TFRTraceDraw.DrawTraceLine(TFRTraceDraw.posVectorArray);
+                // The stored lon/feet/lat array is kept, so every pass projects from the same data.
+                TFRTraceDraw.DrawTraceLine(posVectorArrayCopy);
 
             currentHeightFactor = dataController.playerSettings.relativeAltitudeMasterFactor;
             currentMapZoom = gameController.goMap.AbsoluteZoom;

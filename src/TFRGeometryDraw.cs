@@ -7,6 +7,7 @@ using UnityEngine;
 /// </summary>
 public class TFRGeometryDraw : MonoBehaviour
 {
+    // The outline as longitude (x), feet (y) and latitude (z); TFRGeoHeightAdjuster projects it.
     public Vector3[] posVectorArray;
     // Outline and ring colours, set in the inspector.
     public Color32 colorTFRType1;

@@ -87,6 +87,10 @@ public class TfrProcessing : MonoBehaviour
                         int amt = item.Coordinates[0].Count;
                         Vector3[] vectorfL = new Vector3[amt];
                         Vector3[] vectorfL2 = new Vector3[amt];
+                        // The stored outlines keep longitude in x, feet in y and latitude in z;
+                        // TFRGeoHeightAdjuster projects them again on each height or zoom change.
+                        Vector3[] geoTop = new Vector3[amt];
+                        Vector3[] geoBottom = new Vector3[amt];
                         Vector3 tempV;
                         Vector3 tempV2;
                         int i = 0;
@@ -151,6 +155,8 @@ public class TfrProcessing : MonoBehaviour
 
                             vectorfL[i] = tempV;
                             vectorfL2[i] = tempV2;
+                            geoTop[i] = new Vector3((float)double_lng, floatUpperLimit, (float)double_lat);
+                            geoBottom[i] = new Vector3((float)double_lng, floatBottomLimit, (float)double_lat);
 
                             // finalVector ends up holding the top outline's first point; it is the
                             // position stored for the list item and button.
@@ -163,14 +169,14 @@ public class TfrProcessing : MonoBehaviour
                         curTFR_Line.GetComponent<LineRenderer>().positionCount = vectorfL.Length;
                         curTFR_Line.GetComponent<LineRenderer>().SetPositions(vectorfL);
                         curTFR_Line.GetComponent<LineRenderer>().startColor = (Color)curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType1;
-                        curTFR_Line.GetComponent<TFRGeometryDraw>().posVectorArray = vectorfL;
+                        curTFR_Line.GetComponent<TFRGeometryDraw>().posVectorArray = geoTop;
                         curTFR_Line.GetComponent<TFRGeometryDraw>().tfrDetails = feature.Properties.Location + " : " + feature.Properties.Text;
                         curTFR_Line.GetComponent<TFRGeometryDraw>().tfrDates = feature.Properties.Issued.ToString();
 
                         // Bottom of TFR Rect
                         curTFR_Line2.GetComponent<LineRenderer>().positionCount = vectorfL2.Length;
                         curTFR_Line2.GetComponent<LineRenderer>().SetPositions(vectorfL2);
-                        curTFR_Line2.GetComponent<TFRGeometryDraw>().posVectorArray = vectorfL2;
+                        curTFR_Line2.GetComponent<TFRGeometryDraw>().posVectorArray = geoBottom;
                         curTFR_Line2.GetComponent<TFRGeometryDraw>().tfrDetails = feature.Properties.Location + " : " + feature.Properties.Text;
                         curTFR_Line2.GetComponent<TFRGeometryDraw>().tfrDates = feature.Properties.Issued.ToString();
                         curTFR_Line2.name = "TFR_" + feature.Properties.Number.ToString();
@@ -182,8 +188,8 @@ public class TfrProcessing : MonoBehaviour
                         long steps = ((long)floatUpperLimit - (long)floatBottomLimit) / altitudeStepAmount;
                         int roundedSteps = Mathf.RoundToInt(steps);
 
-                        // This is the same array as the top outline, so the y rewrites below also
-                        // change the positions stored in the top line's posVectorArray.
+                        // This is the same array as the top outline; the top line has already
+                        // copied its positions, so the y rewrites below do not move it.
                         Vector3[] tfrBaseVector = vectorfL;
 
                         Vector3[][] combined = new Vector3[steps][];
@@ -195,10 +201,12 @@ public class TfrProcessing : MonoBehaviour
                             // upper 5000 and step 500 gives 4500, 4000 and so on.
                             double currentAlt = floatUpperLimit - (altitudeStepAmount * (iStepBuild + 1));
                             int floatRewriteCounter = 0;
+                            Vector3[] geoStep = (Vector3[])geoTop.Clone();
 
                             foreach (Vector3 tfrBaseVectorPosition in tfrBaseVector)
                             {
                                 tfrBaseVector[floatRewriteCounter].y = (float)gameController.GetWorldAltitudeFromData(currentAlt);
+                                geoStep[floatRewriteCounter].y = (float)currentAlt;
                                 floatRewriteCounter++;
                             }
 
@@ -214,7 +222,7 @@ public class TfrProcessing : MonoBehaviour
                             curTFR_LineStep.GetComponent<LineRenderer>().endColor = (Color)curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType2;
                             curTFR_LineStep.GetComponent<LineRenderer>().startWidth = 0.07f;
                             curTFR_LineStep.GetComponent<LineRenderer>().endWidth = 0.07f;
-                            curTFR_LineStep.GetComponent<TFRGeometryDraw>().posVectorArray = combined[iStepBuild];
+                            curTFR_LineStep.GetComponent<TFRGeometryDraw>().posVectorArray = geoStep;
                             curTFR_LineStep.name = feature.Properties.Number.ToString() + "_sw" + iStepBuild.ToString();
                         }
                     }
