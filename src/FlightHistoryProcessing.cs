@@ -309,8 +309,8 @@ public class FlightHistoryProcessing : MonoBehaviour
 				AdsbXsTraceData.XsTraces historicalTraceData = AdsbXsTraceData.XsTraces.FromJson(data_trace);
 				
 				histTraceRawDataList.Add(historicalTraceData);
-                // The raw CSV, not the built JSON, is what the history button stores.
-                StartCoroutine(ProcessSingleTrace(historicalTraceData, webData));
+                // The history button stores the built JSON, which its ShowTrace and HideMyTrace parse.
+                StartCoroutine(ProcessSingleTrace(historicalTraceData, data_trace));
 				
 			}
 			catch (System.Exception e)
