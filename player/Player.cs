@@ -120,7 +120,11 @@ namespace ScenePlayer
         {
             if (!float.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) || s < 0)
                 return "error: wait needs a number of seconds";
+            // The frames of a wait belong to no command, so what they start (the clock, a timer's
+            // round) is not counted as the next command's work.
+            EngineHost.EndCommand();
             for (int i = (int)Math.Round(s / EngineHost.FrameTime); i > 0; i--) Step();
+            EngineHost.BeginCommand();
             return "ok";
         }
 
