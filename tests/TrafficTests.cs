@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace SkyGlass.Tests
+{
+    // J3-J7 loading and searching traffic, J38 declutter and labels, J46 full stop, J47 clear all.
+    public class TrafficTests
+    {
+        const string Refresh = "UIController.AUXRefreshButtonPressed", MilOff = "UIController.AUXSetMilFlagButtonPress milFlagButtonImage";
+
+        static string[] Markers(string screen) =>
+            Regex.Matches(screen, @"^marker (\w+):", RegexOptions.Multiline).Select(m => m.Groups[1].Value).OrderBy(s => s).ToArray();
+
+        static string Line(string screen, string start) => screen.Split('\n').First(l => l.StartsWith(start));
+
+        [Fact]
+        public void Refresh_MilFeedMovesMarkers_InternetFeedKeepsToDistance()
+        {
+            using var h = new Harness();
+            string screen = h.Do(Refresh);
+            Assert.Equal(new[] { "ae0001", "ae0002" }, Markers(screen));
+            Assert.Contains("count: Total AC Loaded 2 : 2 Showing", screen);
+            string placed = Line(screen, "marker ae0001");
+            GameObject.Find("ae0001").transform.position = Vector3.zero;
+            screen = h.Do(Refresh);
+            Assert.Equal(placed, Line(screen, "marker ae0001"));
+            Assert.Equal(new[] { "ae0001", "ae0002" }, Markers(screen));
+
+            screen = h.Do(MilOff, Refresh);
+            Assert.Equal(new[] { "a00001", "a00002", "a00004", "ae0001", "ae0002" }, Markers(screen));
+            Assert.Contains("count: Total AC Loaded 5 : 5 Showing [ Mil: 2 | Msk: 1 | Spc: 0 ]", screen);
+        }
+
+        [Fact]
+        public void LoadAll_LoadsEveryAircraft_LocksDistanceSlider()
+        {
+            using var h = new Harness();
+            string screen = h.Do(MilOff, "UIController.loadAllSearchDistanceToggle = on", Refresh);
+            Assert.Equal(new[] { "a00001", "a00002", "a00003", "a00004", "ae0001", "ae0002" }, Markers(screen));
+            Assert.False(Object.FindObjectOfType<UIController>().uiSearchDistanctSlider.interactable);
+        }
+
+        [Fact]
+        public void DirectFeed_DefaultAddressFails_ReceiverShowsAll()
+        {
+            using var h = new Harness();
+            string screen = h.Do("UIController.PreferecnesButtonPressed", "PreferencesSlidersUpdate.directFeedIP_UiToggle = on", Refresh);
+            Assert.StartsWith("status: [ DOWNLOADING ERROR : ", Line(screen, "status:"));
+            Assert.Empty(Markers(screen));
+
+            screen = h.Do("PreferencesSlidersUpdate.directFeedIpAddressInput = " + h.ServerAddress, Refresh);
+            Assert.Equal(6, Markers(screen).Length);
+        }
+
+        [Fact]
+        public void AutoRefresh_SnapsInterval_RunsRoundsUntilSwitchedOff()
+        {
+            using var h = new Harness();
+            string screen = h.Do("UIController.autoRefreshAuxSlider = 13", "UIController.AUXAutoRefeshButtonSwitch");
+            Assert.Contains("autoRefreshAuxReadout: Auto Refresh: 15 sec", screen);
+            screen = h.Do("wait 1", "GameController.trafficCountDisplayText = none", "wait 20");
+            Assert.Contains("count: Total AC Loaded 2 : 2", screen);
+            screen = h.Do("UIController.AUXAutoRefeshButtonSwitch", "GameController.trafficCountDisplayText = none", "wait 20");
+            Assert.Contains("count: none", screen);
+        }
+
+        [Fact]
+        public void ManualLoads_MilitaryFeed_GridAroundHome_AndV2ByType()
+        {
+            using var h = new Harness();
+            Assert.Equal(new[] { "ae0001", "ae0002" }, Markers(h.Do("UIController.AUXLoadXSButtonPress")));
+            Assert.Equal(5, Markers(h.Do(MilOff, "UIController.AUXLoadXSApiButtonPress")).Length);
+            Assert.Contains("marker a00003:", h.Do("UIController.testingInputFieldText = A320", "UIController.ApiV2Testing type"));
+        }
+
+        [Fact]
+        public void Search_ByEachKey_AddsOnlyTheMatch_UnknownShowsNoData()
+        {
+            using var h = new Harness();
+            const string Field = "UIController.searchInputfieldText = ";
+            Assert.Equal(new[] { "a00003" }, Markers(h.Do(Field + "AAL300", "UIController.AUXSearchCallsignButtonPress")));
+            Assert.Equal(new[] { "a00003", "ae0002" }, Markers(h.Do(Field + "ae0002", "UIController.AUXSearchIcaoButtonPress")));
+            Assert.Contains("marker a00004:", h.Do(Field + "N44PC", "UIController.AUXSearchRegistrationButtonPress"));
+            Assert.Contains("marker a00001:", h.Do(Field + "7700", "UIController.AUXSearchSquakButtonPress"));
+            string screen = h.Do(Field + "NOBODY1", "UIController.AUXSearchCallsignButtonPress");
+            Assert.Contains("[ NO RETURNS ]", Line(screen, "status:"));
+            Assert.Equal(4, Markers(screen).Length);
+            Assert.StartsWith("status: No Aircraft Returned", Line(h.Do(Field + "N0000", "UIController.AUXSearchRegistrationButtonPress"), "status:"));
+        }
+
+        [Fact]
+        public void Declutter_NoDataBeforeLoad_DropsEachCategory_KeepsEmergency()
+        {
+            using var h = new Harness();
+            Assert.Contains("status: [ No Data to Reload ]", h.Do(MilOff, "UIController.ShowDbFlagNormiesSwitch acLabelNormiesImage"));
+            Assert.Equal(new[] { "a00001", "a00004", "ae0001", "ae0002" }, Markers(h.Do(Refresh)));
+            Assert.Equal(new[] { "a00001", "a00004" }, Markers(h.Do("UIController.ShowDbFlagMilOpsSwitch acLabelsMilOpsImage")));
+            string screen = h.Do("UIController.ShowDbFlagMaskedSwitch acLabelsMaskedImage");
+            Assert.Equal(new[] { "a00001" }, Markers(screen));
+            Assert.Contains("EmerButton_a00001: SWA100", screen);
+            // Emergency off closes the list; an emergency aircraft is never filtered out.
+            screen = h.Do("UIController.ShowFlagEMERSwitch acLabelEmergencyImage");
+            Assert.DoesNotContain("[EmergencyPanel]", screen);
+            Assert.Equal(new[] { "a00001" }, Markers(screen));
+        }
+
+        [Fact]
+        public void LabelToggles_ChangeThePartsOnEveryMarker()
+        {
+            using var h = new Harness();
+            Assert.StartsWith("marker ae0001: - @", Line(h.Do(Refresh), "marker ae0001"));
+            Assert.StartsWith("marker ae0002: TANKR2 | K35R | 25000'", Line(h.Do("UIController.ShowAcLblCallstch acLabelCallImage",
+                "UIController.ShowAcLblTypeSwitch acLabelTypeButtonImage", "UIController.ShowAcLblStatsSwitch acLabelStatsButtonImage"), "marker ae0002"));
+            string screen = h.Do("UIController.ShowAcLblCallstch acLabelCallImage", "UIController.ShowAcIconSwitch1 acLabelIconButtonImage");
+            Assert.StartsWith("marker ae0001: C17 | 20000'", Line(screen, "marker ae0001"));
+            Assert.False(GameObject.Find("ae0001").GetComponent<TrafficCube>().acDeetsIcon.activeSelf);
+        }
+
+        [Fact]
+        public void FullStop_SwitchesAutoRefreshOff_ClearAll_EmptiesMapAndHud()
+        {
+            using var h = new Harness();
+            string screen = h.Do(Refresh, "UIController.AUXAutoRefeshButtonSwitch", "UIController.AUXFullSTOPButtonPress",
+                "GameController.trafficCountDisplayText = none", "wait 8");
+            Assert.Contains("auto-refresh off", screen);
+            Assert.Contains("count: none", screen);
+            Assert.Contains("[acHudPanel]", h.Do("hover ae0001"));
+            // Read at once: the re-sync's time-zone lookup may write the status last.
+            Object.FindObjectOfType<UIController>().AUXClearAllTrafficButtonPress();
+            Assert.Equal("[ CLEARING COMPLETE ]", Object.FindObjectOfType<GameController.GameController>().debugText.text);
+            screen = h.Do("wait 1");
+            Assert.Empty(Markers(screen));
+            Assert.DoesNotContain("[acHudPanel]", screen);
+        }
+
+        [Fact]
+        public void RefreshWithoutKey_IsRefused()
+        {
+            using var h = new Harness();
+            Environment.SetEnvironmentVariable("API_KEY", null);
+            h.Restart();
+            string screen = h.Do(MilOff, Refresh);
+            Assert.StartsWith("status: [ DOWNLOADING ERROR : ", Line(screen, "status:"));
+            Assert.Empty(Markers(screen));
+        }
+    }
+}
