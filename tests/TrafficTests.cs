@@ -40,7 +40,7 @@ namespace SkyGlass.Tests
         {
             using var h = new Harness();
             string screen = h.Do(MilOff, "UIController.loadAllSearchDistanceToggle = on", Refresh);
-            Assert.Equal(new[] { "a00001", "a00002", "a00003", "a00004", "ae0001", "ae0002" }, Markers(screen));
+            Assert.Equal(new[] { "a00001", "a00002", "a00003", "a00004", "ae0001", "ae0002", "c00001", "c00002", "c00003" }, Markers(screen));
             Assert.False(Object.FindObjectOfType<UIController>().uiSearchDistanctSlider.interactable);
         }
 
@@ -53,7 +53,7 @@ namespace SkyGlass.Tests
             Assert.Empty(Markers(screen));
 
             screen = h.Do("PreferencesSlidersUpdate.directFeedIpAddressInput = " + h.ServerAddress, Refresh);
-            Assert.Equal(6, Markers(screen).Length);
+            Assert.Equal(9, Markers(screen).Length);
         }
 
         [Fact]
