@@ -45,13 +45,13 @@ namespace SkyGlass.Tests
         {
             using var h = new Harness();
             Assert.Contains("auto-refresh on", h.Do("UIController.AUXAutoRefeshButtonSwitch"));
-            Has(h.Do("UIController.PreferecnesButtonPressed", "PreferencesSlidersUpdate.directFeedIpAddressInput = 10.0.0.9:80",
+            Has(h.Do("UIController.PreferecnesButtonPressed", "PreferencesSlidersUpdate.directFeedIpAddressInput = 127.0.0.1:1",
                 "PreferencesSlidersUpdate.directFeedIP_UiToggle = on", "PreferencesSlidersUpdate.prefPanelRefreshSlider = 23"),
                 "direct on | load-all off | auto-refresh off 25s", "prefPanelRefreshSliderReadout: 25");
             Lacks(h.Do("PreferencesSlidersUpdate.SavePreferenceFromPanelButtonClick"), "[SettingsPanelDisplay]");
 
             h.Restart();
-            Has(h.Do("UIController.PreferecnesButtonPressed"), "directFeedIP_UiToggle: on", "directFeedIpAddressInput: [10.0.0.9:80]");
+            Has(h.Do("UIController.PreferecnesButtonPressed"), "directFeedIP_UiToggle: on", "directFeedIpAddressInput: [127.0.0.1:1]");
             string screen = h.Do("UIController.PreferencesCloseWoSave");
             Lacks(screen, "[SettingsPanelDisplay]");
             Has(screen, "direct on | load-all off | auto-refresh off 25s");

@@ -45,10 +45,12 @@ namespace SkyGlass.Tests
         }
 
         [Fact]
-        public void DirectFeed_DefaultAddressFails_ReceiverShowsAll()
+        public void DirectFeed_NoReceiverFails_ReceiverShowsAll()
         {
             using var h = new Harness();
-            string screen = h.Do("UIController.PreferecnesButtonPressed", "PreferencesSlidersUpdate.directFeedIP_UiToggle = on", Refresh);
+            // A receiver address on this machine where nothing listens (the default address is not called).
+            string screen = h.Do("UIController.PreferecnesButtonPressed", "PreferencesSlidersUpdate.directFeedIpAddressInput = 127.0.0.1:1",
+                "PreferencesSlidersUpdate.directFeedIP_UiToggle = on", Refresh);
             Assert.StartsWith("status: [ DOWNLOADING ERROR : ", Line(screen, "status:"));
             Assert.Empty(Markers(screen));
 
