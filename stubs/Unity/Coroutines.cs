@@ -59,7 +59,6 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float time { get { return (float)now; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
         public static float deltaTime { get; internal set; }
 
         public static float timeScale

@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static void EndCommand() { if (Scheduler.commandDepth > 0) Scheduler.commandDepth--; }
 
-        public static bool CommandBusy { get { return Scheduler.commandAlive > 0; } }
-
         // How many coroutines started by commands are still running.
         public static int CommandCoroutines { get { return Scheduler.commandAlive; } }
 

@@ -50,7 +50,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { runtime.Add(call); }
 
-        public void RemoveAllListeners() { runtime.Clear(); }
 
         // Stand-in only: a listener wired in the scene / prefab (the host builds scenes in code).
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
@@ -76,7 +75,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
 
-        public void RemoveAllListeners() { runtime.Clear(); }
 
         // Stand-in only: a listener wired in the scene / prefab (the host builds scenes in code).
         public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }

@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public bool isDone { get { return done; } }
 
         [Obsolete("UnityWebRequest.isNetworkError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ConnectionError) instead.")]
@@ -83,7 +82,7 @@ namespace UnityEngine.Networking
                     using (var response = await http.SendAsync(request, cancel.Token).ConfigureAwait(false))
                     {
                         byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token).ConfigureAwait(false);
-                        responseCode = (long)response.StatusCode;
+                        long responseCode = (long)response.StatusCode;
                         if (downloadHandler is not null) downloadHandler.data = body;
                         if (responseCode >= 400)
                         {

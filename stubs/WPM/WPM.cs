@@ -22,9 +22,8 @@ namespace WPM
 
         public float autoRotationSpeed { get; set; }
 
-        // Stand-in only: the markers added so far and the last fly-to destination.
+        // Stand-in only: the markers added so far.
         public IReadOnlyList<GameObject> Markers { get { return markers; } }
-        public Vector3 FlyToDestination { get; private set; }
 
         void Awake() { current = this; }
 
@@ -37,11 +36,10 @@ namespace WPM
             markers.Add(marker);
         }
 
-        // No camera animation here: the destination is only remembered.
+        // No camera animation here.
         public void FlyToLocation(Vector3 destination, float duration, float destinationZoomLevel = 0,
             float delayDuration = 0, float destinationHeading = 0)
         {
-            FlyToDestination = destination;
         }
     }
 
