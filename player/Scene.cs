@@ -233,6 +233,7 @@ namespace ScenePlayer
             jumperScaler.scaleContainer = Go("JumperGfx", jumper.transform);
             Add<MeshRenderer>(jumperScaler.scaleContainer);
             mover.currentPlaceableObject = jumper;
+            ui.jumper = jumper;
             mover.locationReadout = Label("NewCameraMover.locationReadout", jumper.transform);
 
             BuildPanels(gc, ui, prefs, zoom, geocode, watch, history, tfr, timeTravel, help, nav, emerPool, tfrButtonPool);
