@@ -64,10 +64,12 @@ public class TypeListManager : MonoBehaviour
 
     /// <summary>
     /// Counts one batch per type code into acTypeCountList; a missing type counts as "[ NA ]", the
-    /// code its traffic marker gets. Without accumulateFlag the list starts again from this batch.
-    /// With it, each type in the batch gets this batch's count (its row replaced, or added) and the
-    /// rows of other types are kept. Counts are never added on top of earlier ones, so
-    /// ReloadLoadBatchIEnum, which rebuilds the same batch with true, does not double them.
+    /// code its traffic marker gets. A type not listed yet is added, the rows of other types are
+    /// kept: the markers of earlier batches stay on the map. With accumulateFlag (a whole batch:
+    /// load-all, squawk, reload) a listed type gets this batch's count; without it (a round or a
+    /// lookup of aircraft that may be counted already, e.g. the watchlist refresh) it keeps the
+    /// larger count. Counts are never added on top of earlier ones, so ReloadLoadBatchIEnum, which
+    /// rebuilds the same batch with true, and a lookup do not count an aircraft twice.
     /// </summary>
     private void BuildTypeList(List<string> acTypes, bool accumulateFlag)
     {
@@ -107,12 +109,6 @@ public class TypeListManager : MonoBehaviour
             row.TypeCount += 1;
         }
 
-        if (!accumulateFlag)
-        {
-            dataController.acTypeCountList = batchList;
-            return;
-        }
-
         foreach (TypeList batchRow in batchList)
         {
             TypeList row = dataController.acTypeCountList.Find(x => x.ACType == batchRow.ACType);
@@ -122,7 +118,7 @@ public class TypeListManager : MonoBehaviour
             }
             else
             {
-                row.TypeCount = batchRow.TypeCount;
+                row.TypeCount = accumulateFlag ? batchRow.TypeCount : Math.Max(row.TypeCount, batchRow.TypeCount);
             }
         }
     }

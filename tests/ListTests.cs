@@ -112,6 +112,17 @@ namespace SkyGlass.Tests
         }
 
         [Fact]
+        public void TypeList_RefreshWithTheWatchlistOpen_KeepsEveryTypeAndCountsItsAircraftOnce()
+        {
+            using var h = new Harness();
+            string s = Duluth(h, Watch, Type("c00001"), Add, Types, Refresh);
+            Assert.Contains("TypeButton_A321: A321 | 1\n", s);
+            s = h.Do(Types, Types);
+            Assert.Contains("TypeButton_A321: A321 | 1\n", s);
+            Assert.Contains("TypeButton_CRJ9: CRJ9 | 2\n", s);
+        }
+
+        [Fact]
         public void TypeList_SelectListsAndMarks_IsolateHides_SortReorders_CloseClears()
         {
             using var h = new Harness();

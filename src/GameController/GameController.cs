@@ -1171,6 +1171,8 @@ namespace GameController
 
 
             newTrace.GetComponent<ACTraceDraw>().typeString = TrafficCubeFromIcao(icao).aircraftTypeCode;
+            // Returns null when the type is not in acTypeCountList, in which case the colour
+            // indexing below throws.
             var colorArray = LookUpTypeTraceColor(TypeFromIcao(icao));
 
             // The start and end colours are swapped between the draw component and the
@@ -1202,10 +1204,7 @@ namespace GameController
                 }
             }
 
-            // A type missing from the list (a one-aircraft search or a watchlist refresh rebuilds it
-            // from its own batch) takes its saved colours, else white to grey as the list does.
-            var saved = dataController.typeTraceColors.Find(x => x.acType == typeText);
-            return saved != null ? new[] {saved.traceColorStart, saved.traceColorEnd} : new[] {Color.white, Color.gray};
+            return null;
         }
 
         /// <summary>
