@@ -55,7 +55,8 @@ namespace ScenePlayer
             help.popupText = Label("PopupHelpManager.popupText", ui.popupHelpPanel.transform);
 
             ui.mapOptionsPanel = Panel("UIController.mapOptionsPanel", false);
-            zoom.mapSlider = Sld("MapZoom.mapSlider", ui.mapOptionsPanel.transform, 2f, 18f, 4f, zoom.UpdateZoomLevel);
+            // Dragging the zoom slider raises MapZoomDragAcUpdate; its release (an event trigger) calls UpdateZoomLevel.
+            zoom.mapSlider = Sld("MapZoom.mapSlider", ui.mapOptionsPanel.transform, 2f, 18f, 4f, zoom.MapZoomDragAcUpdate);
 
             ui.locationChangePanel = Panel("UIController.locationChangePanel", false);
             var loc = ui.locationChangePanel.transform;

@@ -92,7 +92,7 @@ namespace SkyGlass.Tests
         public void MapStyleZoomAndReset_AreKeptAndSaved()
         {
             using var h = new Harness();
-            string s = h.Do("GameController.MapChangeStyle 5", "MapZoom.mapSlider = 9", "UIController.ResetMap");
+            string s = h.Do("GameController.MapChangeStyle 5", "MapZoom.mapSlider = 9", "MapZoom.UpdateZoomLevel", "UIController.ResetMap");
             Assert.Contains("status: [ RESETTING MAP - COMPLETE ]", s);
             const string map = "map: mapbox://styles/sample-studio/ck8ro9fo507yb1iqsnllvo2tn zoom 9 centre 37.09024,-95.71289";
             Assert.Contains(map, s);
@@ -102,6 +102,27 @@ namespace SkyGlass.Tests
             // An unknown style id changes nothing but is saved.
             Assert.Contains(map, h.Do("GameController.MapChangeStyle 9"));
             Assert.Equal(9, Settings.currentMapStyle);
+        }
+
+        [Fact]
+        public void Zoom_KeepsTheCameraOverItsPlace_RestartOpensOverHomeAtTheSavedZoom()
+        {
+            using var h = new Harness();
+            h.Do("GoogleCloudGeocodeApi.locationInputField = Denver", "GameController.UpdateNewLocationFromInput");
+            var gc = UnityEngine.Object.FindObjectOfType<GameController.GameController>();
+            gc.cameraContainer.transform.position = new Vector3(300f, 0f, -200f);
+            Func<Mapbox.Utils.Vector2d> place = () => Mapbox.Unity.Utilities.VectorExtensions.GetGeoPosition(
+                gc.cameraContainer.transform.position, gc.goMap.CenterMercator, gc.goMap.WorldRelativeScale);
+            var before = place();
+            Assert.Contains("zoom 4 ", h.Do("MapZoom.mapSlider = 6"));
+            Assert.Contains("zoom 6 centre 39.7392,-104.9903", h.Do("MapZoom.UpdateZoomLevel"));
+            Assert.Equal(before.x, place().x, 3);
+            Assert.Equal(before.y, place().y, 3);
+
+            h.Restart();
+            string s = h.Player.Show();
+            Assert.Contains("zoom 6 centre 39.7392,-104.9903", s);
+            Assert.Contains("camera: (0.0, 0.0, 0.0)", s);
         }
 
         [Fact]
