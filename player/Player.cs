@@ -1,6 +1,7 @@
 // The player: the host's loop (frames at a fixed time step) and the typed commands that stand in for the user.
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -41,15 +42,18 @@ namespace ScenePlayer
             Settle();
         }
 
-        /// <summary>Runs n frames; while requests are out, each frame waits a little real time.</summary>
+        /// <summary>Runs n frames.</summary>
         public void RunFrames(int n)
         {
             for (int i = 0; i < n; i++) Step();
         }
 
+        // Requests out get up to two seconds of real time to be answered before the next frame, so each
+        // one completes between the frame that sent it and the next, and a run gives the same screen.
         static void Step()
         {
-            if (EngineHost.InFlightRequests > 0) Thread.Sleep(3);
+            var waited = Stopwatch.StartNew();
+            while (EngineHost.InFlightRequests > 0 && waited.ElapsedMilliseconds < 2000) Thread.Sleep(1);
             EngineHost.Frame();
         }
 

@@ -95,6 +95,7 @@ namespace ScenePlayer
             BuildColorPicker(gc, ui);
 
             ui.TypeListPanel = Panel("UIController.TypeListPanel", false);
+            ui.TypeListPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(300f, 400f);
             gc.typeListPanel = ui.TypeListPanel;
             var types = ui.TypeListPanel.transform;
             var sortButton = Btn("TypeButtonSort", types);

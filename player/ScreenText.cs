@@ -62,7 +62,14 @@ namespace ScenePlayer
             foreach (var panel in panels)
             {
                 if (panel == null || !panel.activeInHierarchy) continue;
-                sb.Append('[').Append(Short(panel.name)).Append("]\n");
+                sb.Append('[').Append(Short(panel.name)).Append(']');
+                // A panel that a ResizePanel handle resizes shows its size.
+                if (panel.GetComponentInChildren<ResizePanel>() != null)
+                {
+                    var size = panel.GetComponent<RectTransform>().sizeDelta;
+                    sb.Append(" size ").Append(Num(size.x)).Append('x').Append(Num(size.y));
+                }
+                sb.Append('\n');
                 Dump(panel.transform, sb, "  ");
             }
 

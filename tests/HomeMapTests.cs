@@ -17,7 +17,7 @@ namespace SkyGlass.Tests
             string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver");
             Assert.Contains("status: Forward geocode for Denver39.7392/-104.9903", s);
             Assert.Contains("uiSeachReadoutLon: -104.9903", s);
-            s = h.Do("GameController.UpdateNewLocationFromInput", "UIController.AUXRefreshButtonPressed");
+            s = h.Do("GameController.UpdateNewLocationFromInput", "GameController.ResetMap", "UIController.AUXRefreshButtonPressed");
             Assert.Contains("home: Denver | 39.7392 -104.9903", s);
             Assert.Contains("centre 39.7392,-104.9903", s);
             Assert.Contains("status: [ NO DATA RETURNED ]", s);
@@ -72,9 +72,13 @@ namespace SkyGlass.Tests
         public void TimeZoneOfHomeIsAsked_ClockShowsUtc()
         {
             using var h = new Harness();
+            var gc = UnityEngine.Object.FindObjectOfType<GameController.GameController>();
             Assert.Equal(-21600, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
+            // The request completes in a later frame, so the offset is the reply before it, every run.
+            Assert.Equal(0, gc.utcOffset);
             string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver", "GameController.UpdateNewLocationFromInput");
             Assert.Equal(-25200, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
+            Assert.Equal(-21600, gc.utcOffset);
             Assert.Matches(@"clock: \S+ \d\d:\d\d UTC", s);
         }
 

@@ -112,6 +112,15 @@ namespace SkyGlass.Tests
         }
 
         [Fact]
+        public void TypeList_DragOnTheResizeHandle_ResizesThePanelWithinItsLimits()
+        {
+            using var h = new Harness();
+            Assert.Contains("[TypeListPanel] size 300x400\n", h.Do(Types));
+            Assert.Contains("[TypeListPanel] size 360x350\n", h.Do("ResizePanel.OnPointerDown 500,500", "ResizePanel.OnDrag 560,450"));
+            Assert.Contains("[TypeListPanel] size 100x350\n", h.Do("ResizePanel.OnDrag 0,450"));
+        }
+
+        [Fact]
         public void TypeList_RefreshWithTheWatchlistOpen_KeepsEveryTypeAndCountsItsAircraftOnce()
         {
             using var h = new Harness();

@@ -162,6 +162,10 @@ namespace SkyGlass.Tests
             Assert.Matches(@"Screenshot saved to path: .*/shots/SkyGlass_\d{6}-\d{6}\.png", h.Do("UIController.TakeScreenshotButtonPress"));
             Assert.Single(Directory.GetFiles(dir, "SkyGlass_*.png"));
             Assert.Contains("prefsPanel_fileSavePathText: " + dir, h.Do("UIController.PreferecnesButtonPressed"));
+            // Reset all forgets the folder, so the next screenshot asks for one again.
+            Environment.SetEnvironmentVariable("FOLDER_DIALOG_RESULT", dir + "2");
+            h.Do("UIController.ResetAllPrefsFromPreferencesButtonPress", "UIController.TakeScreenshotButtonPress");
+            Assert.Single(Directory.GetFiles(dir + "2", "SkyGlass_*.png"));
 
             using var cancelled = new Harness();
             string status = cancelled.Do("UIController.TakeScreenshotButtonPress").Split('\n')[1];

@@ -54,7 +54,8 @@ namespace SkyGlass.Tests
             Assert.StartsWith("status: [ DOWNLOADING ERROR : ", Line(screen, "status:"));
             Assert.Empty(Markers(screen));
 
-            screen = h.Do("PreferencesSlidersUpdate.directFeedIpAddressInput = " + h.ServerAddress, Refresh);
+            // Typed with its scheme, the receiver's address is used as it is.
+            screen = h.Do("PreferencesSlidersUpdate.directFeedIpAddressInput = http://" + h.ServerAddress, Refresh);
             Assert.Equal(9, Markers(screen).Length);
         }
 

@@ -108,7 +108,7 @@ namespace Mapbox.Unity.Map
         float zoom;
         int initialZoom;
         bool initialized;
-        Vector2d center, initialCenter;
+        Vector2d center;
 
         public float Zoom { get { return zoom; } }
         public int AbsoluteZoom { get { return (int)zoom; } }
@@ -130,7 +130,6 @@ namespace Mapbox.Unity.Map
             {
                 initialized = true;
                 initialZoom = (int)zoom;
-                initialCenter = latLon;
             }
             center = latLon;
             this.zoom = zoom;
@@ -138,12 +137,8 @@ namespace Mapbox.Unity.Map
 
         public virtual void SetZoom(float zoom) { this.zoom = zoom; }
 
-        // Back to the centre and zoom the map was initialised with.
-        public virtual void ResetMap()
-        {
-            center = initialCenter;
-            zoom = initialZoom;
-        }
+        // Redraws the map at its current centre and zoom.
+        public virtual void ResetMap() { UpdateMap(center, zoom); }
     }
 }
 

@@ -297,6 +297,7 @@ namespace UnityEngine
 
         internal static void Frame()
         {
+            Networking.UnityWebRequest.CompleteFinished();
             Time.frameCount++;
             Time.unscaledNow += EngineHost.FrameTime;
             Time.deltaTime = EngineHost.FrameTime * Time.timeScale;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking (Unity engine): UnityWebRequest doing real HTTP GETs, polled from coroutines.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
@@ -14,12 +15,13 @@ namespace UnityEngine.Networking
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         static readonly HttpClient http = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly ConcurrentQueue<Action> finished = new ConcurrentQueue<Action>();
         static int inFlight;
         internal static int InFlight { get { return Volatile.Read(ref inFlight); } }
 
         readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
-        volatile bool done;
+        bool done;
         volatile bool aborted;
         UnityWebRequestAsyncOperation operation;
 
@@ -59,21 +61,24 @@ namespace UnityEngine.Networking
             return operation;
         }
 
-        // No scheme: http:// as Unity assumes (not rewritten). With $WEB_SERVICES_URL set,
-        // http(s)://HOST/PATH?Q goes to $WEB_SERVICES_URL/HOST/PATH?Q.
+        // No scheme: http:// as Unity assumes. With $WEB_SERVICES_URL set, the services'
+        // https://HOST/PATH?Q goes to $WEB_SERVICES_URL/HOST/PATH?Q; any other address is used as it is.
         static string Resolve(string url)
         {
             int scheme = url.IndexOf("://", StringComparison.Ordinal);
             if (scheme < 0) return "http://" + url;
             string services = Environment.GetEnvironmentVariable("WEB_SERVICES_URL");
-            if (string.IsNullOrEmpty(services)) return url;
-            if (url.StartsWith("https://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
-                return services.TrimEnd('/') + "/" + url.Substring(scheme + 3);
-            return url;
+            if (string.IsNullOrEmpty(services) || !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) return url;
+            return services.TrimEnd('/') + "/" + url.Substring(scheme + 3);
         }
 
+        // The answer is fetched on a worker thread; result, error, text and isDone are set later, on
+        // the main thread between frames (CompleteFinished), as Unity completes a request.
         async Task Run(string target)
         {
+            Result answer;
+            string message = null;
+            byte[] body = null;
             try
             {
                 using (var request = new HttpRequestMessage(HttpMethod.Get, target))
@@ -81,43 +86,43 @@ namespace UnityEngine.Networking
                     foreach (var h in headers) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var response = await http.SendAsync(request, cancel.Token).ConfigureAwait(false))
                     {
-                        byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token).ConfigureAwait(false);
+                        body = await response.Content.ReadAsByteArrayAsync(cancel.Token).ConfigureAwait(false);
                         long responseCode = (long)response.StatusCode;
-                        if (downloadHandler is not null) downloadHandler.data = body;
-                        if (responseCode >= 400)
-                        {
-                            result = Result.ProtocolError;
-                            error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
-                        }
-                        else
-                        {
-                            result = Result.Success;
-                        }
+                        answer = responseCode >= 400 ? Result.ProtocolError : Result.Success;
+                        if (responseCode >= 400) message = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
                     }
                 }
             }
             catch (OperationCanceledException)
             {
-                result = Result.ConnectionError;
-                error = aborted ? "Request aborted" : "Request timeout";
+                answer = Result.ConnectionError;
+                message = aborted ? "Request aborted" : "Request timeout";
             }
             catch (HttpRequestException e)
             {
-                result = Result.ConnectionError;
-                error = e.HttpRequestError == HttpRequestError.NameResolutionError
+                answer = Result.ConnectionError;
+                message = e.HttpRequestError == HttpRequestError.NameResolutionError
                     ? "Cannot resolve destination host"
                     : "Cannot connect to destination host";
             }
             catch (Exception e)
             {
-                result = Result.ConnectionError;
-                error = e is UriFormatException || e is InvalidOperationException ? "Cannot resolve destination host" : "Unknown Error";
+                answer = Result.ConnectionError;
+                message = e is UriFormatException || e is InvalidOperationException ? "Cannot resolve destination host" : "Unknown Error";
             }
-            finally
+            finished.Enqueue(() =>
             {
+                result = answer;
+                error = message;
+                if (downloadHandler is not null) downloadHandler.data = body;
                 done = true;
-                Interlocked.Decrement(ref inFlight);
-            }
+            });
+            Interlocked.Decrement(ref inFlight);
+        }
+
+        internal static void CompleteFinished()
+        {
+            while (finished.TryDequeue(out Action complete)) complete();
         }
 
         public void Dispose()

@@ -207,11 +207,12 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // No layout here: always false with a zero point.
+        // A screen-space canvas (no camera): the screen point in the rectangle's local space.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            localPoint = default;
-            return false;
+            Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
+            localPoint = new Vector2(local.x, local.y);
+            return true;
         }
     }
 }

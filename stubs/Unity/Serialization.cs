@@ -252,8 +252,21 @@ namespace UnityEngine
                 p.Converter = null;
                 p.DefaultValueHandling = DefaultValueHandling.Include;
                 p.NullValueHandling = NullValueHandling.Include;
+                if (p.PropertyType == typeof(string)) p.ValueProvider = new NoNullString(p.ValueProvider);
                 return p;
             }
+        }
+
+        // Unity's serializer has no null string: a null string field is written, and read back, as "".
+        sealed class NoNullString : IValueProvider
+        {
+            readonly IValueProvider field;
+
+            internal NoNullString(IValueProvider field) { this.field = field; }
+
+            public object GetValue(object target) { return field.GetValue(target) ?? ""; }
+
+            public void SetValue(object target, object value) { field.SetValue(target, value ?? ""); }
         }
 
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings
