@@ -111,7 +111,11 @@ namespace ScenePlayer
                 case "wait": return Wait(rest);
                 case "hover": return Pointer(rest, c => ((IPointerEnterHandler)c).OnPointerEnter(new PointerEventData()));
                 case "unhover": return Pointer(rest, c => ((IPointerExitHandler)c).OnPointerExit(new PointerEventData()));
-                case "click": return Pointer(rest, c => c.OnPointerClick(new PointerEventData()));
+                case "click": return rest.Contains(',') ? MouseClick(rest, 1) : Pointer(rest, c => c.OnPointerClick(new PointerEventData()));
+                case "doubleclick": return MouseClick(rest, 2);
+                case "tap":
+                    Input.BeginTouch(Point(rest));
+                    return "ok";
                 case "press": return Press(rest);
                 case "key": return Key(rest);
             }
@@ -138,6 +142,22 @@ namespace ScenePlayer
             var cube = go == null ? null : go.GetComponent<TrafficCube>();
             if (cube == null) return "error: no traffic marker " + hex;
             action(cube);
+            return "ok";
+        }
+
+        static Vector2 Point(string xy)
+        {
+            var parts = xy.Split(',');
+            return new Vector2(ParseFloat(parts[0]), ParseFloat(parts[1]));
+        }
+
+        // A mouse click at a screen point: the pointer moves there, the click count is set, and the
+        // scene's jump action performs.
+        static string MouseClick(string xy, int clickCount)
+        {
+            Mouse.current.position.SetValue(Point(xy));
+            Mouse.current.clickCount.SetValue(clickCount);
+            Scene.JumpAction.Perform(new InputAction.CallbackContext(1f));
             return "ok";
         }
 

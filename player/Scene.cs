@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Mapbox.Unity.Map;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
 namespace ScenePlayer
@@ -17,6 +18,9 @@ namespace ScenePlayer
         public const string FlatMap = "Traffic_FlatMap";
         public const string RoundMap = "Traffic_RoundMap";
         const string SpriteSheet = "ADSBXspriteSheet1";
+
+        /// <summary>The camera rig's jump action; the player's mouse clicks perform it.</summary>
+        public static InputAction JumpAction { get; private set; }
 
         /// <summary>Builds the named scene inside BeginLoad/EndLoad (Awake runs at the end).</summary>
         public static void Build(string sceneName)
@@ -77,9 +81,18 @@ namespace ScenePlayer
             // World: map (and globe), camera rig, light, jumper marker, camera favourites, airspace.
             var map = Make<AbstractMap>("Map");
             WPM.WorldMapGlobe globe = sceneName == RoundMap ? Make<WPM.WorldMapGlobe>("WorldMapGlobe") : null;
+            // The flat map's ground: its top face is the map plane (y = 0) that a click ray hits.
+            if (globe == null)
+            {
+                var ground = Add<BoxCollider>(map.gameObject);
+                ground.center = new Vector3(0f, -0.5f, 0f);
+                ground.size = new Vector3(1E+07f, 1f, 1E+07f);
+            }
             var rig = Go("CameraContainer");
             var mover = Add<NewCameraMover>(rig);
             var pitch = Go("CameraPitch", rig.transform);
+            // The rig pitched at 20 degrees, as NewCameraMover.ResetMainCameraPosition sets it.
+            pitch.transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
             var cam = Make<Camera>("MainCamera", pitch.transform);
             cam.tag = "MainCamera";
             cam.transform.localPosition = new Vector3(0f, 12f, -37f);
@@ -233,6 +246,10 @@ namespace ScenePlayer
             jumperScaler.scaleContainer = Go("JumperGfx", jumper.transform);
             Add<MeshRenderer>(jumperScaler.scaleContainer);
             mover.currentPlaceableObject = jumper;
+            // The rig's jump action, on a mouse click: JumpToNewPositionFromRay acts on a double click.
+            JumpAction = new InputAction();
+            JumpAction.performed += context => mover.JumpToNewPositionFromRay();
+            JumpAction.Enable();
             ui.jumper = jumper;
             mover.locationReadout = Label("NewCameraMover.locationReadout", jumper.transform);
 

@@ -26,6 +26,7 @@ namespace ScenePlayer
                 var gfx = Go("acGfxContainer", root.transform);
                 var model = Go("Aircraft", gfx.transform);
                 var modelRenderer = Add<MeshRenderer>(model);
+                Add<BoxCollider>(model).size = new Vector3(4f, 4f, 4f);
                 var deets = Go("acDeetsPanel", gfx.transform);
                 cube.acDeetsPanel = deets;
                 cube.acDeetsTopRight = Go("acDeetsTopRight", deets.transform);

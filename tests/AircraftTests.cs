@@ -38,6 +38,21 @@ namespace SkyGlass.Tests
         }
 
         [Fact]
+        public void TapOnAMarkerShowsItsHud_TapOnEmptyMapDoesNothing()
+        {
+            using var h = new Harness();
+            h.Do(MilOff, Refresh);
+            Assert.DoesNotContain("[acHudPanel]", h.Do("tap 960,100"));
+            // The marker's screen point through the main camera (60 degrees vertical field of view).
+            var cam = Camera.main.transform;
+            Vector3 d = Quaternion.Inverse(cam.rotation) * (GameObject.Find("ae0001").transform.position - cam.position);
+            float tan = (float)System.Math.Tan(System.Math.PI / 6);
+            string s = h.Do(System.FormattableString.Invariant($"tap {(d.x / d.z / (tan * Screen.width / Screen.height) + 1f) * Screen.width / 2f},{(d.y / d.z / tan + 1f) * Screen.height / 2f}"));
+            Assert.Contains("[acHudPanel]", s);
+            Assert.Contains("acHudIcao: ae0001", s);
+        }
+
+        [Fact]
         public void ClickTogglesTraceInTypeColours_AndFliesToTheAircraft()
         {
             using var h = new Harness();

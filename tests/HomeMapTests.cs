@@ -30,6 +30,24 @@ namespace SkyGlass.Tests
         }
 
         [Fact]
+        public void DoubleClickOnTheMap_MovesTheJumperThere_SetHomeMakesItHome()
+        {
+            using var h = new Harness();
+            // On the default view (zoom 4, rig pitched 20 degrees) this screen point lies near Duluth.
+            string s = h.Do("click 1120,620");
+            Assert.Contains("jumper: Coffeyville, Kansas, United States | lat: 37.09", s);
+            Assert.DoesNotContain("Reverse Geocode", s);
+            s = h.Do("doubleclick 1120,620");
+            Assert.Contains("jumper: Duluth, Minnesota, United States | lat: 46.76", s);
+            Assert.Contains("status: Reverse Geocode for 46.76", s);
+            s = h.Do("GameController.LoadJumperLocation", "UIController.AUXSetMilFlagButtonPress milFlagButtonImage", "UIController.AUXRefreshButtonPressed");
+            Assert.Contains("home: Duluth, Minnesota, United States | 46.76", s);
+            Assert.Contains("centre 46.76", s);
+            Assert.Contains("marker c00001:", s);
+            Assert.DoesNotContain("marker a00001:", s);
+        }
+
+        [Fact]
         public void UnknownPlace_LeavesReadoutsAsTheyWere()
         {
             using var h = new Harness();

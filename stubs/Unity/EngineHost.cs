@@ -370,6 +370,7 @@ namespace UnityEngine
             Time.Reset();
             EngineHost.Errors.Clear();
             InputSystem.InputDevice.ResetDevices();
+            Input.ResetTouches();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): legacy Input (inert: no keys, mouse or touches) and the location service.
+// Stand-in for UnityEngine (Unity engine): legacy Input (inert keys and mouse; touches the host begins) and the location service.
 using System;
 using System.Globalization;
 
@@ -19,8 +19,20 @@ namespace UnityEngine
         static readonly LocationService locationService = new LocationService();
 
         public static LocationService location { get { return locationService; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
+        static Touch[] hostTouches = new Touch[0];
+        static int hostTouchFrame = -1;
+
+        public static Touch[] touches { get { return Time.frameCount == hostTouchFrame ? (Touch[])hostTouches.Clone() : new Touch[0]; } }
+        public static int touchCount { get { return touches.Length; } }
+
+        // Stand-in only: the host puts one finger down (phase Began) at a screen point for the next frame.
+        public static void BeginTouch(Vector2 position)
+        {
+            hostTouches = new[] { new Touch { phase = TouchPhase.Began, position = position } };
+            hostTouchFrame = Time.frameCount + 1;
+        }
+
+        internal static void ResetTouches() { hostTouchFrame = -1; }
         public static bool touchSupported { get { return false; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.InputSystem (Unity Input System package): fake Keyboard / Mouse devices and inert actions.
+// Stand-in for UnityEngine.InputSystem (Unity Input System package): fake Keyboard / Mouse devices and actions the host performs.
 using System;
 using UnityEngine.InputSystem.Controls;
 
@@ -87,11 +87,19 @@ namespace UnityEngine.InputSystem
     [Serializable]
     public class InputAction
     {
-        // Inert: no action ever performs here.
-        public event Action<CallbackContext> performed { add { } remove { } }
+        Action<CallbackContext> handlers;
+        bool enabled;
 
-        public void Enable() { }
-        public void Disable() { }
+        public event Action<CallbackContext> performed { add { handlers += value; } remove { handlers -= value; } }
+
+        public void Enable() { enabled = true; }
+        public void Disable() { enabled = false; }
+
+        // Stand-in only: the host performs the action (its binding was actuated); a disabled action does nothing.
+        public void Perform(CallbackContext context)
+        {
+            if (enabled) handlers?.Invoke(context);
+        }
 
         public struct CallbackContext
         {

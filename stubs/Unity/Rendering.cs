@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): inert rendering, physics and asset types kept as plain data holders.
+// Stand-in for UnityEngine (Unity engine): inert rendering and asset types kept as plain data holders; camera rays and box-collider raycasts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,8 +21,17 @@ namespace UnityEngine
             }
         }
 
-        // No projection here: a ray from the camera along its forward axis.
-        public Ray ScreenPointToRay(Vector3 pos) { return new Ray(transform.position, transform.forward); }
+        // Unity's default perspective: 60 degrees of vertical field of view.
+        internal float fieldOfView = 60f;
+
+        // Perspective: the ray from the camera through the screen point (pixels, origin bottom left).
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            float tan = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+            float x = (2f * pos.x / Screen.width - 1f) * tan * Screen.width / Screen.height;
+            float y = (2f * pos.y / Screen.height - 1f) * tan;
+            return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1f));
+        }
     }
 
     public class Canvas : Behaviour { }
@@ -190,6 +199,49 @@ namespace UnityEngine
 
     public class Collider : Component { }
 
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+
+        // The ray's entry into the box (slab test in the collider's own space); a ray that starts
+        // inside or passes by misses.
+        internal bool Raycast(Ray ray, out RaycastHit hit)
+        {
+            hit = default;
+            Vector3 from = transform.InverseTransformPoint(ray.origin) - center;
+            Vector3 along = transform.InverseTransformPoint(ray.origin + ray.direction) - center - from;
+            float[] o = { from.x, from.y, from.z }, d = { along.x, along.y, along.z }, half = { size.x / 2f, size.y / 2f, size.z / 2f };
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            var normal = new float[3];
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1E-12f)
+                {
+                    if (Math.Abs(o[i]) > half[i]) return false;
+                    continue;
+                }
+                float t1 = (-half[i] - o[i]) / d[i], t2 = (half[i] - o[i]) / d[i];
+                if (Math.Min(t1, t2) > near)
+                {
+                    near = Math.Min(t1, t2);
+                    Array.Clear(normal);
+                    normal[i] = d[i] > 0f ? -1f : 1f;
+                }
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            if (near > far || near < 0f) return false;
+            var local = from + along * near + center;
+            hit = new RaycastHit
+            {
+                collider = this,
+                point = transform.TransformPoint(local),
+                normal = (transform.rotation * new Vector3(normal[0], normal[1], normal[2])).normalized,
+            };
+            return true;
+        }
+    }
+
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -197,11 +249,20 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // Nothing to hit: no physics scene here.
+        // The nearest hit on the box colliders of the active objects; false when the ray meets none.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default;
-            return false;
+            float nearest = float.PositiveInfinity;
+            foreach (var o in Engine.FindSceneObjects(typeof(BoxCollider), false))
+            {
+                if (!((BoxCollider)o).Raycast(ray, out RaycastHit hit)) continue;
+                float distance = (hit.point - ray.origin).sqrMagnitude;
+                if (distance >= nearest) continue;
+                nearest = distance;
+                hitInfo = hit;
+            }
+            return hitInfo.collider is not null;
         }
     }
 
