@@ -30,8 +30,6 @@ namespace UnityEngine
         public static void Log(object message) { Console.Error.WriteLine(message); }
 
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-
-        public static void LogException(Exception exception) { Engine.LogException(exception, "Debug.LogException"); }
     }
 
     public static class Screen

@@ -40,16 +40,14 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        internal float sqrMagnitude { get { return x * x + y * y + z * z; } }
+        internal float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
-        public Vector3 normalized
+        internal Vector3 normalized
         {
             get
             {
@@ -64,10 +62,10 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
-        public static Vector3 Cross(Vector3 a, Vector3 b)
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
@@ -114,7 +112,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+        internal static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
         // Unity order: rotate about z, then x, then y (q = qy * qx * qz), degrees.
         public static Quaternion Euler(float x, float y, float z)
@@ -125,8 +123,6 @@ namespace UnityEngine
             var qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
             return qy * qx * qz;
         }
-
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
         public Vector3 eulerAngles
         {
@@ -157,7 +153,7 @@ namespace UnityEngine
             return (float)d;
         }
 
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+        internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -200,7 +196,7 @@ namespace UnityEngine
             return NormalizeSafe(new Quaternion(c.x / s, c.y / s, c.z / s, s * 0.5f));
         }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;
             if (f.sqrMagnitude == 0f) return identity;
@@ -271,7 +267,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
+        const float PI = (float)Math.PI;
         public const float Deg2Rad = PI * 2f / 360f;
 
         public static float Abs(float f) { return Math.Abs(f); }
@@ -338,16 +334,13 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
-        public int bottom { get; set; }
     }
 
     public struct Ray
     {
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get; set; }
+        internal Vector3 origin { get; }
+        internal Vector3 direction { get; }
 
         public Ray(Vector3 origin, Vector3 direction)
         {
@@ -359,7 +352,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
     }
 }
