@@ -22,8 +22,6 @@ public class AcTypeDescriptionsLoader : MonoBehaviour
         dataController = FindObjectOfType<DataController.DataController>();
         dataController.saveSerial.ReadAcTypeDescString();
         
-        // This needs dataController.acTypeDescriptions to be filled already. If it is loaded in a
-        // later Start, the dictionary stays empty.
         LoadAcTypeDescriptionsDictionary();
     }
 

@@ -15,8 +15,8 @@ namespace AdsbXsTraceData
     }
 
     /// <summary>
-    /// One trace row: epoch seconds, position, altitude in feet (the builders turn "ground" into
-    /// 0), ground speed, track, flags and vertical rate. All are nullable, as in the feed models.
+    /// One trace row: epoch seconds, position and altitude in feet (the builders turn "ground" into
+    /// 0); the row's other columns are not read. All are nullable, as in the feed models.
     /// </summary>
     public class XsTraceDatum
     {
@@ -31,17 +31,5 @@ namespace AdsbXsTraceData
 
         [JsonProperty("alt")]
         public double? Alt { get; set; }
-
-        [JsonProperty("gs")]
-        public double? Gs { get; set; }
-
-        [JsonProperty("track")]
-        public double? Track { get; set; }
-
-        [JsonProperty("flags")]
-        public long? Flags { get; set; }
-
-        [JsonProperty("vs")]
-        public double? Vs { get; set; }
     }
 }

@@ -65,8 +65,8 @@ public class LoadAdsbxApisData : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads from the ADSBx v2 API by search type: icao/hex, callsign, registration, sqk/squawk,
-    /// type, mil or all (the whole feed; search is ignored for mil and all). The reply goes to
+    /// Loads from the ADSBx v2 API by search type: icao, callsign, registration, sqk, type, mil or
+    /// all (the whole feed; search is ignored for mil and all). The reply goes to
     /// ProcessAdsbxApiV2Data with accumulateFlag passed on.
     /// </summary>
     public IEnumerator LoadADSXbySearchType(string search, string searchType, TimeSpan timeSoFar, bool accumulateFlag)
@@ -77,13 +77,9 @@ public class LoadAdsbxApisData : MonoBehaviour
         switch (searchType)
         {
             case "icao":
-            case "hex":
                 // The trailing comma makes the API answer with the {"ac":[...]} collection even
                 // for one hex code.
                 path = "hex/" + search + ",";
-                break;
-            case "squawk":
-                path = "sqk/" + search;
                 break;
             case "mil":
             case "all":

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // J8 hover HUD, J9 click traces, J10 HUD extras, J11 trace depth, J12 bulk traces, J13 trace colours.
     public class AircraftTests

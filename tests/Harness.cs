@@ -8,13 +8,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     public sealed class Harness : IDisposable
     {
         static readonly WebServicesServer server = new WebServicesServer(Path.Combine(AppContext.BaseDirectory, "test-world.json"));
 
-        public readonly string DataPath = Directory.CreateTempSubdirectory("skyglass").FullName;
+        public readonly string DataPath = Directory.CreateTempSubdirectory("app-test").FullName;
         public Player Player;
 
         public Harness(string scene = "Traffic_FlatMap")

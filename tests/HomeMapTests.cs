@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // J27-J32 home, geodata, time zone, weather, device location; J40-J43 map style, zoom, globe, airspace, light.
     public class HomeMapTests

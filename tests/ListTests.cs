@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // J14-J18 watchlist, J19-J20 type list, J21 emergency list.
     public class ListTests
@@ -85,6 +85,17 @@ namespace SkyGlass.Tests
             Assert.Contains("acHudIcao: a00003", s);
             Assert.Contains("acHudCallsign: AAL300", s);
             Assert.Equal(GameObject.Find("a00003").transform.position, GameObject.Find("CameraContainer").transform.position);
+        }
+
+        [Fact]
+        public void WatchlistAutoRefresh_LooksUpTheWatchlistEachRound_OffStopsTheRounds()
+        {
+            using var h = new Harness();
+            string s = h.Do(Watch, Type("a00003"), Add, "UIController.RefreshWatchlistButtonListPress");
+            Assert.Contains("marker a00003:", s);
+            Assert.DoesNotContain("status: none", h.Do("GameController.debugText = none", "wait 6"));
+            s = h.Do("UIController.RefreshWatchlistButtonListPress", "wait 6", "GameController.debugText = none", "wait 6");
+            Assert.Contains("status: none", s);
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // The rules the jobs rest on in the models and components: feed parsing, sprite lookup, colour strings.
     public class ModelRulesTests

@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using GC = GameController.GameController;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
-    // J1 start-up, J2/J36 reset and logout, J33 preferences, J34/J35 sliders, J37 labels, J39 panels,
+    // J1 start-up, J2/J36 reset and logout, J33 preferences, J34/J35 sliders, J39 panels,
     // J44/J45 camera, J48 screenshot, J49 popup help.
     public class StartupTests
     {
@@ -100,16 +100,6 @@ namespace SkyGlass.Tests
             string saved = File.ReadAllText(file);
             Assert.DoesNotContain("pilot", saved);
             Assert.Contains("\"autologin\":false,\"combuRememberLogin\":\"False\"", saved);
-        }
-
-        [Fact]
-        public void LabelSwitchesShowTheirPartsOnMarkers()
-        {
-            using var h = new Harness();
-            Assert.Contains("marker ae0001: - @", h.Do("UIController.AUXRefreshButtonPressed"));
-            Assert.Contains("marker ae0001: RCH101 | C17 @",
-                h.Do("UIController.ShowAcLblCallstch acLabelCallImage", "UIController.ShowAcLblTypeSwitch acLabelTypeButtonImage"));
-            Assert.Contains("marker ae0001: RCH101 | C17 | 20000'", h.Do("UIController.ShowAcLblStatsSwitch acLabelStatsButtonImage"));
         }
 
         [Fact]

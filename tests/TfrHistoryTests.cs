@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // J22 TFRs, J23 time travel, J24 playback, J25 flight history, J26 history traces.
     public class TfrHistoryTests

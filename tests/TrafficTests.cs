@@ -5,7 +5,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-namespace SkyGlass.Tests
+namespace Tests
 {
     // J3-J7 loading and searching traffic, J38 declutter and labels, J46 full stop, J47 clear all.
     public class TrafficTests

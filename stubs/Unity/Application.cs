@@ -6,14 +6,14 @@ namespace UnityEngine
 {
     public static class Application
     {
-        // $PERSISTENT_DATA_PATH, else ~/.local/share/SkyGlass; created on first use.
+        // $PERSISTENT_DATA_PATH, else ~/.local/share/adsb-traffic; created on first use.
         public static string persistentDataPath
         {
             get
             {
                 string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "SkyGlass");
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "adsb-traffic");
                 Directory.CreateDirectory(path);
                 return path;
             }
