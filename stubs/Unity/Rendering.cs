@@ -22,12 +22,12 @@ namespace UnityEngine
         }
 
         // Unity's default perspective: 60 degrees of vertical field of view.
-        internal float fieldOfView = 60f;
+        const float FieldOfView = 60f;
 
         // Perspective: the ray from the camera through the screen point (pixels, origin bottom left).
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            float tan = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+            float tan = (float)Math.Tan(FieldOfView * Math.PI / 360.0);
             float x = (2f * pos.x / Screen.width - 1f) * tan * Screen.width / Screen.height;
             float y = (2f * pos.y / Screen.height - 1f) * tan;
             return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1f));
@@ -215,10 +215,10 @@ namespace UnityEngine
                     if (Math.Abs(o[i]) > half[i]) return false;
                     continue;
                 }
-                float t1 = (-half[i] - o[i]) / d[i], t2 = (half[i] - o[i]) / d[i];
-                if (Math.Min(t1, t2) > near)
+                float t1 = (-half[i] - o[i]) / d[i], t2 = (half[i] - o[i]) / d[i], enter = Math.Min(t1, t2);
+                if (enter > near)
                 {
-                    near = Math.Min(t1, t2);
+                    near = enter;
                     Array.Clear(normal);
                     normal[i] = d[i] > 0f ? -1f : 1f;
                 }
