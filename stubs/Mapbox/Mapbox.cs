@@ -86,19 +86,18 @@ namespace Mapbox.Unity.Map
     public class ImageryLayer
     {
         string customStyle = "";
-
-        public ImagerySourceType SourceType { get; private set; } = ImagerySourceType.MapboxStreets;
+        ImagerySourceType sourceType = ImagerySourceType.MapboxStreets;
 
         // Stand-in only: the style in use (the custom style URL, or the source type's name).
-        public string StyleName { get { return SourceType == ImagerySourceType.Custom ? customStyle : SourceType.ToString(); } }
+        public string StyleName { get { return sourceType == ImagerySourceType.Custom ? customStyle : sourceType.ToString(); } }
 
         public void SetLayerSource(string imageSource)
         {
             customStyle = imageSource;
-            SourceType = ImagerySourceType.Custom;
+            sourceType = ImagerySourceType.Custom;
         }
 
-        public void SetLayerSource(ImagerySourceType imageSource) { SourceType = imageSource; }
+        public void SetLayerSource(ImagerySourceType imageSource) { sourceType = imageSource; }
     }
 
     // Keeps centre and zoom; no tiles are streamed.

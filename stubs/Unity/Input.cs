@@ -17,11 +17,10 @@ namespace UnityEngine
     public static class Input
     {
         static readonly LocationService locationService = new LocationService();
-
-        public static LocationService location { get { return locationService; } }
         static Touch[] hostTouches = new Touch[0];
         static int hostTouchFrame = -1;
 
+        public static LocationService location { get { return locationService; } }
         public static Touch[] touches { get { return Time.frameCount == hostTouchFrame ? (Touch[])hostTouches.Clone() : new Touch[0]; } }
         public static int touchCount { get { return touches.Length; } }
 
@@ -33,6 +32,7 @@ namespace UnityEngine
         }
 
         internal static void ResetTouches() { hostTouchFrame = -1; }
+
         public static bool touchSupported { get { return false; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 
@@ -46,7 +46,12 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
 
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static Touch GetTouch(int index)
+        {
+            var current = touches;
+            if (index < 0 || index >= current.Length) throw new ArgumentException("Index out of bounds.");
+            return current[index];
+        }
     }
 
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }

@@ -88,8 +88,15 @@ namespace UnityEngine.Networking
                     {
                         body = await response.Content.ReadAsByteArrayAsync(cancel.Token).ConfigureAwait(false);
                         long responseCode = (long)response.StatusCode;
-                        answer = responseCode >= 400 ? Result.ProtocolError : Result.Success;
-                        if (responseCode >= 400) message = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                        if (responseCode >= 400)
+                        {
+                            answer = Result.ProtocolError;
+                            message = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                        }
+                        else
+                        {
+                            answer = Result.Success;
+                        }
                     }
                 }
             }
