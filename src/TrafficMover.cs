@@ -60,7 +60,7 @@ public class TrafficMover : MonoBehaviour
         onGround = GetComponent<TrafficCube>().onGround;
 
         //Set level flight material
-        currentMat = aircraftProfile.GetComponent<Material>();
+        currentMat = aircraftProfile.GetComponent<MeshRenderer>().material;
         currentMat =  shipLevelMat;
 
         gameController.colorChangeEvent.AddListener(UpdateChevronColorsVoid);

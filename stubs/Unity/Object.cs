@@ -160,10 +160,16 @@ namespace UnityEngine
             Engine.RegisterComponent(rt);
         }
 
-        // Lenient on purpose: a T that is not a Component (e.g. Material, GameObject) gives null or
-        // an empty array instead of Unity's ArgumentException.
+        // As in Unity, a T that is neither a Component nor an interface (e.g. Material, GameObject) throws.
+        static void CheckComponentType<T>()
+        {
+            if (!typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsInterface)
+                throw new ArgumentException("GetComponent requires that the requested component '" + typeof(T).Name + "' derives from MonoBehaviour or Component or is an interface.");
+        }
+
         public T GetComponent<T>()
         {
+            CheckComponentType<T>();
             foreach (var c in components) if (c is T t) return t;
             return default;
         }
@@ -171,6 +177,7 @@ namespace UnityEngine
         // Includes this object; depth first; active objects only.
         public T GetComponentInChildren<T>()
         {
+            CheckComponentType<T>();
             if (!activeInHierarchy) return default;
             var list = new List<T>();
             CollectInChildren(this, list, true);
@@ -179,6 +186,7 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
+            CheckComponentType<T>();
             var list = new List<T>();
             if (activeInHierarchy) CollectInChildren(this, list, false);
             return list.ToArray();
@@ -204,6 +212,7 @@ namespace UnityEngine
         // Includes this object, then its parents; active objects only.
         public T GetComponentInParent<T>()
         {
+            CheckComponentType<T>();
             for (var g = this; g is not null; g = g.tr.parentTr?.go)
             {
                 if (!g.activeInHierarchy) continue;
@@ -214,6 +223,7 @@ namespace UnityEngine
 
         public T[] GetComponentsInParent<T>()
         {
+            CheckComponentType<T>();
             var list = new List<T>();
             for (var g = this; g is not null; g = g.tr.parentTr?.go)
             {
