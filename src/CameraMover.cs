@@ -143,17 +143,16 @@ public class CameraMover : MonoBehaviour
     {
         if (Gamepad.current != null)
         {
-            var transformX = gamepad.leftStick.ReadValue().x * gamePadTransMag + camContainer.transform.position.x;
-            // The left stick's Y value moves along Z, but the current Y position is added to it,
-            // not Z.
-            var transformZ = gamepad.leftStick.ReadValue().y * gamePadTransMag + camContainer.transform.position.y;
+            gamepad = Gamepad.current;
+            var transformX = gamepad.leftStick.ReadValue().x * gamePadTransMag;
+            // The left stick's Y value moves along Z.
+            var transformZ = gamepad.leftStick.ReadValue().y * gamePadTransMag;
             camContainer.transform.Translate(transformX, 0, transformZ);
 
-            // Quaternion.y is a component, not an angle in degrees.
-            float rotY = gamepad.rightStick.ReadValue().y * gamePadRotsMag + camContainer.transform.rotation.y;
+            float rotY = gamepad.rightStick.ReadValue().y * gamePadRotsMag;
             camPitchContainer.transform.Rotate(rotY, 0, 0);
 
-            float rotX = gamepad.rightStick.ReadValue().x * gamePadRotsMag + camContainer.transform.rotation.x;
+            float rotX = gamepad.rightStick.ReadValue().x * gamePadRotsMag;
             camContainer.transform.Rotate(0, -rotX, 0);
         }
     }
@@ -175,8 +174,7 @@ public class CameraMover : MonoBehaviour
 
         var newContainerVecPos = new Vector3(0, 0, 0);
         var currentContainerPos = camContainer.transform.position;
-        // An all-zero quaternion is not a valid rotation.
-        var newContainerRot = new Quaternion(0, 0, 0, 0);
+        var newContainerRot = Quaternion.identity;
         camContainer.transform.SetPositionAndRotation(newContainerVecPos, newContainerRot);
 
         var newContainerVecPosPitch = new Quaternion();
@@ -185,7 +183,8 @@ public class CameraMover : MonoBehaviour
 
         // The camera ends 12 units up and 37 units back from the rig.
         var newMapCameraVecPos = new Vector3(0, 12, -15 * 2 - 7);
-        mainCamera.transform.SetPositionAndRotation(newMapCameraVecPos, newContainerRot);
+        mainCamera.transform.localPosition = newMapCameraVecPos;
+        mainCamera.transform.localRotation = newContainerRot;
     }
 
     private void CamMoveRot()
@@ -211,13 +210,10 @@ public class CameraMover : MonoBehaviour
             }
             else //------------------------- left-click-drag UP-DOWN  -----------------------
             {
-                // Uses the difference between the last two frames' deltas, not the raw delta, as
-                // the pan amount.
-                float xDelta = (mouse.delta.ReadValueFromPreviousFrame().x -
-                                mouse.delta.ReadValue().x) /
+                // The pan is the mouse delta, negated so the map follows the drag.
+                float xDelta = -mouse.delta.ReadValue().x /
                                (transMagnifier * currentMouseSensitivityGlobal);
-                float yDelta = (mouse.delta.ReadValueFromPreviousFrame().y -
-                                mouse.delta.ReadValue().y) /
+                float yDelta = -mouse.delta.ReadValue().y /
                                (transMagnifier * currentMouseSensitivityGlobal);
                 camContainer.transform.Translate(xDelta, 0, yDelta);
             }
@@ -232,8 +228,7 @@ public class CameraMover : MonoBehaviour
         if (mouse.rightButton.isPressed || (keyboard.ctrlKey.isPressed && mouse.leftButton.isPressed)
         ) //-------------------- Right-click(or ctrl-click) -------------------------
         {
-            float yDelta = (mouse.delta.ReadValueFromPreviousFrame().y -
-                            mouse.delta.ReadValue().y) /
+            float yDelta = -mouse.delta.ReadValue().y /
                            (pitchMagnifier * currentMouseSensitivityGlobal);
             camPitchContainer.transform.Rotate(yDelta, 0, 0);
             //dial back overshoot from lerp
@@ -251,14 +246,13 @@ public class CameraMover : MonoBehaviour
             if (camPitchContainer.transform.rotation.eulerAngles.x <= pitchMinLimit)
             {
                 float overShoot =
-                    Mathf.Lerp(.1f, camPitchContainer.transform.rotation.eulerAngles.x - pitchMinLimit,
+                    Mathf.Lerp(.1f, pitchMinLimit - camPitchContainer.transform.rotation.eulerAngles.x,
                         .5f);
                 Vector3 overShootEase = new Vector3(overShoot, 0, 0);
                 camPitchContainer.transform.Rotate(overShootEase);
             }
 
-            float xDelta = (mouse.delta.ReadValueFromPreviousFrame().x -
-                            mouse.delta.ReadValue().x) /
+            float xDelta = -mouse.delta.ReadValue().x /
                            (yawMagnifier * currentMouseSensitivityGlobal);
             camContainer.transform.Rotate(0, -xDelta, 0);
         }
@@ -275,8 +269,8 @@ public class CameraMover : MonoBehaviour
         // Inverted so that scrolling forward moves the camera toward the rig.
         zDelta = -zDelta;
         //limits
-        if ((-mainCamera.transform.localPosition.z + zDelta) < camZScrollMaxLimit &&
-            (-mainCamera.transform.localPosition.z + zDelta) > camZScrollMinLimit)
+        if ((-mainCamera.transform.localPosition.z - zDelta) < camZScrollMaxLimit &&
+            (-mainCamera.transform.localPosition.z - zDelta) > camZScrollMinLimit)
         {
             mainCamera.transform.Translate(0, 0, zDelta);
         }
