@@ -107,8 +107,8 @@ namespace ScenePlayer
             mover.lerpSpeed = 10f;
             mover.camContainerMinY = 0.5f;
             mover.camContainerMaxY = 500f;
-            mover.mainCamZmin = -5f;
-            mover.mainCamZmax = -500f;
+            mover.mainCamZmin = -500f;
+            mover.mainCamZmax = -5f;
             var light = Make<Light>("SceneLight");
 
             var favourites = Go("CamFavorites");

@@ -260,7 +260,7 @@ public class NewCameraMover : MonoBehaviour
 		var scroolSpeedCalc = scroolSpeed * Time.deltaTime * currentMouseSensitivityGlobal;
 		var desiredForward = Quaternion.Euler(0, camContainer.transform.eulerAngles.y, 0) * new Vector3(0, 0, scroll.y);
 		mainCamera.transform.Translate(desiredForward * scroolSpeedCalc);
-		if ((mainCamera.transform.localPosition.z >= mainCamZmin) || (mainCamera.transform.localPosition.z <= mainCamZmax))
+		if ((mainCamera.transform.localPosition.z >= mainCamZmax) || (mainCamera.transform.localPosition.z <= mainCamZmin))
         {
 			mainCamera.transform.Translate(-desiredForward * scroolSpeedCalc);
 		}
@@ -288,15 +288,17 @@ public class NewCameraMover : MonoBehaviour
     {
 		gameController.isCameraMoving = true;
 		Vector3 padVec = new Vector3(0.0f, 0.0f, 0.0f);
-		Quaternion padQ = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+		Quaternion padQ = Quaternion.identity;
 		camContainer.transform.SetPositionAndRotation(padVec, padQ);
 		Quaternion pitchQ = new Quaternion();
 		pitchQ.eulerAngles = new Vector3(20f, 0f, 0f);
 		camPitchContainer.transform.SetPositionAndRotation(padVec, pitchQ);
+		m_Rotation = new Vector2(20f, 0f);
 		// The main camera sits 12 up and 37 back inside a rig pitched at 20 degrees.
 		padVec = new Vector3(0.0f, 12.0f, -37.0f);
 		
-		mainCamera.transform.SetPositionAndRotation(padVec, padQ);
+		mainCamera.transform.localPosition = padVec;
+		mainCamera.transform.localRotation = padQ;
 	}
 
 	public void JumpToNewPositionFromRay()
@@ -339,8 +341,9 @@ public class NewCameraMover : MonoBehaviour
 			jumpLat = locationTouch.x;
 			jumpLon = locationTouch.y;
 			yield return StartCoroutine(gameController.googleCloudGeocodeApi.GetMapBoxReverseGeocode(gameController.poiVector2D, gameController.LocationReadoutText));
-			// Each coordinate is cut to its first 8 characters for display.
-			locationReadout.text = jumpLocationRealName + "\nlat: " + gameController.poiVector2D.y.ToString().Remove(8) + "\nlon: " + gameController.poiVector2D.x.ToString().Remove(8);
+			// Each coordinate is cut to at most its first 8 characters for display.
+			string latText = gameController.poiVector2D.y.ToString(), lonText = gameController.poiVector2D.x.ToString();
+			locationReadout.text = jumpLocationRealName + "\nlat: " + (latText.Length > 8 ? latText.Remove(8) : latText) + "\nlon: " + (lonText.Length > 8 ? lonText.Remove(8) : lonText);
 			gameController.LocationReadoutText.text = jumpLocationRealName;
 			uIController.uiSearchLocInputField.text = jumpLocationRealName;
 		}

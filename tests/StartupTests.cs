@@ -135,8 +135,12 @@ namespace Tests
             Assert.Equal(89f, pitch.localEulerAngles.x, 2);
             h.Do("NewCameraMover.OnLook 0,500", "wait 1", "NewCameraMover.OnLook 0,0", "key mouseright up");
             Assert.Equal(330f, pitch.localEulerAngles.x, 2);
-            h.Do("NewCameraMover.OnScroll 0,1", "wait 0.2", "NewCameraMover.OnScroll 0,0");
-            Assert.True(Find<GC>().UIMainCamera.transform.localPosition.z > -36.5f);
+            var cam = Find<GC>().UIMainCamera.transform;
+            h.Do("NewCameraMover.OnScroll 0,1", "wait 0.2");
+            Assert.True(cam.localPosition.z > -36.5f);
+            // Zooming in stops at the near limit (local z -5).
+            h.Do("wait 4", "NewCameraMover.OnScroll 0,0");
+            Assert.InRange(cam.localPosition.z, -5.2f, -5f);
 
             Assert.Contains("camera: (0.0, 0.0, 0.0)", h.Do("NewCameraMover.ResetMainCameraPosition"));
             Assert.Contains("CamFavButton(Clone): 2", h.Do("UIController.FavCamsPanelSwitch"));
