@@ -70,7 +70,7 @@ public class JumperRelocator : MonoBehaviour
         newPositionVector3.y = thisTarget.transform.localPosition.y; // keep our current height
 
         //set our icon rotation from the parent rotation
-        Quaternion spawnRotation = Quaternion.Euler(0, GetComponentInParent<Transform>().rotation.y, GetComponentInParent<Transform>().rotation.z);
+        Quaternion spawnRotation = Quaternion.Euler(0, GetComponentInParent<Transform>().rotation.eulerAngles.y, GetComponentInParent<Transform>().rotation.eulerAngles.z);
 
         // zap our icon to this new postion vec3 and make sure we are facing up
         thisTarget.transform.SetPositionAndRotation(newPositionVector3, spawnRotation);
