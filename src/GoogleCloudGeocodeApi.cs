@@ -47,9 +47,9 @@ public class GoogleCloudGeocodeApi : MonoBehaviour
             string[] pages = url.Split('/');
             int page = pages.Length - 1;
 
-            // Only network errors take this branch. Any other reply is parsed; one without
+            // Network and HTTP errors take this branch. Any other reply is parsed; one without
             // results (a place the service does not know) leaves the readouts as they were.
-            if (webRequest.isNetworkError)
+            if (webRequest.isNetworkError || webRequest.isHttpError)
             {
                 gameController.debugText.text = "DATA LOAD ERROR:\n" + webRequest.error;
                 Debug.Log(pages[page] + ": Error : " + webRequest.error);
@@ -92,7 +92,7 @@ public class GoogleCloudGeocodeApi : MonoBehaviour
             string[] pages = url.Split('/');
             int page = pages.Length - 1;
 
-            if (webRequest.isNetworkError)
+            if (webRequest.isNetworkError || webRequest.isHttpError)
             {
                 gameController.debugText.text = "DATA LOAD ERROR:\n" + webRequest.error;
                 Debug.Log(pages[page] + ": Error : " + webRequest.error);

@@ -74,20 +74,25 @@ public class GoogleTimeZoneApi : MonoBehaviour
 
                 while (!operation.isDone)
                 {
-                    // Remove(4) throws if either string is 4 characters or shorter.
-                    gameController.debugText.text = "TIME ZONE LOOKUP [Gmaps/asyc]: " + lat.Remove(4) + " / " + lon.Remove(4) + " : " + (operation.progress * 100) + "%";
+                    // At most the first 4 characters of each are shown.
+                    gameController.debugText.text = "TIME ZONE LOOKUP [Gmaps/asyc]: " + lat.Remove(Math.Min(4, lat.Length)) + " / " + lon.Remove(Math.Min(4, lon.Length)) + " : " + (operation.progress * 100) + "%";
                     yield return null;
                 }
 
                 if (webRequest.result == UnityWebRequest.Result.ConnectionError || webRequest.result == UnityWebRequest.Result.ProtocolError)
                 {
                     gameController.debugText.text = "[ DOWNLOADING ERROR : " + webRequest.error + " ]";
+                    // The caller has already taken the offset of the reply before; a failure gives 0.
+                    gameController.utcOffset = 0;
                     yield return null;
                 }
                 else
                 {
                     string webData = webRequest.downloadHandler.text;
                     googleTimeZoneReturn = GoogleTimeZone.GoogleTimeZoneReturn.FromJson(webData);
+                    // The reply comes frames after GetTimeAtLocation has returned the one before, so
+                    // its offset is applied here (0 when the reply has none).
+                    gameController.utcOffset = (int)(googleTimeZoneReturn?.RawOffset ?? 0);
 
                     // Hands the parsed value out to an outer coroutine that yields on this one.
                     // Execution then continues on the next frame to post the completion text.

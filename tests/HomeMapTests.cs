@@ -54,6 +54,12 @@ namespace Tests
             string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Atlantis");
             Assert.Contains("uiSearchReadoutLat: 37.09024", s);
             Assert.DoesNotContain("Forward geocode", s);
+
+            // An HTTP error reply is reported, not parsed.
+            Environment.SetEnvironmentVariable("WEB_SERVICES_URL", "http://" + h.ServerAddress + "/down");
+            s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver");
+            Assert.Contains("status: DATA LOAD ERROR:", s);
+            Assert.Contains("uiSearchReadoutLat: 37.09024", s);
         }
 
         [Fact]
@@ -92,12 +98,15 @@ namespace Tests
             using var h = new Harness();
             var gc = UnityEngine.Object.FindObjectOfType<GameController.GameController>();
             Assert.Equal(-21600, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
-            // The request completes in a later frame, so the offset is the reply before it, every run.
-            Assert.Equal(0, gc.utcOffset);
+            // The offset is that of the reply to this lookup, which completes in a later frame.
+            Assert.Equal(-21600, gc.utcOffset);
             string s = h.Do("GoogleCloudGeocodeApi.locationInputField = Denver", "GameController.UpdateNewLocationFromInput");
             Assert.Equal(-25200, UnityEngine.Object.FindObjectOfType<GoogleTimeZoneApi>().googleTimeZoneReturn.RawOffset);
-            Assert.Equal(-21600, gc.utcOffset);
+            Assert.Equal(-25200, gc.utcOffset);
             Assert.Matches(@"clock: \S+ \d\d:\d\d UTC", s);
+            // Rounded coordinates, shorter than the 4 characters the progress text shows.
+            h.Do("GoogleCloudGeocodeApi.latInputField = 47", "GoogleCloudGeocodeApi.lonInputField = -92", "GameController.UpdateNewLocationFromInput");
+            Assert.Equal(-21600, gc.utcOffset);
         }
 
         [Fact]

@@ -89,7 +89,8 @@ namespace Tests
 
             // The step-change call lets the last tick's round finish before play stops.
             string screen = h.Do("TimeTravelMode.StartPlayForward", "wait 2", "TimeTravelMode.TimeTravelStepChange", "TimeTravelMode.StopPlay");
-            Assert.Contains("homeDateText: " + picker.DateGlobal.ToString("g"), screen);
+            // Home time: the home's UTC offset (Coffeyville, -6 h) applied to the picked UTC time.
+            Assert.Contains("homeDateText: " + picker.DateGlobal.AddHours(-6).ToString("g"), screen);
             Assert.True(picker.DateGlobal > DateTime.Parse(Day(1, "yyyy-MM-dd") + "T10:30:00"));
             Assert.NotEqual(start, marker.position);
 
