@@ -27,6 +27,9 @@ public class PlaneSpotterProcessing : MonoBehaviour
 
     
     public Uri planeSpotterExternalLink;
+    // the photo sprites shown now; each is destroyed with its texture when the next one replaces it
+    private Sprite smallSprite;
+    private Sprite largeSprite;
     //event calls
     public PlaneSpotterEvents planeSpotterEvents;
     
@@ -61,8 +64,8 @@ public class PlaneSpotterProcessing : MonoBehaviour
             string[] pages = url.Split('/');
             int page = pages.Length - 1;
 
-            // Errors are logged and counted but do not stop the coroutine; the body text below is
-            // still read whatever the result.
+            // Errors are logged and counted but do not stop the coroutine; a failed request then
+            // shows the "not available" slugs below.
             switch (webRequest.result)
             {
                 case UnityWebRequest.Result.ConnectionError:
@@ -85,9 +88,10 @@ public class PlaneSpotterProcessing : MonoBehaviour
 
 
             webData = webRequest.downloadHandler.text;
-            // An exact string match: an empty list written with any other spacing is not caught
-            // here and goes to the parse branch.
-            if (webData == "{\"photos\":[]}")
+            // Only a successful reply is parsed; one without photos, however it is spaced, gets the
+            // slugs too.
+            PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult = webRequest.result == UnityWebRequest.Result.Success ? PlaneSpotterApi.PlaneSpotterHexResult.FromJson(webData) : null;
+            if (planeSpotterHexResult?.Photos == null || planeSpotterHexResult.Photos.Length == 0)
             {
                 // no photos: bring down the image slug
                 hudElements.planeSpotterImageSmall.SetActive(false);
@@ -96,12 +100,12 @@ public class PlaneSpotterProcessing : MonoBehaviour
                 hudElements.imageNotAvailableLg.SetActive(true);
                 hudElements.imageSlugSm.SetActive(true);
                 hudElements.imageSlugLg.SetActive(true);
-                gameController.debugText.text = "Plane Spotter EMPTY Result: " + webData;
+                if (webRequest.result == UnityWebRequest.Result.Success)
+                    gameController.debugText.text = "Plane Spotter EMPTY Result: " + webData;
 
             }
             else
             {
-                PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult = PlaneSpotterApi.PlaneSpotterHexResult.FromJson(webData);
                 // Thumbnail links are taken before any image request, so the large-image coroutine
                 // gets its own copy of the URL and the result.
                 thumbLink = planeSpotterHexResult.Photos[0].Thumbnail.Src.OriginalString;
@@ -154,14 +158,20 @@ public class PlaneSpotterProcessing : MonoBehaviour
                                 // The sprite rect uses the reported size, not the texture's size;
                                 // if the API reports more than the downloaded texture holds,
                                 // Sprite.Create throws. The pivot is bottom centre.
-                                var tempSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
-                                hudElements.planeSpotterImageSmall.GetComponent<Image>().sprite = tempSprite;
+                                if (smallSprite != null)
+                                {
+                                    Destroy(smallSprite.texture);
+                                    Destroy(smallSprite);
+                                }
+                                smallSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                                hudElements.planeSpotterImageSmall.GetComponent<Image>().sprite = smallSprite;
                                 // call for the larger thumbnail
                                 StartCoroutine(LoadLargeImage(thumbLgLink, planeSpotterHexResult));
                                 hudElements.outsideLink = planeSpotterHexResult.Photos[0].Link.ToString();
                             }
                             else
                             {
+                                Destroy(texture);
                                 hudElements.planeSpotterImageSmall.SetActive(false);
                                 hudElements.planeSpotterImageLarge.SetActive(false);
                                 hudElements.imageNotAvailableSm.SetActive(true);
@@ -182,7 +192,7 @@ public class PlaneSpotterProcessing : MonoBehaviour
     }
     /// <summary>
     /// Loads the large thumbnail into the large image and sets the photographer credit. On failure
-    /// it only logs, and the large image keeps whatever sprite it had before.
+    /// it logs and shows the large "not available" slugs, with no credit, in place of the large image.
     /// </summary>
     public IEnumerator LoadLargeImage(string uriImage, PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult)
     {
@@ -199,6 +209,10 @@ public class PlaneSpotterProcessing : MonoBehaviour
 
             {
                 Debug.Log(pages[page] + ": Error: " + conditionRequestLg.error);
+                hudElements.planeSpotterImageLarge.SetActive(false);
+                hudElements.imageNotAvailableLg.SetActive(true);
+                hudElements.imageSlugLg.SetActive(true);
+                hudElements.photographerCredit.text = "";
 
             }
             else
@@ -208,10 +222,19 @@ public class PlaneSpotterProcessing : MonoBehaviour
                 if (Shader.Find("Universal Render Pipeline/2D/Sprite-Lit-Default") != null)
                 {
 
-                    var tempSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
-                    hudElements.planeSpotterImageLarge.GetComponent<Image>().sprite = tempSprite;
+                    if (largeSprite != null)
+                    {
+                        Destroy(largeSprite.texture);
+                        Destroy(largeSprite);
+                    }
+                    largeSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                    hudElements.planeSpotterImageLarge.GetComponent<Image>().sprite = largeSprite;
                     hudElements.photographerCredit.text = "image by " + planeSpotterHexResult.Photos[0].Photographer;
                     
+                }
+                else
+                {
+                    Destroy(texture);
                 }
 
             }

@@ -52,7 +52,7 @@ public class SaveSerial : MonoBehaviour
             // The binder throws for any type it is asked to resolve, so a file holding anything
             // other than a plain string fails to load.
             bf.Binder = new StringOnlyBinder();
-            FileStream dataStream = File.Open(dataPath, FileMode.Open);
+            using FileStream dataStream = File.Open(dataPath, FileMode.Open);
             string jsonString = (string)bf.Deserialize(dataStream);
             dataStream.Close();
 
@@ -121,7 +121,7 @@ public class SaveSerial : MonoBehaviour
 
         var bf = new BinaryFormatter();
         bf.Binder = new StringOnlyBinder();
-        var dataStream = File.Open(dataPath, FileMode.Open);
+        using var dataStream = File.Open(dataPath, FileMode.Open);
         string jsonString = (string)bf.Deserialize(dataStream);
         dataStream.Close();
 
@@ -223,9 +223,8 @@ public class SaveSerial : MonoBehaviour
             jsonTest = jsonTest + "{\"ACType\":\"" + tc.acType + "\",\"traceColorStart\":\"" + tc.traceColorStart.ToString() + "\",\"traceColorEnd\":\"" + tc.traceColorEnd.ToString() + "\"},";
         }
 
-        // Drops the trailing comma after the last entry. With an empty list it removes the opening
-        // bracket instead.
-        jsonTest = jsonTest.Remove(jsonTest.Length - 1);
+        // Drops the trailing comma after the last entry; an empty list has none.
+        jsonTest = jsonTest.TrimEnd(',');
         jsonTest = jsonTest + "]}";
 
         string jsonString = jsonTest;
@@ -238,8 +237,8 @@ public class SaveSerial : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Each CSV line is "type,iconNumber"; lines with an empty first field, such as a trailing
-    /// blank line, are skipped.
+    /// Each CSV line is "type,iconNumber"; lines with an empty first field or no second field,
+    /// such as a blank line, are skipped.
     /// </summary>
     public void LoadAcTypeIconData()
     {
@@ -274,7 +273,7 @@ public class SaveSerial : MonoBehaviour
                 int numOut;
 
 
-                if (ti.acType != "")
+                if (ti.acType != "" && csvElements.Length > 1)
                 {
                     // A number that does not parse leaves numOut at 0, so that type gets icon 0.
                     int.TryParse(csvElements[1], out numOut);

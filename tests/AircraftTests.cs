@@ -28,6 +28,10 @@ namespace Tests
                 "photographerCredit: image by Test Photographer" })
                 Assert.Contains(line, s);
             Assert.True(Marked(s, "ae0001"));
+            HudElements hud = Object.FindObjectOfType<HudElements>();
+            Sprite small = hud.planeSpotterImageSmall.GetComponent<UnityEngine.UI.Image>().sprite;
+            Sprite large = hud.planeSpotterImageLarge.GetComponent<UnityEngine.UI.Image>().sprite;
+            Assert.True(small != null && large != null);
 
             s = h.Do("hover a00002");
             Assert.Contains("imageNotAvailableSm", s);
@@ -35,6 +39,14 @@ namespace Tests
 
             s = h.Do("UIController.searchInputfieldText = a00003", "UIController.AUXSearchIcaoButtonPress", "hover a00003");
             Assert.Contains("deeperDeetLocationLookupText: [na]", s);
+
+            // A new photo releases the one it replaces; a failed lookup shows the slugs.
+            h.Do("hover ae0001");
+            Assert.True(small == null && large == null && small.texture == null && large.texture == null);
+            System.Environment.SetEnvironmentVariable("WEB_SERVICES_URL", "http://" + h.ServerAddress + "/down");
+            s = h.Do("hover a00001");
+            Assert.Contains("imageNotAvailableSm", s);
+            Assert.DoesNotContain("planeSpotterImageSmall:", s);
         }
 
         [Fact]
@@ -120,6 +132,11 @@ namespace Tests
             Assert.Equal(19, Data.acTypeIcons.Count);
             Assert.Equal(Data.acTypeIcons.Count, Data.typeTraceColors.Count);
             Assert.NotEqual(Color.red, Data.typeTraceColors.Find(x => x.acType == "B738").traceColorStart);
+
+            // An empty colour list is saved and read back; the colours are then made again.
+            h.Do("SaveSerial.ClearIconsAndColors", "SaveSerial.SavePlayerTraceColorData");
+            h.Restart();
+            Assert.Equal(19, Data.typeTraceColors.Count);
         }
 
         [Fact]
