@@ -75,7 +75,7 @@ public static class SC_ScreenAPI
 
         if(doProcessing)
         {
-            // Creates a new texture; the source is not destroyed here.
+            // Creates a new texture; the source it replaces is destroyed below.
             Texture2D result = new Texture2D(width, height, source.format, true);
             Color[] rpixels = result.GetPixels(0);
             float incX = (1.0f / (float)width);
@@ -84,6 +84,7 @@ public static class SC_ScreenAPI
                 rpixels[px] = source.GetPixelBilinear(incX * ((float)px % width), incY * ((float)Mathf.Floor(px / width)));
             result.SetPixels(rpixels, 0);
             result.Apply();
+            Object.Destroy(source);
 
             return result;
         }
