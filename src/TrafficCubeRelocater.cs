@@ -28,6 +28,11 @@ public class TrafficCubeRelocater : MonoBehaviour
         gameController.homeLocationChangeEvent.AddListener(ForceUpdate);
     }
 
+    void OnDestroy()
+    {
+        gameController.homeLocationChangeEvent.RemoveListener(ForceUpdate);
+    }
+
     // force update this GO after a new home location 
     private void ForceUpdate()
     {

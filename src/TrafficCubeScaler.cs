@@ -25,6 +25,11 @@ public class TrafficCubeScaler : MonoBehaviour
         gameController.elementScaleChangeEvent.AddListener(ForceUpdate);
     }
 
+    void OnDestroy()
+    {
+        gameController.elementScaleChangeEvent.RemoveListener(ForceUpdate);
+    }
+
     // Start is called before the first frame update
     void Start()
     {

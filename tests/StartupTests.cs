@@ -85,6 +85,16 @@ namespace Tests
         }
 
         [Fact]
+        public void DestroyedMarker_IsLeftOutOfLaterScaleAndHomeChanges()
+        {
+            using var h = new Harness();
+            h.Do("UIController.AUXRefreshButtonPressed");
+            UnityEngine.Object.DestroyImmediate(GameObject.Find("ae0002"));
+            h.Do("UIController.trafficScalerSlider = 0.2", "MapZoom.UpdateZoomLevel");
+            Assert.Equal(0.2f, GameObject.Find("ae0001").GetComponent<TrafficCubeScaler>().scaleContainer.transform.localScale.x);
+        }
+
+        [Fact]
         public void ResetAllRestoresDefaultsClearsTrafficShowsLoginAndForgetsLogin()
         {
             using var h = new Harness();

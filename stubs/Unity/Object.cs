@@ -312,6 +312,20 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledValue && IsAlive && go.activeInHierarchy; } }
+        // As in Unity, a destroyed behaviour throws when this is read.
+        public bool isActiveAndEnabled
+        {
+            get
+            {
+                if (destroyed || go is not null && go.destroyed)
+                    throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                return enabledValue && IsAlive && go.activeInHierarchy;
+            }
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 }
