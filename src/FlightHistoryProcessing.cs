@@ -76,7 +76,8 @@ public class FlightHistoryProcessing : MonoBehaviour
             processedDate = timeTravelMode.datePickerControl.DateGlobal;
         }
         // Each day's download bumps dailyProcessingProgress once, whether it succeeds or fails, so
-        // this wait ends when every day has answered. With daysBackToSearch at 0 it ends at once.
+        // this wait ends when every day has answered. With daysBackToSearch at 0 or below it ends
+        // at once.
         yield return new WaitUntil(IsFinishedDailyProcessing);
         // Runs only after every daily list has returned, so all matching buttons exist before they
         // are reordered.
@@ -88,7 +89,7 @@ public class FlightHistoryProcessing : MonoBehaviour
 
     private bool IsFinishedDailyProcessing()
     {
-        return dailyProcessingProgress == daysBackToSearch;
+        return dailyProcessingProgress >= daysBackToSearch;
     }
 
     public IEnumerator LoadADSXbyDailyHexList(System.TimeSpan timeSoFar, System.DateTime queryStartTime)

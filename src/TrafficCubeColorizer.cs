@@ -74,14 +74,14 @@ public class TrafficCubeColorizer : MonoBehaviour
 
     public IEnumerator UpdateIconColor()
     {
-        // For an emergency, the yield below does not end the coroutine; the flag switch that
-        // follows overwrites the emergency colour on the icon sprite.
+        // For an emergency, the coroutine ends here, so the flag switch below does not overwrite
+        // the emergency colour on the icon sprite.
         if (TargetCube.emergency != "None")
         {
             TargetCube.iconOctagon.color = targetCubeColors.colorEmer;
             TargetCube.iconOctagonOpaque.color = targetCubeColors.colorEmer;
             TargetCube.iconSprite.color = targetCubeColors.colorEmer;
-            yield return (object)true;
+            yield break;
         }
 
         // If db_flags does not parse to a number, temp is 0 and the aircraft is coloured as a

@@ -78,6 +78,8 @@ namespace Tests
             Assert.Single(GameObject.FindGameObjectsWithTag("gridLine"));
             var line = GameObject.FindGameObjectsWithTag("gridLine")[0].GetComponent<LineRenderer>();
             Assert.True(line.GetPosition(0).x < 0 && line.GetPosition(0).z < 0 && line.GetPosition(2).x > 0 && line.GetPosition(2).z > 0);
+            // The box reaches the search distance both ways, so on the map it is as wide as it is high.
+            Assert.Equal(1, (line.GetPosition(2).x - line.GetPosition(0).x) / (line.GetPosition(2).z - line.GetPosition(0).z), 1);
 
             h.Do("PreferencesSlidersUpdate.HideSearchDistanceBox", "UIController.AUXClearAllTrafficButtonPress", "PreferencesSlidersUpdate.searchDistanceSlider = 130");
             Assert.Empty(GameObject.FindGameObjectsWithTag("gridLine"));

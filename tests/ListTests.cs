@@ -54,7 +54,7 @@ namespace Tests
             Assert.Contains("status: [ Enter a hex code to add to the Watchlist ]", h.Do(Watch, Add));
             string s = h.Do(Type("a00003"), Add, Type("a00003"), Add);
             Assert.Contains("status: [ Hex code already in Watchlist ]", s);
-            Assert.Contains("watchlist \"a00003,,|\"", s);
+            Assert.Contains("watchlist \"a00003,,,,|\"", s);
         }
 
         [Fact]
@@ -62,13 +62,13 @@ namespace Tests
         {
             using var h = new Harness();
             string s = h.Do(Civil, Refresh, "hover a00001", "UIController.HudMfdAddToWatchList");
-            Assert.Contains("watchlist \"a00001,SWA100,|\"", s);
+            Assert.Contains("watchlist \"a00001,SWA100,,,|\"", s);
             Assert.Contains("hudMfdMakeFavButtonImage: RGBA(0.200, 0.800, 0.200, 1.000)", s);
             s = h.Do(Watch, "press favAcButtona00001/Star");
             Assert.Contains("watchlist \"\"", s);
             Assert.DoesNotContain("FavAcButton(Clone)", s);
             Assert.Equal(Color.grey, Fav("a00001").favIcon.color);
-            Assert.Contains("watchlist \"a00001,SWA100,|\"", h.Do("press favAcButtona00001/Star"));
+            Assert.Contains("watchlist \"a00001,SWA100,,,|\"", h.Do("press favAcButtona00001/Star"));
             Assert.Equal(Color.green, Fav("a00001").favIcon.color);
             s = h.Do("UIController.HudMfdAddToWatchList");
             Assert.Contains("watchlist \"\"", s);
@@ -104,7 +104,12 @@ namespace Tests
             using var h = new Harness();
             h.Do(Watch, Type("a00003"), Add, Type("a00001"), Add, "press favAcButtona00001/Star", "UIController.AUXSavePlayerFavpritesButtonPress");
             h.Restart();
-            Assert.Contains("watchlist \"a00003,,|\"", h.Player.Show());
+            Assert.Contains("watchlist \"a00003,,,,|\"", h.Player.Show());
+            // The database flag and registration of a loaded entry are written back by the next save.
+            Object.FindObjectOfType<DataController.DataController>().playerSettings.favoritesAircraftListString = "a00004,LADD44,PC12,8,N44PC|";
+            h.Do("DataController.LoadFavoriteAC", "UIController.AUXSavePlayerFavpritesButtonPress");
+            h.Restart();
+            Assert.Contains("watchlist \"a00004,LADD44,PC12,8,N44PC|\"", h.Player.Show());
             string s = h.Do("UIController.ResetWatchListFromPreferencesButtonPress", "UIController.RebuildWatchlistButtonListPress");
             Assert.Contains("watchlist \"\"", s);
             Assert.DoesNotContain("favAcButton", s);
@@ -170,6 +175,7 @@ namespace Tests
             using var h = new Harness();
             string s = h.Do(Civil, Refresh, Refresh);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "EmerButton_a00001: SWA100 \\| General"));
+            Assert.Equal(Color.red, GameObject.Find("a00001").GetComponent<TrafficCube>().iconSprite.color);
             Assert.DoesNotContain("[EmergencyPanel]", h.Do("UIController.EmergencyPanelToggle"));
             Assert.Contains("EmerButton_a00001", h.Do("UIController.EmergencyPanelToggle"));
             Assert.DoesNotContain("EmerButton_a00001", h.Do("UIController.EmergencyPanelClose", "UIController.EmergencyPanelToggle"));

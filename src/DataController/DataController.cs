@@ -431,8 +431,8 @@ namespace DataController
             return sentString;
         }
         /// <summary>
-        /// Writes ICAO, callsign and type for each entry, each record ending in '|'. For example,
-        /// "A1,CS1,T1|A2,CS2,T2|".
+        /// Writes ICAO, callsign, type, database flag and registration for each entry, each record
+        /// ending in '|'. For example, "A1,CS1,T1,8,R1|A2,CS2,T2,,|".
         /// </summary>
         private string WatchlististToText(List<WatchListAc> list)
         {
@@ -442,7 +442,7 @@ namespace DataController
             {
                 foreach (WatchListAc item in list)
                 {
-                    sentString = sentString + item.FavIcao + "," + item.LastCallsign + "," + item.AcType + "|";
+                    sentString = sentString + item.FavIcao + "," + item.LastCallsign + "," + item.AcType + "," + item.AcDbFlag + "," + item.Registration + "|";
 
                 }
             }
@@ -468,7 +468,7 @@ namespace DataController
         {
 
             double derivedLatMove = ((playerSettings.playerSearchDst / gameController.ConvertDegreeDistance2Miles) * boxAdjustmentDouble);
-            double derivedLonMove = Math.Cos(Mathf.Deg2Rad * lat) * derivedLatMove * boxAdjustmentDouble;
+            double derivedLonMove = derivedLatMove / Math.Cos(Mathf.Deg2Rad * lat);
 
 
             int numDivisions = 1;
@@ -566,6 +566,7 @@ namespace DataController
             catch (Exception e)
             {
                 gameController.debugText.text = "Deserialization Error : " + e.Source.ToString() + "|" + e.Message.ToString();
+                yield break;
 
             }
             if (adsbxApiData != null)
@@ -776,12 +777,14 @@ namespace DataController
             if (maxWait < 1)
             {
                 gameController.debugText.text = "Location Services Timed Out.";
+                Input.location.Stop();
                 yield break;
             }
             //If the connection failed this cancels the location service use.
             if (Input.location.status == LocationServiceStatus.Failed)
             {
                 gameController.debugText.text = "Unable to determine device location.";
+                Input.location.Stop();
                 yield break;
             }
             else
