@@ -27,6 +27,7 @@ public class UIController : MonoBehaviour
     public MapZoom mapZoom;
     public TypeListManager typeListManager;
     private WatchListManager watchListManager;
+    private IEnumerator watchListAutoRefresh; // the running watchlist auto refresh, kept to stop it
     private EmergencyListManager emergencyListManager;
     private TrafficDataManager trafficDataManager;
     public TimeTravelMode timeTravelMode;
@@ -782,8 +783,8 @@ public class UIController : MonoBehaviour
         StartCoroutine(watchListManager.RebuildWatchlistAcButtonList());
     }
     /// <summary>
-    /// StopCoroutine is given a new iterator, not the one that was started, so it does not reach
-    /// the running refresh; the loop runs on until it exits by itself or everything is stopped.
+    /// Off stops the loop that on started. The flag can be saved on from an earlier session, with
+    /// no loop running.
     /// </summary>
     public void RefreshWatchlistButtonListPress()
     {
@@ -791,13 +792,17 @@ public class UIController : MonoBehaviour
         {
             dataController.playerSettings.autoRefreshWatchListBool = false;
             autoRefrshWatchListImage.color = uiColors.buttonColorOff;
-            StopCoroutine(watchListManager.AutoRefreshWatchList());
+            if (watchListAutoRefresh != null)
+            {
+                StopCoroutine(watchListAutoRefresh);
+            }
         }
         else
         {
             dataController.playerSettings.autoRefreshWatchListBool = true;
             autoRefrshWatchListImage.color = uiColors.buttonColorOn;
-            StartCoroutine(watchListManager.AutoRefreshWatchList());
+            watchListAutoRefresh = watchListManager.AutoRefreshWatchList();
+            StartCoroutine(watchListAutoRefresh);
         }
         dataController.SavePlayerPreferences();
     }

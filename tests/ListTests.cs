@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -96,7 +97,15 @@ namespace Tests
             Assert.DoesNotContain("status: none", h.Do("GameController.debugText = none", "wait 6"));
             s = h.Do("UIController.RefreshWatchlistButtonListPress", "wait 6", "GameController.debugText = none", "wait 6");
             Assert.Contains("status: none", s);
+            // On with the panel closed: the round builds the buttons before it marks them.
+            Assert.Contains("favAcButtona00003: a00003 : AAL300", h.Do(Watch, "UIController.RefreshWatchlistButtonListPress"));
+            // Off and on again within a round: the first loop stops, so the 30 s of the second give
+            // six lookups, not twelve.
+            int before = Lookups(h.Do("wait 2"));
+            Assert.Equal(before + 6, Lookups(h.Do("UIController.RefreshWatchlistButtonListPress", "UIController.RefreshWatchlistButtonListPress")));
         }
+
+        static int Lookups(string s) { return int.Parse(Regex.Match(s, "TRACKING 1 : (\\d+) Showing").Groups[1].Value); }
 
         [Fact]
         public void WatchlistSaveAndReset_SavedListSurvivesRestart_ResetEmptiesIt()
