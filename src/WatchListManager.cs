@@ -37,9 +37,8 @@ public class WatchListManager : MonoBehaviour
         // check for blank list on start up
         if (GameObject.FindGameObjectsWithTag("favAcButton").Count() == 0 && dataController.acWatchlist.Count != 0)
         {
-            // This rebuild is started without being awaited, so the loop below may run before the
-            // buttons exist, and GameObject.Find can then return null for them.
-            StartCoroutine(RebuildWatchlistAcButtonList());
+            // The rebuild is awaited so the buttons exist before the loop below looks them up.
+            yield return StartCoroutine(RebuildWatchlistAcButtonList());
         }
         
         // ask for data on all items in the watchlist!
@@ -164,7 +163,8 @@ public class WatchListManager : MonoBehaviour
     
     /// <summary>
     /// Refreshes, then waits refreshInterval seconds, and repeats. The flag is checked only at the
-    /// top of each round, so switching it off stops the loop after the current wait.
+    /// top of each round, so clearing it elsewhere (closing the panel, stop all) stops the loop
+    /// after the current wait.
     /// </summary>
     public IEnumerator AutoRefreshWatchList()
     {
