@@ -90,9 +90,9 @@ public class ResizePanel : MonoBehaviour, IPointerDownHandler, IDragHandler
         
          myButtons = GameObject.FindGameObjectsWithTag(myTag);
         
-        // Rows that fit = height / cell height; columns = buttons / rows. 30 buttons, height 300,
-        // cell 100 gives 3 rows and 10 columns.
-        int x = Mathf.RoundToInt(myButtons.Length / (sizeDelta.y / gridLayoutGroup.cellSize.y));// Based on the height of the window, how many buttons can I fit in the window horizontally
+        // Rows that fit = whole cells in the height, at least one; columns = buttons / rows, rounded
+        // up. 30 buttons, height 350, cell 100 gives 3 rows and 10 columns.
+        int x = Mathf.CeilToInt(myButtons.Length / Mathf.Max(1f, Mathf.Floor(sizeDelta.y / gridLayoutGroup.cellSize.y)));// Based on the height of the window, how many buttons can I fit in the window horizontally
 
         float newContentWidth = gridLayoutGroup.cellSize.x * x; // Cell.x cell size of the buttons
         float newContentHeight = sizeDelta.y; 

@@ -138,6 +138,9 @@ namespace Tests
             Assert.Contains("[TypeListPanel] size 300x400\n", h.Do(Types));
             Assert.Contains("[TypeListPanel] size 360x350\n", h.Do("ResizePanel.OnPointerDown 500,500", "ResizePanel.OnDrag 560,450"));
             Assert.Contains("[TypeListPanel] size 100x350\n", h.Do("ResizePanel.OnDrag 0,450"));
+            // Two type buttons in a panel one and a half cells high: one row fits, so two columns.
+            Assert.Contains("[TypeListPanel] size 100x150\n", Duluth(h, "ResizePanel.OnDrag 0,250"));
+            Assert.Equal(new Vector2(200f, 150f), GameObject.Find("TypeButtons").GetComponent<RectTransform>().sizeDelta);
         }
 
         [Fact]

@@ -273,6 +273,8 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
         // Round half to even, as Unity (Math.Round).
