@@ -24,8 +24,8 @@ public class gridLayoutConstrainCount : MonoBehaviour
 		int cellHeight = (int) glg.cellSize.y;
         int screenHeight = Screen.height;
 
-        // Integer division that rounds down. For example, (1080 + 20) / (100 + 10) = 10 rows.
-        optimalRowCount = (screenHeight + this.topReduce) / (cellHeight + (int) glg.spacing.y);
+        // Integer division that rounds down. For example, (1080 - 20) / (100 + 10) = 9 rows.
+        optimalRowCount = (screenHeight - this.topReduce) / (cellHeight + (int) glg.spacing.y);
 
 		return optimalRowCount;
 	}
