@@ -29,6 +29,7 @@ public class PopupHelpManager : MonoBehaviour
             // Our new popup positions
             Vector3 newPostion = helpTarget.position;
             newPostion.x = auxPanelObject.transform.position.x - popupXOffSet;
+            popupPanel.transform.position = newPostion;
         }
     }
 
