@@ -67,7 +67,7 @@ public class ResizePanel : MonoBehaviour, IPointerDownHandler, IDragHandler
         if ((parentObject != null) && (!parentObject.activeSelf))
         {
             // While parentObject is inactive the panel is held at myMinimumPosition every frame.
-            rectTransform.SetPositionAndRotation(myMinimumPosition, new Quaternion(0, 0, 0, 0));
+            rectTransform.SetPositionAndRotation(myMinimumPosition, Quaternion.identity);
         }
     }
     public void OnDrag(PointerEventData data)//this is calling the grid refresh for the grid on scrolRect

@@ -68,7 +68,7 @@ public class TypeButton : MonoBehaviour
         if (cPicker == null) { cPicker = tracePickerObjectPanel.GetComponentInChildren<ColorPicker>(); }
 
         var whereAmI = typeButtonTraceRefObj.transform;
-        var nearby = new Quaternion(0, 0, 0, 0);
+        var nearby = Quaternion.identity;
         // The offset is scaled by the canvas scale factor so the panel stays the same visual
         // distance from the button at any resolution.
         var offSetFollow = new Vector3(xOffset * gameController.canvasScaler.scaleFactor, 0, 0);
