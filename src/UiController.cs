@@ -242,7 +242,7 @@ public class UIController : MonoBehaviour
 
     /// <summary>
     /// The four label-filter buttons take their own colours from this component; all other buttons
-    /// use the shared on/off colours from UiColors.
+    /// use the shared on/off colours from UiColors, except the declutter button, grey in mil mode.
     /// </summary>
     public void SyncAcLabelBtnImageColors()
     {
@@ -316,6 +316,10 @@ public class UIController : MonoBehaviour
         if (dataController.playerSettings.declutterPaneBool)
         {
             showLabelnDeclutterImage.color = uiColors.buttonColorOn;
+        }
+        else if (dataController.playerSettings.milFlag)
+        {
+            showLabelnDeclutterImage.color = Color.gray;
         }
         else
         {
@@ -1273,8 +1277,8 @@ public class UIController : MonoBehaviour
         // The path is built before the check and built again after a folder is picked, because the
         // first one may hold an empty folder.
         var thepath = dataController.playerSettings.saveDataPathString + '/' + filename;
-        // With no folder set, the user is asked for one and the capture goes to whatever comes
-        // back; if the dialog is cancelled, the path starts with '/' followed by the file name.
+        // With no folder set, the user is asked for one and the capture goes there; if the dialog
+        // is cancelled, nothing is captured.
         if (dataController.playerSettings.saveDataPathString != "")
         {
             ScreenCapture.CaptureScreenshot(thepath, 1);
@@ -1282,6 +1286,10 @@ public class UIController : MonoBehaviour
         else
         {
             ChooseFileSaveLocation();
+            if (dataController.playerSettings.saveDataPathString == "")
+            {
+                yield break;
+            }
             thepath = dataController.playerSettings.saveDataPathString + '/' + filename;
             ScreenCapture.CaptureScreenshot(thepath, 1);
             gameController.debugText.text = "[ Save File ] Screenshot saved to path: " + thepath;

@@ -158,9 +158,7 @@ namespace Tests
             Assert.Single(Directory.GetFiles(dir + "2", "SkyGlass_*.png"));
 
             using var cancelled = new Harness();
-            string status = cancelled.Do("UIController.TakeScreenshotButtonPress").Split('\n')[1];
-            Assert.StartsWith("status: [ Save File ] Screenshot saved to path: /SkyGlass_", status);
-            File.Delete(status.Substring(status.IndexOf('/')));
+            Assert.Equal("status: <b>Selected folder</b>: ", cancelled.Do("UIController.TakeScreenshotButtonPress").Split('\n')[1]);
         }
 
         [Fact]
