@@ -43,9 +43,9 @@ public class ResizeUiScale : MonoBehaviour, IPointerDownHandler, IDragHandler
             currentScaleFactor += microAdjustmentValue;
         }
 
-        // The clamped scale, not currentScaleFactor, is what gets saved; currentScaleFactor itself
-        // is not clamped.
-        gameController.canvasScaler.scaleFactor = Mathf.Clamp(currentScaleFactor, 0.4f, 1.5f);
+        // currentScaleFactor is clamped in place, so a drag back changes the scale at once.
+        currentScaleFactor = Mathf.Clamp(currentScaleFactor, 0.4f, 1.5f);
+        gameController.canvasScaler.scaleFactor = currentScaleFactor;
 
         dataController.playerSettings.masterUiScale = gameController.canvasScaler.scaleFactor;
 
