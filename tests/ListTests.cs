@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -96,7 +97,15 @@ namespace Tests
             Assert.DoesNotContain("status: none", h.Do("GameController.debugText = none", "wait 6"));
             s = h.Do("UIController.RefreshWatchlistButtonListPress", "wait 6", "GameController.debugText = none", "wait 6");
             Assert.Contains("status: none", s);
+            // On with the panel closed: the round builds the buttons before it marks them.
+            Assert.Contains("favAcButtona00003: a00003 : AAL300", h.Do(Watch, "UIController.RefreshWatchlistButtonListPress"));
+            // Off and on again within a round: the first loop stops, so the 30 s of the second give
+            // six lookups, not twelve.
+            int before = Lookups(h.Do("wait 2"));
+            Assert.Equal(before + 6, Lookups(h.Do("UIController.RefreshWatchlistButtonListPress", "UIController.RefreshWatchlistButtonListPress")));
         }
+
+        static int Lookups(string s) { return int.Parse(Regex.Match(s, "TRACKING 1 : (\\d+) Showing").Groups[1].Value); }
 
         [Fact]
         public void WatchlistSaveAndReset_SavedListSurvivesRestart_ResetEmptiesIt()
@@ -134,6 +143,9 @@ namespace Tests
             Assert.Contains("[TypeListPanel] size 300x400\n", h.Do(Types));
             Assert.Contains("[TypeListPanel] size 360x350\n", h.Do("ResizePanel.OnPointerDown 500,500", "ResizePanel.OnDrag 560,450"));
             Assert.Contains("[TypeListPanel] size 100x350\n", h.Do("ResizePanel.OnDrag 0,450"));
+            // Two type buttons in a panel one and a half cells high: one row fits, so two columns.
+            Assert.Contains("[TypeListPanel] size 100x150\n", Duluth(h, "ResizePanel.OnDrag 0,250"));
+            Assert.Equal(new Vector2(200f, 150f), GameObject.Find("TypeButtons").GetComponent<RectTransform>().sizeDelta);
         }
 
         [Fact]
