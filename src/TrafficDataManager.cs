@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using Mapbox.Utils;
 using TMPro;
 using UnityEngine;
@@ -29,9 +30,9 @@ public class TrafficDataManager : MonoBehaviour
 
 	public IEnumerator LoadTrafficMilTraffic()
 	{
-		// Latitude and longitude are passed as strings, so they take the current culture's number
-		// format.
-		yield return base.StartCoroutine(this.loadRapidAdsbxData.LoadRapidApiByDistance(this.dataController.playerSettings.playerLat.ToString(), this.dataController.playerSettings.playerLon.ToString(), this.dataController.playerSettings.playerSearchDst, this.dataController.playerSettings.milFlag));
+		// Latitude and longitude are passed as strings, written with the invariant culture's dot
+		// decimal that the feed's URL takes.
+		yield return base.StartCoroutine(this.loadRapidAdsbxData.LoadRapidApiByDistance(this.dataController.playerSettings.playerLat.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerLon.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerSearchDst, this.dataController.playerSettings.milFlag));
 		yield break;
 	}
 
@@ -41,7 +42,7 @@ public class TrafficDataManager : MonoBehaviour
 		// as its starting time-so-far.
 		DateTime startTime = DateTime.Now;
 		TimeSpan timeSoFar = DateTime.Now - startTime;
-		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbyDistanceAsync(this.dataController.playerSettings.playerLat.ToString(), this.dataController.playerSettings.playerLon.ToString(), this.dataController.playerSettings.playerSearchDst, timeSoFar, historical, startQueryTime));
+		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbyDistanceAsync(this.dataController.playerSettings.playerLat.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerLon.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerSearchDst, timeSoFar, historical, startQueryTime));
 		yield break;
 	}
 
@@ -99,7 +100,7 @@ public class TrafficDataManager : MonoBehaviour
 				// The icao is lower-cased in place, so the marker name, targetID and trace lookups
 				// all use the lower-case form.
 				adsxData[t].icao = adsxData[t].icao.ToString().ToLower();
-				if (string.Empty != adsxData[t].lat.ToString() && string.Empty != adsxData[t].lon.ToString() && string.Empty != adsxData[t].alt.ToString() && string.Empty != adsxData[t].vsi.ToString())
+				if (string.Empty != adsxData[t].lat.ToString() && string.Empty != adsxData[t].lon.ToString() && string.Empty != adsxData[t].alt && string.Empty != adsxData[t].vsi)
 				{
 					GameObject existingTraffic;
 					string aircraftID;
@@ -127,10 +128,11 @@ public class TrafficDataManager : MonoBehaviour
 					}
 					float num2;
 					// A failed TryParse leaves 0, so an unreadable position or altitude places the
-					// aircraft at 0.
-					float.TryParse(adsxData[t].lon, out num2);
+					// aircraft at 0. The feed writes a dot decimal, so the position is read in the
+					// invariant culture.
+					float.TryParse(adsxData[t].lon, NumberStyles.Float, CultureInfo.InvariantCulture, out num2);
 					float num3;
-					float.TryParse(adsxData[t].lat, out num3);
+					float.TryParse(adsxData[t].lat, NumberStyles.Float, CultureInfo.InvariantCulture, out num3);
 					double num4;
 					double.TryParse(adsxData[t].alt, out num4);
 					float num5;
@@ -157,8 +159,10 @@ public class TrafficDataManager : MonoBehaviour
 							// Globe height is altitude / ConvertM2F, scaled by
 							// relativeAltitudeMasterFactor.
 							Vector3 spherePointFromLatLon = Conversion.GetSpherePointFromLatLon((double)num3, (double)num2, num4 / (double)this.gameController.ConvertM2F * (double)this.dataController.playerSettings.relativeAltitudeMasterFactor);
-							componentInChildren.position = spherePointFromLatLon;
-							existingTraffic.transform.Translate(componentInChildren.position, Space.World);
+							// As on the flat map, the current position is subtracted so the marker ends
+							// at the sphere point.
+							Vector3 translation = spherePointFromLatLon - existingTraffic.transform.position;
+							existingTraffic.transform.Translate(translation, Space.World);
 						}
 						else
 						{
@@ -280,10 +284,11 @@ public class TrafficDataManager : MonoBehaviour
 		for (int i = 0; i < adsxData.Length; i = num + 1)
 		{
 			this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
-			// IsToBeDisplayedV1 changes the category and emergency counters, so it must run
-			// exactly once per aircraft per batch.
-			bool returnWatch = this.IsToBeDisplayedV1(adsxData[i]);
+			// IsAnEmergencySquakV1 raises the emergency counters and IsToBeDisplayedV1 the
+			// category counters. IsToBeDisplayedV1 checks for an emergency too, so it runs only
+			// for an aircraft that is not one, and each counter rises once per aircraft per batch.
 			isEmergency = this.IsAnEmergencySquakV1(adsxData[i]);
+			bool returnWatch = isEmergency || this.IsToBeDisplayedV1(adsxData[i]);
 			if (returnWatch || isEmergency)
 			{
 				if (isEmergency)
@@ -330,9 +335,9 @@ public class TrafficDataManager : MonoBehaviour
 								}
 								GameObject existingTraffic;
 								string aircraftID;
-								// Here the marker's name is chosen by Flight, not Hex. After the
-								// defaults above, Flight is never null, so only "" or "0" selects
-								// the "[hex-reg]" lookup.
+								// The spawn names the marker by the trimmed Hex, so it is looked up
+								// that way whatever the Flight. After the defaults above, Flight is
+								// never null, so only "" or "0" keeps the untrimmed Hex as the ID.
 								if (string.Empty != adsxData[i].Flight.ToString() && "0" != adsxData[i].Flight.ToString())
 								{
 									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd(new char[0]));
@@ -340,14 +345,7 @@ public class TrafficDataManager : MonoBehaviour
 								}
 								else
 								{
-									existingTraffic = GameObject.Find(string.Concat(new string[]
-									{
-										"[",
-										adsxData[i].Hex.ToString(),
-										"-",
-										adsxData[i].R.ToString(),
-										"]"
-									}));
+									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd(new char[0]));
 									aircraftID = adsxData[i].Hex.ToString();
 								}
 								if (existingTraffic != null)
@@ -501,10 +499,11 @@ public class TrafficDataManager : MonoBehaviour
 		for (int i = 0; i < adsxData.Length; i = num + 1)
 		{
 			this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
-			bool returnWatch = this.IsToBeDisplayedV2(adsxData[i]);
 			// IsAnEmergencySquakV2 counts an emergency only for squawk 7700, 7600 or 7500. Other
-			// emergency values are treated as false.
+			// emergency values are treated as false. IsToBeDisplayedV2 would check it again, so it
+			// runs only when there is no emergency.
 			bool isEmergency = this.IsAnEmergencySquakV2(adsxData[i]);
+			bool returnWatch = isEmergency || this.IsToBeDisplayedV2(adsxData[i]);
 			if (returnWatch || isEmergency)
 			{
 				if (isEmergency)
@@ -706,7 +705,7 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().db_flags = "0";
 		}
 		float.TryParse(data.spd, out clone.GetComponent<TrafficCube>().aircraftSpeed);
-		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd.ToString();
+		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd;
 		clone.GetComponent<TrafficCube>().verticalSpeed = num;
 		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
 		clone.GetComponent<TrafficCube>().geo_altitude = num3;
@@ -739,8 +738,8 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.icao + "]";
 			clone.GetComponent<TrafficCube>().callsign = "[" + data.icao + "]";
 		}
-		float.TryParse(data.lat, out clone.GetComponent<TrafficCube>().currentLat);
-		float.TryParse(data.lon, out clone.GetComponent<TrafficCube>().currentLon);
+		float.TryParse(data.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out clone.GetComponent<TrafficCube>().currentLat);
+		float.TryParse(data.lon, NumberStyles.Float, CultureInfo.InvariantCulture, out clone.GetComponent<TrafficCube>().currentLon);
 		int.TryParse(data.postime, out clone.GetComponent<TrafficCube>().last_contact);
 		if (this.dataController.playerSettings.acLabelsGlobalState)
 		{
@@ -1047,9 +1046,9 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		float.TryParse(data.alt, out num3);
 		float lat;
-		float.TryParse(data.lat, out lat);
+		float.TryParse(data.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out lat);
 		float lon;
-		float.TryParse(data.lon, out lon);
+		float.TryParse(data.lon, NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
 		// Same height rule as the moving case: altitude / ConvertM2F times
 		// relativeAltitudeMasterFactor.
 		Vector3 spherePointFromLatLon = Conversion.GetSpherePointFromLatLon((double)lat, (double)lon, num3 / this.gameController.ConvertM2F * this.dataController.playerSettings.relativeAltitudeMasterFactor);
@@ -1081,7 +1080,7 @@ public class TrafficDataManager : MonoBehaviour
 			globeMarker.GetComponent<TrafficCube>().emergency = "None";
 		}
 		float.TryParse(data.spd, out globeMarker.GetComponent<TrafficCube>().aircraftSpeed);
-		globeMarker.GetComponent<TrafficCube>().speedTxt.text = data.spd.ToString();
+		globeMarker.GetComponent<TrafficCube>().speedTxt.text = data.spd;
 		globeMarker.GetComponent<TrafficCube>().verticalSpeed = num;
 		globeMarker.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
 		globeMarker.GetComponent<TrafficCube>().geo_altitude = num3;
@@ -1113,8 +1112,8 @@ public class TrafficDataManager : MonoBehaviour
 			globeMarker.GetComponent<TrafficCube>().callsignText.text = "[" + data.icao + "]";
 			globeMarker.GetComponent<TrafficCube>().callsign = "[" + data.icao + "]";
 		}
-		float.TryParse(data.lat, out globeMarker.GetComponent<TrafficCube>().currentLat);
-		float.TryParse(data.lon, out globeMarker.GetComponent<TrafficCube>().currentLon);
+		float.TryParse(data.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out globeMarker.GetComponent<TrafficCube>().currentLat);
+		float.TryParse(data.lon, NumberStyles.Float, CultureInfo.InvariantCulture, out globeMarker.GetComponent<TrafficCube>().currentLon);
 		int.TryParse(data.postime, out globeMarker.GetComponent<TrafficCube>().last_contact);
 		if (globeMarker.GetComponent<TrafficMover>() != null)
 		{
@@ -1193,7 +1192,7 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		// A failed parse leaves aircraftSpeed at 0.
 		float.TryParse(data.spd, out clone.GetComponent<TrafficCube>().aircraftSpeed);
-		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd.ToString() + "kt";
+		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd + "kt";
 		clone.GetComponent<TrafficCube>().verticalSpeed = num;
 		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
 		clone.GetComponent<TrafficCube>().geo_altitude = num2;
@@ -1215,8 +1214,8 @@ public class TrafficDataManager : MonoBehaviour
 		clone.GetComponent<TrafficCube>().milFlag = this.dataController.playerSettings.milFlag;
 		clone.GetComponent<TrafficCube>().squakCode = data.sqk;
 		clone.GetComponent<TrafficCube>().squakText.text = data.sqk;
-		float.TryParse(data.lat, out clone.GetComponent<TrafficCube>().currentLat);
-		float.TryParse(data.lon, out clone.GetComponent<TrafficCube>().currentLon);
+		float.TryParse(data.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out clone.GetComponent<TrafficCube>().currentLat);
+		float.TryParse(data.lon, NumberStyles.Float, CultureInfo.InvariantCulture, out clone.GetComponent<TrafficCube>().currentLon);
 		// A callsign of "0" counts as missing and shows as "[icao]".
 		if (data.call != null && data.call.ToString() != "0")
 		{
@@ -1420,7 +1419,7 @@ public class TrafficDataManager : MonoBehaviour
 		{
 			if (this.dataController.rapidAdsbxData.ac != null)
 			{
-				yield return base.StartCoroutine(this.ShowRapidApiTraffic(this.dataController.rapidAdsbxData.ac, timeSpan, DateTime.UtcNow));
+				yield return base.StartCoroutine(this.ShowRapidApiTraffic(this.dataController.rapidAdsbxData.ac, timeSpan, DateTime.Now));
 				this.typeListManager.BuildRapidAdsxAcTypeList(this.dataController.rapidAdsbxData, true);
 			}
 			else
@@ -1437,7 +1436,7 @@ public class TrafficDataManager : MonoBehaviour
 			}
 			if (this.dataController.adsbxApiV2Data.Ac != null)
 			{
-				yield return base.StartCoroutine(this.ShowADSXsApiV2Traffic(this.dataController.adsbxApiV2Data.Ac, timeSpan, DateTime.UtcNow));
+				yield return base.StartCoroutine(this.ShowADSXsApiV2Traffic(this.dataController.adsbxApiV2Data.Ac, timeSpan, DateTime.Now));
 				this.typeListManager.BuildAdsxApiV2AcTypeList(this.dataController.adsbxApiV2Data, true);
 			}
 			if (this.dataController.adsbxApiData.Aircraft == null && this.dataController.adsbxApiV2Data.Ac == null)

@@ -159,6 +159,11 @@ namespace Tests
             Vector3 marker = GameObject.Find("ae0001").transform.position;
             Assert.Equal(sphere.x, marker.x, 2);
             Assert.Equal(sphere.z, marker.z, 2);
+            // The next refresh moves the marker to the same point.
+            h.Do("UIController.AUXRefreshButtonPressed");
+            marker = GameObject.Find("ae0001").transform.position;
+            Assert.Equal(sphere.x, marker.x, 2);
+            Assert.Equal(sphere.z, marker.z, 2);
 
             Assert.Contains("== Traffic_FlatMap", h.Do("UIController.SwitchToFlatMap"));
             Assert.False(Settings.isRoundMapBool);

@@ -33,6 +33,28 @@ namespace Tests
             screen = h.Do(MilOff, Refresh);
             Assert.Equal(new[] { "a00001", "a00002", "a00004", "ae0001", "ae0002" }, Markers(screen));
             Assert.Contains("count: Total AC Loaded 5 : 5 Showing [ Mil: 2 | Msk: 1 | Spc: 0 ]", screen);
+            // The one 7700 aircraft counts once.
+            Assert.Equal(1, Object.FindObjectOfType<GameController.GameController>().emergencyGeneralCount);
+        }
+
+        [Fact]
+        public void Batches_WithoutAltitudeSpeedOrFlight_KeepOneMarkerPerAircraft()
+        {
+            using var h = new Harness();
+            var data = Object.FindObjectOfType<DataController.DataController>();
+            // A military-feed record with a position only, and a first-format aircraft with empty flight text, each seen twice.
+            const string Mil = "{\"ac\":[{\"icao\":\"AE0009\",\"lat\":\"37.2\",\"lon\":\"-95.6\"}],\"total\":1}";
+            const string First = "{\"aircraft\":[{\"hex\":\"a00009\",\"flight\":\"\",\"lat\":37.2,\"lon\":-95.6,\"seen_pos\":0.2}]}";
+            int errors = EngineHost.Errors.Count;
+            for (int round = 0; round < 2; round++)
+            {
+                data.StartCoroutine(data.ProcessRapidData(Mil, TimeSpan.Zero, DateTime.Now, false));
+                h.Do("wait 1");
+                data.StartCoroutine(data.ProcessAdsbxApiData(First, TimeSpan.Zero, false));
+                Assert.Equal(new[] { "a00009", "ae0009" }, Markers(h.Do("wait 1")));
+            }
+            // The coroutines run to their first yield at once, so their errors come before the command.
+            Assert.Equal(errors, EngineHost.Errors.Count);
         }
 
         [Fact]
@@ -42,6 +64,7 @@ namespace Tests
             string screen = h.Do(MilOff, "UIController.loadAllSearchDistanceToggle = on", Refresh);
             Assert.Equal(new[] { "a00001", "a00002", "a00003", "a00004", "ae0001", "ae0002", "c00001", "c00002", "c00003" }, Markers(screen));
             Assert.False(Object.FindObjectOfType<UIController>().uiSearchDistanctSlider.interactable);
+            Assert.Equal(1, Object.FindObjectOfType<GameController.GameController>().emergencyGeneralCount);
         }
 
         [Fact]
