@@ -275,6 +275,8 @@ namespace ScenePlayer
             var pool = Make<T>(typeof(T).Name);
             pool.tag = "Pool";
             pool.prefab = prefab;
+            // Left empty in the scene, so the copies go under the pool; the list pools set theirs later.
+            pool.container = pool.gameObject;
             return pool;
         }
 

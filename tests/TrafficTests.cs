@@ -138,6 +138,15 @@ namespace Tests
             screen = h.Do("wait 1");
             Assert.Empty(Markers(screen));
             Assert.DoesNotContain("[acHudPanel]", screen);
+
+            // Resetting the pools destroys the copies in use (the grid line); the pools stay and make new ones.
+            h.Do("PreferencesSlidersUpdate.searchDistanceSlider = 200");
+            var grid = GameObject.FindGameObjectsWithTag("gridLine").Single();
+            int pools = GameObject.FindGameObjectsWithTag("Pool").Length;
+            Assert.DoesNotContain("grid ", h.Do("GameController.ResetPools"));
+            Assert.True(grid == null);
+            Assert.Equal(pools, GameObject.FindGameObjectsWithTag("Pool").Length);
+            Assert.Contains("grid gridLine(Clone): 5 pts", h.Do("PreferencesSlidersUpdate.searchDistanceSlider = 250"));
         }
 
         [Fact]

@@ -753,7 +753,9 @@ namespace GameController
             toChangeArray = GameObject.FindGameObjectsWithTag("Pool");
             foreach (var obj in toChangeArray)
             {
-                toRemoreArray = obj.GetComponentsInChildren<GameObject>();
+                // GetComponentsInChildren includes the pool itself, which stays; its copies' own
+                // children go with them.
+                toRemoreArray = obj.GetComponentsInChildren<Transform>().Where(x => x.parent == obj.transform).Select(x => x.gameObject).ToArray();
                 foreach (var childObj in toRemoreArray)
                 {
                     debugText.text = "[ CLEARING ALL OBJECT POOLS ]";
