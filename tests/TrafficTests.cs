@@ -139,6 +139,14 @@ namespace Tests
             Assert.Empty(Markers(screen));
             Assert.DoesNotContain("[acHudPanel]", screen);
 
+            // A full stop in the middle of the next batch leaves its types uncounted; a trace still takes colours.
+            var ui = Object.FindObjectOfType<UIController>();
+            ui.AUXRefreshButtonPressed();
+            for (int i = 0; i < 500 && GameObject.FindGameObjectsWithTag("Traffic").Length == 0; i++) h.Do("wait 0.02");
+            ui.AUXFullSTOPButtonPress();
+            string hex = GameObject.FindGameObjectsWithTag("Traffic")[0].name;
+            Assert.Contains("trace " + hex + "_", h.Do("UIController.AUXShowTraceToggleChange", "click " + hex));
+
             // Resetting the pools destroys the copies in use (the grid line); the pools stay and make new ones.
             h.Do("PreferencesSlidersUpdate.searchDistanceSlider = 200");
             var grid = GameObject.FindGameObjectsWithTag("gridLine").Single();

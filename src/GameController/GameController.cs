@@ -1173,8 +1173,6 @@ namespace GameController
 
 
             newTrace.GetComponent<ACTraceDraw>().typeString = TrafficCubeFromIcao(icao).aircraftTypeCode;
-            // Returns null when the type is not in acTypeCountList, in which case the colour
-            // indexing below throws.
             var colorArray = LookUpTypeTraceColor(TypeFromIcao(icao));
 
             // The start and end colours are swapped between the draw component and the
@@ -1206,7 +1204,10 @@ namespace GameController
                 }
             }
 
-            return null;
+            // A type not counted yet (a batch stopped before its type list was built) takes its
+            // saved colours, else white to grey as the list does.
+            var saved = dataController.typeTraceColors.Find(x => x.acType == typeText);
+            return saved != null ? new[] {saved.traceColorStart, saved.traceColorEnd} : new[] {Color.white, Color.gray};
         }
 
         /// <summary>
