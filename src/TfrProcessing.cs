@@ -117,7 +117,10 @@ public class TfrProcessing : MonoBehaviour
                             {
                                 try
                                 {
-                                    float.TryParse(item.UpperLimit.Value.ToString(), out floatUpperLimit);
+                                    if (float.TryParse(item.UpperLimit.Value.ToString(), out float parsedUpperLimit))
+                                    {
+                                        floatUpperLimit = parsedUpperLimit;
+                                    }
                                 }
                                 catch (Exception)
                                 {
@@ -136,7 +139,10 @@ public class TfrProcessing : MonoBehaviour
                             {
                                 try
                                 {
-                                    float.TryParse(item.LowerLimit.Value.ToString(), out floatBottomLimit);
+                                    if (float.TryParse(item.LowerLimit.Value.ToString(), out float parsedLowerLimit))
+                                    {
+                                        floatBottomLimit = parsedLowerLimit;
+                                    }
                                 }
                                 catch (Exception)
                                 {
