@@ -51,6 +51,12 @@ public class TfrProcessing : MonoBehaviour
 
         // Starts from an empty collection so a failed download does not redraw the previous set.
         tfrCollection = new FeatureCollection();
+        // A new load replaces the list and its buttons.
+        dataController.tfrNotamList.Clear();
+        foreach (TfrButton tfrButton in FindObjectsOfType<TfrButton>())
+        {
+            ObjectPoolTFRButtons.ReturnObject(tfrButton.gameObject);
+        }
         StartCoroutine(TfrProcessingChain());
         return;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -45,6 +46,9 @@ namespace Tests
 
             h.Do("UIController.heightFactorSlider = 3");
             Assert.Equal(Expected(gc), Rings());
+
+            // A second load lists each TFR once.
+            Assert.Single(Regex.Matches(h.Do("TfrProcessing.LoadTFRsDirect"), "TFRButton_4/0101:"));
 
             screen = h.Do("UIController.TFRPanelClose");
             Assert.DoesNotContain("[TFRmainPanel]", screen);
