@@ -21,6 +21,12 @@ namespace Tests
             Assert.Contains("home: Denver | 39.7392 -104.9903", s);
             Assert.Contains("centre 39.7392,-104.9903", s);
             Assert.Contains("status: [ NO DATA RETURNED ]", s);
+            // A world position converts back to its lat/lon around the new home.
+            var gc = UnityEngine.Object.FindObjectOfType<GameController.GameController>();
+            var xz = gc.GetWorldPositionsFromData(40.2, -104.5);
+            var geo = gc.WorldToGeoPositionsGC(new Vector3((float)xz.x, 3f, (float)xz.y));
+            Assert.Equal(40.2, geo.x, 3);
+            Assert.Equal(-104.5, geo.y, 3);
 
             h.Restart();
             Assert.Contains("centre 39.7392,-104.9903", h.Player.Show());
@@ -159,6 +165,9 @@ namespace Tests
             Vector3 marker = GameObject.Find("ae0001").transform.position;
             Assert.Equal(sphere.x, marker.x, 2);
             Assert.Equal(sphere.z, marker.z, 2);
+            var geo = UnityEngine.Object.FindObjectOfType<GameController.GameController>().GeoFromGlobePositionGC(sphere);
+            Assert.Equal(37.3, geo.x, 2);
+            Assert.Equal(-95.5, geo.y, 2);
 
             Assert.Contains("== Traffic_FlatMap", h.Do("UIController.SwitchToFlatMap"));
             Assert.False(Settings.isRoundMapBool);

@@ -1436,32 +1436,28 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
 }
 
         /// <summary>
-        /// Divides the result of MetersToLatLon by the world scale. It does not first divide the
-        /// position by the scale, and it ignores the home offset added in GeoToWorldPositionGC.
+        /// The inverse of GetWorldPositionsFromData on the flat map: world x and z are divided by
+        /// the world scale and offset by the home location in metres, then returned as lat (x) and
+        /// lon (y).
         /// </summary>
         public Vector2d WorldToGeoPositionsGC(Vector3 position)
         {
-            var refPoint = new Vector2d(position.x, position.z);
+            var refPoint = Conversions.LatLonToMeters(dataController.playerSettings.playerLat,
+                dataController.playerSettings.playerLon);
             var zeroPoint = new Vector2d(0, 0);
-            var world = Conversions.MetersToLatLon(refPoint) / goMap.WorldRelativeScale;
+            var world = position.GetGeoPosition(refPoint, goMap.WorldRelativeScale);
             return world;
         }
 
 
         /// <summary>
-        /// Both lat and lon are offset by the home position and divided by the world scale, so the
-        /// result depends on the current playerLat/playerLon.
+        /// The inverse of the globe's sphere point (WPM.Conversion.GetSpherePointFromLatLon): lat
+        /// (x) and lon (y) of a point on the globe, at any height above it.
         /// </summary>
         public Vector2d GeoFromGlobePositionGC(Vector3 point)
         {
-            var latitude = point.x / 20037508.342789244 * 180 / goMap.WorldRelativeScale +
-                           dataController.playerSettings.playerLat;
-            var tL = System.Math.Log(System.Math.Tan((90 + point.z) * System.Math.PI / 360))
-                     / (System.Math.PI / 180);
-            var y = tL * 20037508.342789244 / 180 * goMap.WorldRelativeScale;
-            var longitude = Mathf.Pow(10, Mathf.Atan2(1, (float) y)) * (System.Math.PI / 180) / 20037508.342789244 * 180 /
-                            goMap.WorldRelativeScale * Mathf.Deg2Rad +
-                            dataController.playerSettings.playerLon;
+            var latitude = System.Math.Atan2(point.y, System.Math.Sqrt(point.x * point.x + point.z * point.z)) * 180 / System.Math.PI;
+            var longitude = -System.Math.Atan2(point.x, point.z) * 180 / System.Math.PI;
             var geo = new Vector2d(latitude, longitude);
             return geo;
         }
