@@ -49,8 +49,7 @@ public class TFRGeoHeightAdjuster : MonoBehaviour
     IEnumerator MonitorAndAdjustHeight()
     {
 
-        // Zoom is compared here, but AbsoluteZoom is stored below. If the two differ, this branch
-        // runs every frame.
+        // Runs only when the height factor or the map zoom has changed since the last pass.
         if (!(currentHeightFactor == dataController.playerSettings.relativeAltitudeMasterFactor) || !(currentMapZoom == gameController.goMap.Zoom))
         {
             Vector3[] posVectorArrayCopy = new Vector3[TFRTraceDraw.posVectorArray.Length];
@@ -77,7 +76,7 @@ public class TFRGeoHeightAdjuster : MonoBehaviour
                 TFRTraceDraw.DrawTraceLine(posVectorArrayCopy);
 
             currentHeightFactor = dataController.playerSettings.relativeAltitudeMasterFactor;
-            currentMapZoom = gameController.goMap.AbsoluteZoom;
+            currentMapZoom = gameController.goMap.Zoom;
         }
         yield return (object)true;
     }
