@@ -47,6 +47,11 @@ public class TFRGeoScaleAdjuster : MonoBehaviour
         StartCoroutine(UpdateAcTraceWidthScale());
     }
 
+    private void OnDestroy()
+    {
+        gameController.elementScaleChangeEvent.RemoveListener(ForceUpdate);
+    }
+
     IEnumerator UpdateAcTraceWidthScale()
     {
         if (!(dataController.playerSettings.trafficScaleFactor == currenrTraceScale))
@@ -58,11 +63,11 @@ public class TFRGeoScaleAdjuster : MonoBehaviour
             lineRenderer.endWidth = lineWidthStandard * currenrTraceScale;
         }
 
-        // currentHomeLoc is never refreshed, so once home has moved, every later call resets the
-        // height factor again.
-        if (currentHomeLoc != gameController.poiVector2D) {
+        // Equals, as Vector2d's != is true for any two values.
+        if (!currentHomeLoc.Equals(gameController.poiVector2D)) {
             // home moved, lets make damn sure the trace geometry gets redrawn
             heightAdjuster.currentHeightFactor = 0.0f;
+            currentHomeLoc = gameController.poiVector2D;
 
         }
         

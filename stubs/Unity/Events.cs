@@ -50,6 +50,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { runtime.Add(call); }
 
+        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
 
         // Stand-in only: a listener wired in the scene / prefab (the host builds scenes in code).
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
