@@ -1526,9 +1526,9 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
             dataController.playerSettings.playerHomeLocString
                 = cameraMover.jumpLocationRealName;
             uIController.uiSearchReadoutLat.text
-                = dataController.playerSettings.playerLat.ToString().Remove(8);
+                = string.Concat(dataController.playerSettings.playerLat.ToString().Take(8));
             uIController.uiSeachReadoutLon.text
-                = dataController.playerSettings.playerLon.ToString().Remove(8);
+                = string.Concat(dataController.playerSettings.playerLon.ToString().Take(8));
             LocationReadoutText.text
                 = dataController.playerSettings.playerHomeLocString;
             cameraMover.locationReadout.text
