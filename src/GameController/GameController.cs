@@ -2007,13 +2007,16 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
 
         public void UpdateNewLocationFromInput()
         {
-            LocationReadoutText.text = googleCloudGeocodeApi.locationInputField.text;
-            // Input that fails to parse sets the home to 0.
-            double.TryParse(googleCloudGeocodeApi.latInputField.text,
-                out var newLat);
-            double.TryParse(googleCloudGeocodeApi.lonInputField.text,
-                out var newLon);
+            // Input that fails to parse leaves the home as it was.
+            if (!double.TryParse(googleCloudGeocodeApi.latInputField.text,
+                    out var newLat) ||
+                !double.TryParse(googleCloudGeocodeApi.lonInputField.text,
+                    out var newLon))
+            {
+                return;
+            }
 
+            LocationReadoutText.text = googleCloudGeocodeApi.locationInputField.text;
             dataController.playerSettings.playerLat = newLat;
             dataController.playerSettings.playerLon = newLon;
             dataController.playerSettings.playerHomeLocString
