@@ -51,6 +51,12 @@ public class TfrProcessing : MonoBehaviour
 
         // Starts from an empty collection so a failed download does not redraw the previous set.
         tfrCollection = new FeatureCollection();
+        // A new load replaces the list and its buttons.
+        dataController.tfrNotamList.Clear();
+        foreach (TfrButton tfrButton in FindObjectsOfType<TfrButton>())
+        {
+            ObjectPoolTFRButtons.ReturnObject(tfrButton.gameObject);
+        }
         StartCoroutine(TfrProcessingChain());
         return;
     }
@@ -117,7 +123,10 @@ public class TfrProcessing : MonoBehaviour
                             {
                                 try
                                 {
-                                    float.TryParse(item.UpperLimit.Value.ToString(), out floatUpperLimit);
+                                    if (float.TryParse(item.UpperLimit.Value.ToString(), out float parsedUpperLimit))
+                                    {
+                                        floatUpperLimit = parsedUpperLimit;
+                                    }
                                 }
                                 catch (Exception)
                                 {
@@ -136,7 +145,10 @@ public class TfrProcessing : MonoBehaviour
                             {
                                 try
                                 {
-                                    float.TryParse(item.LowerLimit.Value.ToString(), out floatBottomLimit);
+                                    if (float.TryParse(item.LowerLimit.Value.ToString(), out float parsedLowerLimit))
+                                    {
+                                        floatBottomLimit = parsedLowerLimit;
+                                    }
                                 }
                                 catch (Exception)
                                 {

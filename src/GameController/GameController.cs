@@ -753,7 +753,9 @@ namespace GameController
             toChangeArray = GameObject.FindGameObjectsWithTag("Pool");
             foreach (var obj in toChangeArray)
             {
-                toRemoreArray = obj.GetComponentsInChildren<GameObject>();
+                // GetComponentsInChildren includes the pool itself, which stays; its copies' own
+                // children go with them.
+                toRemoreArray = obj.GetComponentsInChildren<Transform>().Where(x => x.parent == obj.transform).Select(x => x.gameObject).ToArray();
                 foreach (var childObj in toRemoreArray)
                 {
                     debugText.text = "[ CLEARING ALL OBJECT POOLS ]";
@@ -1171,8 +1173,6 @@ namespace GameController
 
 
             newTrace.GetComponent<ACTraceDraw>().typeString = TrafficCubeFromIcao(icao).aircraftTypeCode;
-            // Returns null when the type is not in acTypeCountList, in which case the colour
-            // indexing below throws.
             var colorArray = LookUpTypeTraceColor(TypeFromIcao(icao));
 
             // The start and end colours are swapped between the draw component and the
@@ -1204,7 +1204,10 @@ namespace GameController
                 }
             }
 
-            return null;
+            // A type not counted yet (a batch stopped before its type list was built) takes its
+            // saved colours, else white to grey as the list does.
+            var saved = dataController.typeTraceColors.Find(x => x.acType == typeText);
+            return saved != null ? new[] {saved.traceColorStart, saved.traceColorEnd} : new[] {Color.white, Color.gray};
         }
 
         /// <summary>
@@ -1433,32 +1436,28 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
 }
 
         /// <summary>
-        /// Divides the result of MetersToLatLon by the world scale. It does not first divide the
-        /// position by the scale, and it ignores the home offset added in GeoToWorldPositionGC.
+        /// The inverse of GetWorldPositionsFromData on the flat map: world x and z are divided by
+        /// the world scale and offset by the home location in metres, then returned as lat (x) and
+        /// lon (y).
         /// </summary>
         public Vector2d WorldToGeoPositionsGC(Vector3 position)
         {
-            var refPoint = new Vector2d(position.x, position.z);
+            var refPoint = Conversions.LatLonToMeters(dataController.playerSettings.playerLat,
+                dataController.playerSettings.playerLon);
             var zeroPoint = new Vector2d(0, 0);
-            var world = Conversions.MetersToLatLon(refPoint) / goMap.WorldRelativeScale;
+            var world = position.GetGeoPosition(refPoint, goMap.WorldRelativeScale);
             return world;
         }
 
 
         /// <summary>
-        /// Both lat and lon are offset by the home position and divided by the world scale, so the
-        /// result depends on the current playerLat/playerLon.
+        /// The inverse of the globe's sphere point (WPM.Conversion.GetSpherePointFromLatLon): lat
+        /// (x) and lon (y) of a point on the globe, at any height above it.
         /// </summary>
         public Vector2d GeoFromGlobePositionGC(Vector3 point)
         {
-            var latitude = point.x / 20037508.342789244 * 180 / goMap.WorldRelativeScale +
-                           dataController.playerSettings.playerLat;
-            var tL = System.Math.Log(System.Math.Tan((90 + point.z) * System.Math.PI / 360))
-                     / (System.Math.PI / 180);
-            var y = tL * 20037508.342789244 / 180 * goMap.WorldRelativeScale;
-            var longitude = Mathf.Pow(10, Mathf.Atan2(1, (float) y)) * (System.Math.PI / 180) / 20037508.342789244 * 180 /
-                            goMap.WorldRelativeScale * Mathf.Deg2Rad +
-                            dataController.playerSettings.playerLon;
+            var latitude = System.Math.Atan2(point.y, System.Math.Sqrt(point.x * point.x + point.z * point.z)) * 180 / System.Math.PI;
+            var longitude = -System.Math.Atan2(point.x, point.z) * 180 / System.Math.PI;
             var geo = new Vector2d(latitude, longitude);
             return geo;
         }
@@ -1527,9 +1526,9 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
             dataController.playerSettings.playerHomeLocString
                 = cameraMover.jumpLocationRealName;
             uIController.uiSearchReadoutLat.text
-                = dataController.playerSettings.playerLat.ToString().Remove(8);
+                = string.Concat(dataController.playerSettings.playerLat.ToString().Take(8));
             uIController.uiSeachReadoutLon.text
-                = dataController.playerSettings.playerLon.ToString().Remove(8);
+                = string.Concat(dataController.playerSettings.playerLon.ToString().Take(8));
             LocationReadoutText.text
                 = dataController.playerSettings.playerHomeLocString;
             cameraMover.locationReadout.text
@@ -2008,13 +2007,16 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
 
         public void UpdateNewLocationFromInput()
         {
-            LocationReadoutText.text = googleCloudGeocodeApi.locationInputField.text;
-            // Input that fails to parse sets the home to 0.
-            double.TryParse(googleCloudGeocodeApi.latInputField.text,
-                out var newLat);
-            double.TryParse(googleCloudGeocodeApi.lonInputField.text,
-                out var newLon);
+            // Input that fails to parse leaves the home as it was.
+            if (!double.TryParse(googleCloudGeocodeApi.latInputField.text,
+                    out var newLat) ||
+                !double.TryParse(googleCloudGeocodeApi.lonInputField.text,
+                    out var newLon))
+            {
+                return;
+            }
 
+            LocationReadoutText.text = googleCloudGeocodeApi.locationInputField.text;
             dataController.playerSettings.playerLat = newLat;
             dataController.playerSettings.playerLon = newLon;
             dataController.playerSettings.playerHomeLocString
