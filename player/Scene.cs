@@ -275,7 +275,8 @@ namespace ScenePlayer
             var pool = Make<T>(typeof(T).Name);
             pool.tag = "Pool";
             pool.prefab = prefab;
-            // Left empty in the scene, so the copies go under the pool; the list pools set theirs later.
+            // The copies go under the pool itself (else the leaf wiring gives the empty field a panel of
+            // its own); the list pools set their containers later.
             pool.container = pool.gameObject;
             return pool;
         }

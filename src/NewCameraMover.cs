@@ -3,6 +3,7 @@ using UnityEngine.InputSystem;
 using Mapbox.Unity.Utilities;
 using TMPro;
 using System.Collections;
+using System.Linq;
 
 /// <summary>
 /// Flies the camera rig: camContainer moves and lifts, camPitchContainer turns, and mainCamera's
@@ -342,8 +343,7 @@ public class NewCameraMover : MonoBehaviour
 			jumpLon = locationTouch.y;
 			yield return StartCoroutine(gameController.googleCloudGeocodeApi.GetMapBoxReverseGeocode(gameController.poiVector2D, gameController.LocationReadoutText));
 			// Each coordinate is cut to at most its first 8 characters for display.
-			string latText = gameController.poiVector2D.y.ToString(), lonText = gameController.poiVector2D.x.ToString();
-			locationReadout.text = jumpLocationRealName + "\nlat: " + (latText.Length > 8 ? latText.Remove(8) : latText) + "\nlon: " + (lonText.Length > 8 ? lonText.Remove(8) : lonText);
+			locationReadout.text = jumpLocationRealName + "\nlat: " + string.Concat(gameController.poiVector2D.y.ToString().Take(8)) + "\nlon: " + string.Concat(gameController.poiVector2D.x.ToString().Take(8));
 			gameController.LocationReadoutText.text = jumpLocationRealName;
 			uIController.uiSearchLocInputField.text = jumpLocationRealName;
 		}
