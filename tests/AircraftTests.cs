@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J8 hover HUD, J9 click traces, J10 HUD extras, J11 trace depth, J12 bulk traces, J13 trace colours.
+    // Hover HUD, traces on click, HUD extras, trace depth, bulk traces, trace colours.
     public class AircraftTests
     {
         const string MilOff = "UIController.AUXSetMilFlagButtonPress milFlagButtonImage";

@@ -1,4 +1,4 @@
-// Test harness: the web-services stand-in in-process on a free loopback port with tests/world.json,
+// Test harness: the web-services stand-in in-process on a free loopback port with tests/test-world.json,
 // a fresh data folder per test, and the player built through its own code.
 using System;
 using System.IO;

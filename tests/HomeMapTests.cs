@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J27-J32 home, geodata, time zone, weather, device location; J40-J43 map style, zoom, globe, airspace, light.
+    // Home, geodata, time zone, weather, device location; map style, zoom, globe, airspace, light.
     public class HomeMapTests
     {
         static PlayerSettings Settings => UnityEngine.Object.FindObjectOfType<DataController.DataController>().playerSettings;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J14-J18 watchlist, J19-J20 type list, J21 emergency list.
+    // Watchlist, type list, emergency list.
     public class ListTests
     {
         const string Civil = "UIController.AUXSetMilFlagButtonPress milFlagButtonImage", Refresh = "UIController.AUXRefreshButtonPressed",

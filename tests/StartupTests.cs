@@ -6,8 +6,7 @@ using GC = GameController.GameController;
 
 namespace Tests
 {
-    // J1 start-up, J2/J36 reset and logout, J33 preferences, J34/J35 sliders, J39 panels,
-    // J44/J45 camera, J48 screenshot, J49 popup help.
+    // Start-up, reset and logout, preferences, sliders, panels, camera, screenshot, popup help.
     public class StartupTests
     {
         const string On = "RGBA(0.200, 0.800, 0.200, 1.000)", Off = "RGBA(0.500, 0.500, 0.500, 1.000)";

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // J22 TFRs, J23 time travel, J24 playback, J25 flight history, J26 history traces.
+    // TFRs, time travel, playback, flight history, history traces.
     public class TfrHistoryTests
     {
         static string Day(int back, string format) => DateTime.UtcNow.Date.AddDays(-back).ToString(format);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J3-J7 loading and searching traffic, J38 declutter and labels, J46 full stop, J47 clear all.
+    // Loading and searching traffic, declutter and labels, full stop, clear all.
     public class TrafficTests
     {
         const string Refresh = "UIController.AUXRefreshButtonPressed", MilOff = "UIController.AUXSetMilFlagButtonPress milFlagButtonImage";
