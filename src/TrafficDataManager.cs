@@ -90,8 +90,7 @@ public class TrafficDataManager : MonoBehaviour
 	public IEnumerator ShowRapidApiTraffic(ac[] adsxData, TimeSpan timeSoFar, DateTime masterStartTime)
 	{
 		DateTime startTime = DateTime.Now;
-		int num;
-		for (int t = 0; t < adsxData.Length; t = num + 1)
+		for (int t = 0; t < adsxData.Length; t++)
 		{
 			this.gameController.UpdateLoadingProgressBar(t, adsxData.Length);
 			// Records with no icao, lat or lon are only logged, not shown.
@@ -116,14 +115,7 @@ public class TrafficDataManager : MonoBehaviour
 					}
 					else
 					{
-						existingTraffic = GameObject.Find(string.Concat(new string[]
-						{
-							"[",
-							adsxData[t].icao.ToString(),
-							"-",
-							adsxData[t].reg.ToString(),
-							"]"
-						}));
+						existingTraffic = GameObject.Find("[" + adsxData[t].icao.ToString() + "-" + adsxData[t].reg.ToString() + "]");
 						aircraftID = adsxData[t].icao.ToString();
 					}
 					float num2;
@@ -141,16 +133,7 @@ public class TrafficDataManager : MonoBehaviour
 					float.TryParse(adsxData[t].vsi, out num6);
 					if (existingTraffic != null)
 					{
-						Text debugText = this.gameController.debugText;
-						string[] array = new string[5];
-						array[0] = "[ PROCESSING RETURNS [+] ";
-						array[1] = t.ToString();
-						array[2] = " of ";
-						int num7 = 3;
-						num = adsxData.Length;
-						array[num7] = num.ToString();
-						array[4] = " ]";
-						debugText.text = string.Concat(array);
+						this.gameController.debugText.text = "[ PROCESSING RETURNS [+] " + t.ToString() + " of " + adsxData.Length.ToString() + " ]";
 						// GetComponentInChildren<Transform> checks the object itself first, so
 						// this is the marker's own transform.
 						Transform componentInChildren = existingTraffic.GetComponentInChildren<Transform>();
@@ -187,9 +170,8 @@ public class TrafficDataManager : MonoBehaviour
 						existingTraffic.transform.position = componentInChildren.position;
 						existingTraffic.transform.rotation = rotation;
 						this.UpdateTrafficCubeRapidDetails(existingTraffic, adsxData[t], adsxData[t].icao);
-						GameController.GameController gameController = this.gameController;
 						// trafficCountActual is only ever incremented here, never reset.
-						gameController.trafficCountActual++;
+						this.gameController.trafficCountActual++;
 						// Markers flagged for trace history get their trace reloaded on every
 						// update.
 						if (this.gameController.IsTrafficCubeMarkedForTrace(adsxData[t].icao))
@@ -224,21 +206,11 @@ public class TrafficDataManager : MonoBehaviour
 							float num10 = num6 * 0.01f;
 							float.TryParse(adsxData[t].trak, out this.spawnRot);
 							Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num10);
-							Text debugText2 = this.gameController.debugText;
-							string[] array2 = new string[5];
-							array2[0] = "[ PROCESSING RETURNS [#] ";
-							array2[1] = t.ToString();
-							array2[2] = " of ";
-							int num11 = 3;
-							num = adsxData.Length;
-							array2[num11] = num.ToString();
-							array2[4] = " ]";
-							debugText2.text = string.Concat(array2);
+							this.gameController.debugText.text = "[ PROCESSING RETURNS [#] " + t.ToString() + " of " + adsxData.Length.ToString() + " ]";
 							this.gameController.UpdateLoadingProgressBar(t, adsxData.Length);
 							yield return base.StartCoroutine(this.SpawnRapidApiTraffic(this.spawnValue, rotation, aircraftID, t, adsxData[t]));
 						}
-						GameController.GameController gameController2 = this.gameController;
-						gameController2.trafficCountActual++;
+						this.gameController.trafficCountActual++;
 						// With showShortTracesOnAllAc on, every new aircraft waits for a trace
 						// load, which slows the batch.
 						if (this.dataController.playerSettings.showShortTracesOnAllAc)
@@ -266,7 +238,6 @@ public class TrafficDataManager : MonoBehaviour
 			{
 				Debug.Log("NOT PROCESSED: " + adsxData[t].icao);
 			}
-			num = t;
 		}
 		yield return true;
 		yield break;
@@ -280,8 +251,7 @@ public class TrafficDataManager : MonoBehaviour
 	{
 		DateTime startTime = DateTime.Now;
 		bool isEmergency = false;
-		int num;
-		for (int i = 0; i < adsxData.Length; i = num + 1)
+		for (int i = 0; i < adsxData.Length; i++)
 		{
 			this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 			// IsAnEmergencySquakV1 raises the emergency counters and IsToBeDisplayedV1 the
@@ -350,16 +320,7 @@ public class TrafficDataManager : MonoBehaviour
 								}
 								if (existingTraffic != null)
 								{
-									Text debugText = this.gameController.debugText;
-									string[] array = new string[5];
-									array[0] = "[ PROCESSING RETURNS [+] ";
-									array[1] = i.ToString();
-									array[2] = " of ";
-									int num2 = 3;
-									num = adsxData.Length;
-									array[num2] = num.ToString();
-									array[4] = " ]";
-									debugText.text = string.Concat(array);
+									this.gameController.debugText.text = "[ PROCESSING RETURNS [+] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 									Transform componentInChildren = existingTraffic.GetComponentInChildren<Transform>();
 									Vector2d worldPositionsFromData = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
 									Vector3 translation;
@@ -405,9 +366,7 @@ public class TrafficDataManager : MonoBehaviour
 									// The aircraftID passed is the marker's existing targetID, so
 									// an update never changes the identity.
 									this.UpdateTrafficCubeAdsxDetails(existingTraffic, adsxData[i], existingTraffic.GetComponent<TrafficCube>().targetID);
-									GameController.GameController gameController = this.gameController;
-									int num5 = gameController.trafficCountActual;
-									gameController.trafficCountActual = num5 + 1;
+									this.gameController.trafficCountActual++;
 								}
 								else
 								{
@@ -433,45 +392,20 @@ public class TrafficDataManager : MonoBehaviour
 										this.spawnRot = 0f;
 									}
 									Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num6);
-									Text debugText2 = this.gameController.debugText;
-									string[] array2 = new string[5];
-									array2[0] = "[ PROCESSING RETURNS [#] ";
-									array2[1] = i.ToString();
-									array2[2] = " of ";
-									int num7 = 3;
-									num = adsxData.Length;
-									array2[num7] = num.ToString();
-									array2[4] = " ]";
-									debugText2.text = string.Concat(array2);
+									this.gameController.debugText.text = "[ PROCESSING RETURNS [#] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 									this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 									yield return base.StartCoroutine(this.SpawnADSXsApiTraffic(this.spawnValue, rotation, aircraftID, i, adsxData[i]));
-									GameController.GameController gameController2 = this.gameController;
-									int num5 = gameController2.trafficCountActual;
-									gameController2.trafficCountActual = num5 + 1;
+									this.gameController.trafficCountActual++;
 								}
 							}
 						}
 					}
 				}
 			}
-			num = i;
 		}
 		// trafficCountFromData is the whole batch, including aircraft that were filtered out.
 		this.gameController.trafficCountFromData = adsxData.Length;
-		this.gameController.trafficCountDisplayText.text = string.Concat(new string[]
-		{
-			"Total AC Loaded ",
-			this.gameController.trafficCountFromData.ToString(),
-			" : ",
-			this.gameController.trafficCountActual.ToString(),
-			" Showing [ Mil: ",
-			this.gameController.milCount.ToString(),
-			" | Msk: ",
-			this.gameController.maskedCount.ToString(),
-			" | Spc: ",
-			this.gameController.interestCount.ToString(),
-			" ]"
-		});
+		this.gameController.trafficCountDisplayText.text = "Total AC Loaded " + this.gameController.trafficCountFromData.ToString() + " : " + this.gameController.trafficCountActual.ToString() + " Showing [ Mil: " + this.gameController.milCount.ToString() + " | Msk: " + this.gameController.maskedCount.ToString() + " | Spc: " + this.gameController.interestCount.ToString() + " ]";
 		if (this.gameController.trafficCountFromData == 0)
 		{
 			this.gameController.debugText.text = "[ NO DATA RETURNED ]";
@@ -495,8 +429,7 @@ public class TrafficDataManager : MonoBehaviour
 	public IEnumerator ShowADSXsApiV2Traffic(AdsbXsApiV2Data.Ac[] adsxData, TimeSpan timeSoFar, DateTime masterStartTime)
 	{
 		DateTime startTime = DateTime.Now;
-		int num;
-		for (int i = 0; i < adsxData.Length; i = num + 1)
+		for (int i = 0; i < adsxData.Length; i++)
 		{
 			this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 			// IsAnEmergencySquakV2 counts an emergency only for squawk 7700, 7600 or 7500. Other
@@ -531,14 +464,7 @@ public class TrafficDataManager : MonoBehaviour
 					string aircraftID = adsxData[i].Hex.TrimEnd(new char[0]);
 					if (existingTraffic != null)
 					{
-						this.gameController.debugText.text = string.Concat(new string[]
-						{
-							"[ PROCESSING RETURNS [Moving] ",
-							i.ToString(),
-							" of ",
-							adsxData.Length.ToString(),
-							" ]"
-						});
+						this.gameController.debugText.text = "[ PROCESSING RETURNS [Moving] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 						Vector2d worldPositionsFromData = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
 						Vector3 targetPosition;
 						targetPosition.z = (float)worldPositionsFromData.y;
@@ -571,8 +497,7 @@ public class TrafficDataManager : MonoBehaviour
 							existingTraffic.GetComponent<TrafficCube>().isTraceHistoryMarked = true;
 							yield return base.StartCoroutine(this.loadAdsbxApisData.LoadTraces(adsxData[i].Hex, DateTime.UtcNow, this.gameController.traceHistorySearchInSecs));
 						}
-						GameController.GameController gameController = this.gameController;
-						gameController.trafficCountActual++;
+						this.gameController.trafficCountActual++;
 					}
 					else
 					{
@@ -594,18 +519,10 @@ public class TrafficDataManager : MonoBehaviour
 							this.spawnRot = 0f;
 						}
 						Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num4);
-						this.gameController.debugText.text = string.Concat(new string[]
-						{
-							"[ PROCESSING RETURNS [Spawning] ",
-							i.ToString(),
-							" of ",
-							adsxData.Length.ToString(),
-							" ]"
-						});
+						this.gameController.debugText.text = "[ PROCESSING RETURNS [Spawning] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 						this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 						// Unlike the other formats, the count is raised before the spawn finishes.
-						GameController.GameController gameController2 = this.gameController;
-						gameController2.trafficCountActual++;
+						this.gameController.trafficCountActual++;
 						yield return base.StartCoroutine(this.SpawnADSXsApiV2Traffic(this.spawnValue, rotation, aircraftID, i, adsxData[i]));
 					}
 				}
@@ -614,17 +531,9 @@ public class TrafficDataManager : MonoBehaviour
 			{
 				Debug.Log("NOT PROCESSED v2: " + adsxData[i].Hex);
 			}
-			num = i;
 		}
 		this.gameController.trafficCountFromData = adsxData.Length;
-		this.gameController.trafficCountDisplayText.text = string.Concat(new string[]
-		{
-			"TRACKING ",
-			this.gameController.trafficCountFromData.ToString(),
-			" : ",
-			this.gameController.trafficCountActual.ToString(),
-			" Showing"
-		});
+		this.gameController.trafficCountDisplayText.text = "TRACKING " + this.gameController.trafficCountFromData.ToString() + " : " + this.gameController.trafficCountActual.ToString() + " Showing";
 		if (this.gameController.trafficCountFromData == 0)
 		{
 			this.gameController.debugText.text = "[ NO DATA RETURNED ]";
