@@ -60,10 +60,10 @@ public class TrafficDataManager : MonoBehaviour
 
 	public IEnumerator LoadAdsbxByType(string calltype, string searchString)
 	{
-		TimeSpan zero = TimeSpan.Zero;
+		TimeSpan timeSoFar = TimeSpan.Zero;
 		// The search text is lower-cased before the query. A zero span starts the loader's own
 		// timing.
-		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbySearchType(searchString.ToLower(), calltype, zero, false));
+		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbySearchType(searchString.ToLower(), calltype, timeSoFar, false));
 		yield break;
 	}
 
@@ -118,42 +118,42 @@ public class TrafficDataManager : MonoBehaviour
 						existingTraffic = GameObject.Find("[" + adsxData[t].icao.ToString() + "-" + adsxData[t].reg.ToString() + "]");
 						aircraftID = adsxData[t].icao.ToString();
 					}
-					float num2;
+					float lon;
 					// A failed TryParse leaves 0, so an unreadable position or altitude places the
 					// aircraft at 0. The feed writes a dot decimal, so the position is read in the
 					// invariant culture.
-					float.TryParse(adsxData[t].lon, NumberStyles.Float, CultureInfo.InvariantCulture, out num2);
-					float num3;
-					float.TryParse(adsxData[t].lat, NumberStyles.Float, CultureInfo.InvariantCulture, out num3);
-					double num4;
-					double.TryParse(adsxData[t].alt, out num4);
-					float num5;
-					float.TryParse(adsxData[t].postime, out num5);
-					float num6;
-					float.TryParse(adsxData[t].vsi, out num6);
+					float.TryParse(adsxData[t].lon, NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
+					float lat;
+					float.TryParse(adsxData[t].lat, NumberStyles.Float, CultureInfo.InvariantCulture, out lat);
+					double altitude;
+					double.TryParse(adsxData[t].alt, out altitude);
+					float positionTime;
+					float.TryParse(adsxData[t].postime, out positionTime);
+					float verticalRate;
+					float.TryParse(adsxData[t].vsi, out verticalRate);
 					if (existingTraffic != null)
 					{
 						this.gameController.debugText.text = "[ PROCESSING RETURNS [+] " + t.ToString() + " of " + adsxData.Length.ToString() + " ]";
 						// GetComponentInChildren<Transform> checks the object itself first, so
 						// this is the marker's own transform.
-						Transform componentInChildren = existingTraffic.GetComponentInChildren<Transform>();
+						Transform markerTransform = existingTraffic.GetComponentInChildren<Transform>();
 						if (this.gameController.isRoundMap)
 						{
 							// Globe height is altitude / ConvertM2F, scaled by
 							// relativeAltitudeMasterFactor.
-							Vector3 spherePointFromLatLon = Conversion.GetSpherePointFromLatLon((double)num3, (double)num2, num4 / (double)this.gameController.ConvertM2F * (double)this.dataController.playerSettings.relativeAltitudeMasterFactor);
+							Vector3 spherePoint = Conversion.GetSpherePointFromLatLon((double)lat, (double)lon, altitude / (double)this.gameController.ConvertM2F * (double)this.dataController.playerSettings.relativeAltitudeMasterFactor);
 							// As on the flat map, the current position is subtracted so the marker ends
 							// at the sphere point.
-							Vector3 translation = spherePointFromLatLon - existingTraffic.transform.position;
+							Vector3 translation = spherePoint - existingTraffic.transform.position;
 							existingTraffic.transform.Translate(translation, Space.World);
 						}
 						else
 						{
-							Vector2d worldPositionsFromData = this.gameController.GetWorldPositionsFromData((double)num3, (double)num2);
+							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)lat, (double)lon);
 							Vector3 translation;
-							translation.z = (float)worldPositionsFromData.y;
-							translation.x = (float)worldPositionsFromData.x;
-							translation.y = (float)((double)this.gameController.GetWorldAltitudeFromData(num4));
+							translation.z = (float)worldPosition.y;
+							translation.x = (float)worldPosition.x;
+							translation.y = (float)((double)this.gameController.GetWorldAltitudeFromData(altitude));
 							// Translate in world space adds a delta. Subtracting the current
 							// position first makes the marker end at the target point.
 							translation.x = translation.x - existingTraffic.transform.position.x;
@@ -161,13 +161,13 @@ public class TrafficDataManager : MonoBehaviour
 							translation.z = translation.z - existingTraffic.transform.position.z;
 							existingTraffic.transform.Translate(translation, Space.World);
 						}
-						float num8;
-						float.TryParse(adsxData[t].trak, out num8);
+						float track;
+						float.TryParse(adsxData[t].trak, out track);
 						// The vertical rate times 0.01 becomes a tilt about z in degrees. For
 						// example, 1500 becomes 15°.
-						float num9 = num6 * 0.01f;
-						Quaternion rotation = Quaternion.Euler(0f, num8, num9);
-						existingTraffic.transform.position = componentInChildren.position;
+						float pitch = verticalRate * 0.01f;
+						Quaternion rotation = Quaternion.Euler(0f, track, pitch);
+						existingTraffic.transform.position = markerTransform.position;
 						existingTraffic.transform.rotation = rotation;
 						this.UpdateTrafficCubeRapidDetails(existingTraffic, adsxData[t], adsxData[t].icao);
 						// trafficCountActual is only ever incremented here, never reset.
@@ -183,29 +183,29 @@ public class TrafficDataManager : MonoBehaviour
 					{
 						// DistanceFromTarget and TimeSinceContactFloat are called with the new
 						// aircraft's values before the spawn.
-						this.gameController.DistanceFromTarget(num3, num2, this.dataController.playerSettings.playerLat, this.dataController.playerSettings.playerLon, 'N');
-						this.gameController.TimeSinceContactFloat(num5);
+						this.gameController.DistanceFromTarget(lat, lon, this.dataController.playerSettings.playerLat, this.dataController.playerSettings.playerLon, 'N');
+						this.gameController.TimeSinceContactFloat(positionTime);
 						if (this.gameController.isRoundMap)
 						{
 							yield return base.StartCoroutine(this.SpawnRoundMapTraffic(adsxData[t]));
 						}
 						else
 						{
-							Vector2d worldPositionsFromData2 = this.gameController.GetWorldPositionsFromData((double)num3, (double)num2);
-							this.spawnValue.z = (float)worldPositionsFromData2.y;
-							this.spawnValue.x = (float)worldPositionsFromData2.x;
+							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)lat, (double)lon);
+							this.spawnValue.z = (float)worldPosition.y;
+							this.spawnValue.x = (float)worldPosition.x;
 							// A null alt puts the spawned marker at height 0.
 							if (adsxData[t].alt != null)
 							{
-								this.spawnValue.y = (float)this.gameController.GetWorldAltitudeFromData(num4);
+								this.spawnValue.y = (float)this.gameController.GetWorldAltitudeFromData(altitude);
 							}
 							else
 							{
 								this.spawnValue.y = 0f;
 							}
-							float num10 = num6 * 0.01f;
+							float pitch = verticalRate * 0.01f;
 							float.TryParse(adsxData[t].trak, out this.spawnRot);
-							Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num10);
+							Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, pitch);
 							this.gameController.debugText.text = "[ PROCESSING RETURNS [#] " + t.ToString() + " of " + adsxData.Length.ToString() + " ]";
 							this.gameController.UpdateLoadingProgressBar(t, adsxData.Length);
 							yield return base.StartCoroutine(this.SpawnRapidApiTraffic(this.spawnValue, rotation, aircraftID, t, adsxData[t]));
@@ -229,8 +229,8 @@ public class TrafficDataManager : MonoBehaviour
 					else
 					{
 						TimeSpan timeSinceStart = DateTime.Now - startTime;
-						TimeSpan timeSoFar2 = timeSoFar + timeSinceStart;
-						this.gameController.DebugTextTimeComplettionReporting(timeSoFar2, timeSoFar, masterStartTime);
+						TimeSpan totalTimeSoFar = timeSoFar + timeSinceStart;
+						this.gameController.DebugTextTimeComplettionReporting(totalTimeSoFar, timeSoFar, masterStartTime);
 					}
 				}
 			}
@@ -258,8 +258,8 @@ public class TrafficDataManager : MonoBehaviour
 			// category counters. IsToBeDisplayedV1 checks for an emergency too, so it runs only
 			// for an aircraft that is not one, and each counter rises once per aircraft per batch.
 			isEmergency = this.IsAnEmergencySquakV1(adsxData[i]);
-			bool returnWatch = isEmergency || this.IsToBeDisplayedV1(adsxData[i]);
-			if (returnWatch || isEmergency)
+			bool toBeDisplayed = isEmergency || this.IsToBeDisplayedV1(adsxData[i]);
+			if (toBeDisplayed || isEmergency)
 			{
 				if (isEmergency)
 				{
@@ -321,37 +321,37 @@ public class TrafficDataManager : MonoBehaviour
 								if (existingTraffic != null)
 								{
 									this.gameController.debugText.text = "[ PROCESSING RETURNS [+] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
-									Transform componentInChildren = existingTraffic.GetComponentInChildren<Transform>();
-									Vector2d worldPositionsFromData = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+									Transform markerTransform = existingTraffic.GetComponentInChildren<Transform>();
+									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
 									Vector3 translation;
-									translation.z = (float)worldPositionsFromData.y;
-									translation.x = (float)worldPositionsFromData.x;
+									translation.z = (float)worldPosition.y;
+									translation.x = (float)worldPosition.x;
 									// AltitudeCheck gives a world height, not feet.
 									translation.y = this.AltitudeCheck(adsxData[i]);
-									float num3;
+									float track;
 									if (adsxData[i].Track.HasValue)
 									{
-										num3 = (float)adsxData[i].Track.Value;
+										track = (float)adsxData[i].Track.Value;
 									}
 									else
 									{
-										num3 = 0f;
+										track = 0f;
 									}
 									translation.x = translation.x - existingTraffic.transform.position.x;
 									translation.y = translation.y - existingTraffic.transform.position.y;
 									translation.z = translation.z - existingTraffic.transform.position.z;
-									float num4;
+									float pitch;
 									if (adsxData[i].GeomRate.HasValue)
 									{
-										num4 = adsxData[i].GeomRate.Value * 0.01f;
+										pitch = adsxData[i].GeomRate.Value * 0.01f;
 									}
 									else
 									{
-										num4 = 0f;
+										pitch = 0f;
 									}
-									Quaternion rotation = Quaternion.Euler(0f, num3, num4);
+									Quaternion rotation = Quaternion.Euler(0f, track, pitch);
 									existingTraffic.transform.Translate(translation, Space.World);
-									existingTraffic.transform.position = componentInChildren.position;
+									existingTraffic.transform.position = markerTransform.position;
 									existingTraffic.transform.rotation = rotation;
 									// These flags only request an update; other components apply
 									// it later.
@@ -370,18 +370,18 @@ public class TrafficDataManager : MonoBehaviour
 								}
 								else
 								{
-									Vector2d worldPositionsFromData2 = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
-									this.spawnValue.z = (float)worldPositionsFromData2.y;
-									this.spawnValue.x = (float)worldPositionsFromData2.x;
+									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+									this.spawnValue.z = (float)worldPosition.y;
+									this.spawnValue.x = (float)worldPosition.x;
 									this.spawnValue.y = this.AltitudeCheck(adsxData[i]);
-									float num6;
+									float pitch;
 									if (adsxData[i].GeomRate.HasValue)
 									{
-										num6 = adsxData[i].GeomRate.Value * 0.01f;
+										pitch = adsxData[i].GeomRate.Value * 0.01f;
 									}
 									else
 									{
-										num6 = 0f;
+										pitch = 0f;
 									}
 									if (adsxData[i].Track.HasValue)
 									{
@@ -391,7 +391,7 @@ public class TrafficDataManager : MonoBehaviour
 									{
 										this.spawnRot = 0f;
 									}
-									Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num6);
+									Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, pitch);
 									this.gameController.debugText.text = "[ PROCESSING RETURNS [#] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 									this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 									yield return base.StartCoroutine(this.SpawnADSXsApiTraffic(this.spawnValue, rotation, aircraftID, i, adsxData[i]));
@@ -413,10 +413,10 @@ public class TrafficDataManager : MonoBehaviour
 		else
 		{
 			TimeSpan timeSinceStart = DateTime.Now - startTime;
-			TimeSpan timeSoFar2 = timeSoFar + timeSinceStart;
+			TimeSpan totalTimeSoFar = timeSoFar + timeSinceStart;
 			// startTime is passed as the master start, so the time is measured from this batch
 			// only.
-			this.gameController.DebugTextTimeComplettionReporting(timeSoFar2, timeSoFar, startTime);
+			this.gameController.DebugTextTimeComplettionReporting(totalTimeSoFar, timeSoFar, startTime);
 		}
 		yield break;
 	}
@@ -436,8 +436,8 @@ public class TrafficDataManager : MonoBehaviour
 			// emergency values are treated as false. IsToBeDisplayedV2 would check it again, so it
 			// runs only when there is no emergency.
 			bool isEmergency = this.IsAnEmergencySquakV2(adsxData[i]);
-			bool returnWatch = isEmergency || this.IsToBeDisplayedV2(adsxData[i]);
-			if (returnWatch || isEmergency)
+			bool toBeDisplayed = isEmergency || this.IsToBeDisplayedV2(adsxData[i]);
+			if (toBeDisplayed || isEmergency)
 			{
 				if (isEmergency)
 				{
@@ -465,19 +465,19 @@ public class TrafficDataManager : MonoBehaviour
 					if (existingTraffic != null)
 					{
 						this.gameController.debugText.text = "[ PROCESSING RETURNS [Moving] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
-						Vector2d worldPositionsFromData = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
 						Vector3 targetPosition;
-						targetPosition.z = (float)worldPositionsFromData.y;
-						targetPosition.x = (float)worldPositionsFromData.x;
+						targetPosition.z = (float)worldPosition.y;
+						targetPosition.x = (float)worldPosition.x;
 						targetPosition.y = this.AltitudeCheckV2(adsxData[i]);
-						float num2;
+						float track;
 						if (adsxData[i].Track.HasValue)
 						{
-							num2 = (float)adsxData[i].Track.Value;
+							track = (float)adsxData[i].Track.Value;
 						}
 						else
 						{
-							num2 = 0f;
+							track = 0f;
 						}
 						// A null GeomRate is set to 0 in the data, so the stored batch has 0 from
 						// then on.
@@ -485,8 +485,8 @@ public class TrafficDataManager : MonoBehaviour
 						{
 							adsxData[i].GeomRate = new long?(0L);
 						}
-						float num3 = adsxData[i].GeomRate.Value * 0.01f;
-						Quaternion rotation = Quaternion.Euler(0f, num2, num3);
+						float pitch = adsxData[i].GeomRate.Value * 0.01f;
+						Quaternion rotation = Quaternion.Euler(0f, track, pitch);
 						existingTraffic.transform.rotation = rotation;
 						existingTraffic.transform.position = targetPosition;
 						existingTraffic.GetComponent<TrafficCube>().colorNeedsUpdating = true;
@@ -501,15 +501,15 @@ public class TrafficDataManager : MonoBehaviour
 					}
 					else
 					{
-						Vector2d worldPositionsFromData2 = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
-						this.spawnValue.z = (float)worldPositionsFromData2.y;
-						this.spawnValue.x = (float)worldPositionsFromData2.x;
+						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+						this.spawnValue.z = (float)worldPosition.y;
+						this.spawnValue.x = (float)worldPosition.x;
 						this.spawnValue.y = this.AltitudeCheckV2(adsxData[i]);
 						if (adsxData[i].GeomRate == null)
 						{
 							adsxData[i].GeomRate = new long?(0L);
 						}
-						float num4 = adsxData[i].GeomRate.Value * 0.01f;
+						float pitch = adsxData[i].GeomRate.Value * 0.01f;
 						if (adsxData[i].Track.HasValue)
 						{
 							this.spawnRot = (float)adsxData[i].Track.Value;
@@ -518,7 +518,7 @@ public class TrafficDataManager : MonoBehaviour
 						{
 							this.spawnRot = 0f;
 						}
-						Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num4);
+						Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, pitch);
 						this.gameController.debugText.text = "[ PROCESSING RETURNS [Spawning] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 						this.gameController.UpdateLoadingProgressBar(i, adsxData.Length);
 						// Unlike the other formats, the count is raised before the spawn finishes.
@@ -541,8 +541,8 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		else
 		{
-			TimeSpan timeSpan = DateTime.Now - startTime;
-			timeSoFar += timeSpan;
+			TimeSpan batchTime = DateTime.Now - startTime;
+			timeSoFar += batchTime;
 			// The reported time runs from masterStartTime, which spans every batch of one load.
 			TimeSpan timeSinceStart = DateTime.Now - masterStartTime;
 			this.gameController.DebugTextTimeComplettionReporting(timeSinceStart, timeSoFar, masterStartTime);
@@ -555,7 +555,7 @@ public class TrafficDataManager : MonoBehaviour
 	/// Fills a pooled marker from a military-feed record. Pooled objects keep state from the last
 	/// aircraft, so every flag and label is set again here.
 	/// </summary>
-	private IEnumerator SpawnRapidApiTraffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int i, ac data)
+	private IEnumerator SpawnRapidApiTraffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int targetIndex, ac data)
 	{
 		GameObject clone = this.gameController.trafficPool.GetObject();
 		clone.transform.position = spawnPosition;
@@ -563,45 +563,45 @@ public class TrafficDataManager : MonoBehaviour
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
 		clone.name = aircraftID.TrimEnd(new char[0]);
 		clone.GetComponent<TrafficCube>().targetID = aircraftID.TrimEnd(new char[0]);
-		clone.GetComponent<TrafficCube>().targetIndex = i;
+		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
 		// Both the marker name and targetID must match the name used by GameObject.Find in
 		// ShowRapidApiTraffic.
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		float num;
+		float verticalRate;
 		if (data.vsi != null)
 		{
-			float.TryParse(data.vsi, out num);
+			float.TryParse(data.vsi, out verticalRate);
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
-		float num2;
+		float speed;
 		if (data.spd != null)
 		{
-			float.TryParse(data.spd, out num2);
+			float.TryParse(data.spd, out speed);
 		}
 		else
 		{
-			num2 = 0f;
+			speed = 0f;
 		}
-		float num3;
+		float altitude;
 		if (data.alt != null)
 		{
-			float.TryParse(data.alt, out num3);
+			float.TryParse(data.alt, out altitude);
 		}
 		else
 		{
-			num3 = 0f;
+			altitude = 0f;
 		}
-		float num4;
+		float track;
 		if (data.trak != null)
 		{
-			float.TryParse(data.trak, out num4);
+			float.TryParse(data.trak, out track);
 		}
 		else
 		{
-			num4 = 0f;
+			track = 0f;
 		}
 		// This feed gives no database flags, so db_flags comes from the milFlag setting: "1" for
 		// military mode, "0" otherwise.
@@ -615,13 +615,13 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		float.TryParse(data.spd, out clone.GetComponent<TrafficCube>().aircraftSpeed);
 		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd;
-		clone.GetComponent<TrafficCube>().verticalSpeed = num;
-		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		clone.GetComponent<TrafficCube>().geo_altitude = num3;
-		clone.GetComponent<TrafficCube>().baro_altitude = num3;
-		clone.GetComponent<TrafficCube>().altNumTxt.text = num3.ToString() + "'";
-		clone.GetComponent<TrafficCube>().track = num4;
-		clone.GetComponent<TrafficCube>().headingTxt.text = num4.ToString() + "°";
+		clone.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
+		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
+		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
+		clone.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		clone.GetComponent<TrafficCube>().track = track;
+		clone.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		clone.GetComponent<TrafficCube>().icaoCode = data.icao;
 		clone.GetComponent<TrafficCube>().icaoTxt.text = data.icao;
 		if (data.type == null || data.type.Trim() == "")
@@ -662,13 +662,13 @@ public class TrafficDataManager : MonoBehaviour
 		base.StartCoroutine(clone.GetComponent<TrafficCubeLabelsUpdater>().CheckforLabelsChanges());
 		if (clone.GetComponent<TrafficMover>() != null)
 		{
-			this.spawnMoveVector.y = num * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
-			this.spawnMoveVector.x = num2 * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
+			this.spawnMoveVector.y = verticalRate * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
+			this.spawnMoveVector.x = speed * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		else
 		{
-			this.spawnMoveVector.y = num * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
-			this.spawnMoveVector.x = num2 * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
+			this.spawnMoveVector.y = verticalRate * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
+			this.spawnMoveVector.x = speed * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		// specialMat is applied after onGroundMat, so an interested aircraft on the ground shows
 		// as special.
@@ -711,7 +711,7 @@ public class TrafficDataManager : MonoBehaviour
 	/// Fills a pooled marker from the first ADSBx data format. The JSON copy is guarded so a
 	/// serialization error does not stop the spawn.
 	/// </summary>
-	private IEnumerator SpawnADSXsApiTraffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int i, AdsbExchangeApi.Aircraft data)
+	private IEnumerator SpawnADSXsApiTraffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int targetIndex, AdsbExchangeApi.Aircraft data)
 	{
 		GameObject clone = this.gameController.trafficPool.GetObject();
 		clone.transform.position = spawnPosition;
@@ -726,27 +726,27 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		clone.name = data.Hex.TrimEnd(new char[0]);
 		clone.GetComponent<TrafficCube>().targetID = aircraftID;
-		clone.GetComponent<TrafficCube>().targetIndex = i;
-		float num;
+		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
+		float verticalRate;
 		if (data.GeomRate.HasValue)
 		{
-			num = (float)data.GeomRate.Value;
+			verticalRate = (float)data.GeomRate.Value;
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
 		// The altitude label is in feet from the feed: baro first, geometric second, 0 for
 		// "Ground".
-		float num2 = this.FindTempAltV2(data);
-		float num3;
+		float altitude = this.FindTempAltV2(data);
+		float track;
 		if (data.Track.HasValue)
 		{
-			num3 = (float)data.Track.Value;
+			track = (float)data.Track.Value;
 		}
 		else
 		{
-			num3 = 0f;
+			track = 0f;
 		}
 		if (data.Gs.HasValue)
 		{
@@ -758,13 +758,13 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)num);
-		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		clone.GetComponent<TrafficCube>().geo_altitude = num2;
-		clone.GetComponent<TrafficCube>().baro_altitude = num2;
-		clone.GetComponent<TrafficCube>().altNumTxt.text = num2.ToString() + "'";
-		clone.GetComponent<TrafficCube>().track = num3;
-		clone.GetComponent<TrafficCube>().headingTxt.text = num3.ToString() + "°";
+		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
+		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
+		clone.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		clone.GetComponent<TrafficCube>().track = track;
+		clone.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		clone.GetComponent<TrafficCube>().icaoCode = data.Hex;
 		clone.GetComponent<TrafficCube>().icaoTxt.text = data.Hex;
 		if (data.T == null || data.T.Trim() == "")
@@ -804,7 +804,7 @@ public class TrafficDataManager : MonoBehaviour
 		base.StartCoroutine(clone.GetComponent<TrafficCubeLabelsUpdater>().CheckforLabelsChanges());
 		if (clone.GetComponent<TrafficMover>() != null)
 		{
-			this.spawnMoveVector.y = (float)((double)num * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
 			if (data.Gs != null)
 			{
 				this.spawnMoveVector.x = (float)data.Gs.Value * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
@@ -816,7 +816,7 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		else
 		{
-			this.spawnMoveVector.y = (float)((double)num * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
 			this.spawnMoveVector.x = (float)((double)data.Gs.Value * (double)clone.GetComponent<TrafficMover>().forwardSpeedFactor);
 		}
 		long? spi = data.Spi;
@@ -862,25 +862,25 @@ public class TrafficDataManager : MonoBehaviour
 	/// Fills a pooled marker from the second ADSBx data format. The labels come from
 	/// UpdateTrafficCubeAdsxV2Details, so spawn and update share one code path.
 	/// </summary>
-	private IEnumerator SpawnADSXsApiV2Traffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int i, AdsbXsApiV2Data.Ac data)
+	private IEnumerator SpawnADSXsApiV2Traffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int targetIndex, AdsbXsApiV2Data.Ac data)
 	{
 		long? geomRate = data.GeomRate;
-		float num;
+		float verticalRate;
 		if (geomRate != null)
 		{
 			geomRate = data.GeomRate;
-			num = (float)geomRate.Value;
+			verticalRate = (float)geomRate.Value;
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
 		GameObject clone = this.gameController.trafficPool.GetObject();
 		clone.transform.position = spawnPosition;
 		clone.transform.rotation = spawnRotation;
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
 		clone.name = data.Hex.TrimEnd(new char[0]);
-		clone.GetComponent<TrafficCube>().targetIndex = i;
+		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
 		clone.GetComponent<TrafficCubeLabelsUpdater>().currentDbFlagMaskedState = false;
 		clone.GetComponent<TrafficCubeLabelsUpdater>().currentDbFlagMilOpsState = false;
 		clone.GetComponent<TrafficCubeLabelsUpdater>().currentDbFlagNormiesState = false;
@@ -898,7 +898,7 @@ public class TrafficDataManager : MonoBehaviour
 		// With no Gs, spawnMoveVector is zero.
 		if (clone.GetComponent<TrafficMover>() != null && data.Gs != null)
 		{
-			this.spawnMoveVector.y = (float)((double)num * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
 			this.spawnMoveVector.x = (float)data.Gs.Value * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		else
@@ -917,55 +917,55 @@ public class TrafficDataManager : MonoBehaviour
 	private IEnumerator SpawnRoundMapTraffic(ac data)
 	{
 		GameObject globeMarker = this.gameController.trafficPool.GetObject();
-		float num;
+		float verticalRate;
 		if (data.vsi != null)
 		{
-			float.TryParse(data.vsi, out num);
+			float.TryParse(data.vsi, out verticalRate);
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
-		float num2;
+		float speed;
 		if (data.spd != null)
 		{
-			float.TryParse(data.spd, out num2);
+			float.TryParse(data.spd, out speed);
 		}
 		else
 		{
-			num2 = 0f;
+			speed = 0f;
 		}
-		float num3;
+		float altitude;
 		if (data.alt != null)
 		{
-			float.TryParse(data.alt, out num3);
+			float.TryParse(data.alt, out altitude);
 		}
 		else
 		{
-			num3 = 0f;
+			altitude = 0f;
 		}
-		float num4;
+		float track;
 		if (data.trak != null)
 		{
-			float.TryParse(data.trak, out num4);
+			float.TryParse(data.trak, out track);
 		}
 		else
 		{
-			num4 = 0f;
+			track = 0f;
 		}
-		float.TryParse(data.alt, out num3);
+		float.TryParse(data.alt, out altitude);
 		float lat;
 		float.TryParse(data.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out lat);
 		float lon;
 		float.TryParse(data.lon, NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
 		// Same height rule as the moving case: altitude / ConvertM2F times
 		// relativeAltitudeMasterFactor.
-		Vector3 spherePointFromLatLon = Conversion.GetSpherePointFromLatLon((double)lat, (double)lon, num3 / this.gameController.ConvertM2F * this.dataController.playerSettings.relativeAltitudeMasterFactor);
-		globeMarker.transform.position = spherePointFromLatLon;
-		this.gameController.worldMapGlobe.AddMarker(globeMarker, spherePointFromLatLon, 0.02f, true, 0.1f, false, true);
-		float num5 = num * 0.01f;
+		Vector3 spherePoint = Conversion.GetSpherePointFromLatLon((double)lat, (double)lon, altitude / this.gameController.ConvertM2F * this.dataController.playerSettings.relativeAltitudeMasterFactor);
+		globeMarker.transform.position = spherePoint;
+		this.gameController.worldMapGlobe.AddMarker(globeMarker, spherePoint, 0.02f, true, 0.1f, false, true);
+		float pitch = verticalRate * 0.01f;
 		float.TryParse(data.trak, out this.spawnRot);
-		Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, num5);
+		Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, pitch);
 		globeMarker.transform.rotation = rotation;
 		globeMarker.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
 		globeMarker.name = data.icao.TrimEnd(new char[0]);
@@ -990,13 +990,13 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		float.TryParse(data.spd, out globeMarker.GetComponent<TrafficCube>().aircraftSpeed);
 		globeMarker.GetComponent<TrafficCube>().speedTxt.text = data.spd;
-		globeMarker.GetComponent<TrafficCube>().verticalSpeed = num;
-		globeMarker.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		globeMarker.GetComponent<TrafficCube>().geo_altitude = num3;
-		globeMarker.GetComponent<TrafficCube>().baro_altitude = num3;
-		globeMarker.GetComponent<TrafficCube>().altNumTxt.text = num3.ToString() + "'";
-		globeMarker.GetComponent<TrafficCube>().track = num4;
-		globeMarker.GetComponent<TrafficCube>().headingTxt.text = num4.ToString() + "°";
+		globeMarker.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
+		globeMarker.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		globeMarker.GetComponent<TrafficCube>().geo_altitude = altitude;
+		globeMarker.GetComponent<TrafficCube>().baro_altitude = altitude;
+		globeMarker.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		globeMarker.GetComponent<TrafficCube>().track = track;
+		globeMarker.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		globeMarker.GetComponent<TrafficCube>().icaoCode = data.icao;
 		globeMarker.GetComponent<TrafficCube>().icaoTxt.text = data.icao;
 		if (data.type == null || data.type.Trim() == "")
@@ -1026,13 +1026,13 @@ public class TrafficDataManager : MonoBehaviour
 		int.TryParse(data.postime, out globeMarker.GetComponent<TrafficCube>().last_contact);
 		if (globeMarker.GetComponent<TrafficMover>() != null)
 		{
-			this.spawnMoveVector.y = (float)((double)num * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
-			this.spawnMoveVector.x = (float)((double)num2 * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
+			this.spawnMoveVector.y = (float)((double)verticalRate * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.x = (float)((double)speed * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
 		}
 		else
 		{
-			this.spawnMoveVector.y = (float)((double)num * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
-			this.spawnMoveVector.x = (float)((double)num2 * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
+			this.spawnMoveVector.y = (float)((double)verticalRate * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.x = (float)((double)speed * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
 		}
 		if (data.gnd == 1L)
 		{
@@ -1072,43 +1072,43 @@ public class TrafficDataManager : MonoBehaviour
 	public GameObject UpdateTrafficCubeRapidDetails(GameObject clone, ac data, string aircraftID)
 	{
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		float num;
+		float verticalRate;
 		if (data.vsi != null)
 		{
-			float.TryParse(data.vsi, out num);
+			float.TryParse(data.vsi, out verticalRate);
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
-		float num2;
+		float altitude;
 		if (data.alt != null)
 		{
-			float.TryParse(data.alt, out num2);
+			float.TryParse(data.alt, out altitude);
 		}
 		else
 		{
-			num2 = 0f;
+			altitude = 0f;
 		}
-		float num3;
+		float track;
 		if (data.trak != null)
 		{
-			float.TryParse(data.trak, out num3);
+			float.TryParse(data.trak, out track);
 		}
 		else
 		{
-			num3 = 0f;
+			track = 0f;
 		}
 		// A failed parse leaves aircraftSpeed at 0.
 		float.TryParse(data.spd, out clone.GetComponent<TrafficCube>().aircraftSpeed);
 		clone.GetComponent<TrafficCube>().speedTxt.text = data.spd + "kt";
-		clone.GetComponent<TrafficCube>().verticalSpeed = num;
-		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		clone.GetComponent<TrafficCube>().geo_altitude = num2;
-		clone.GetComponent<TrafficCube>().baro_altitude = num2;
-		clone.GetComponent<TrafficCube>().altNumTxt.text = num2.ToString() + "'";
-		clone.GetComponent<TrafficCube>().track = num3;
-		clone.GetComponent<TrafficCube>().headingTxt.text = num3.ToString() + "°";
+		clone.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
+		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
+		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
+		clone.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		clone.GetComponent<TrafficCube>().track = track;
+		clone.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		clone.GetComponent<TrafficCube>().icaoCode = data.icao;
 		clone.GetComponent<TrafficCube>().icaoTxt.text = data.icao;
 		if (data.type == null || data.type.Trim() == "")
@@ -1150,16 +1150,16 @@ public class TrafficDataManager : MonoBehaviour
 	public GameObject UpdateTrafficCubeAdsxDetails(GameObject clone, AdsbExchangeApi.Aircraft data, string aircraftID)
 	{
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		float num = this.AltRateCheck(data);
-		float num2 = this.FindTempAltV2(data);
-		float num3;
+		float verticalRate = this.AltRateCheck(data);
+		float altitude = this.FindTempAltV2(data);
+		float track;
 		if (data.Track.HasValue)
 		{
-			num3 = (float)data.Track.Value;
+			track = (float)data.Track.Value;
 		}
 		else
 		{
-			num3 = 0f;
+			track = 0f;
 		}
 		if (data.Emergency != null && data.Emergency.Value.ToString() != "None")
 		{
@@ -1180,13 +1180,13 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)num);
-		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		clone.GetComponent<TrafficCube>().geo_altitude = num2;
-		clone.GetComponent<TrafficCube>().baro_altitude = num2;
-		clone.GetComponent<TrafficCube>().altNumTxt.text = num2.ToString() + "'";
-		clone.GetComponent<TrafficCube>().track = num3;
-		clone.GetComponent<TrafficCube>().headingTxt.text = num3.ToString() + "°";
+		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
+		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
+		clone.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		clone.GetComponent<TrafficCube>().track = track;
+		clone.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		clone.GetComponent<TrafficCube>().icaoCode = data.Hex;
 		clone.GetComponent<TrafficCube>().icaoTxt.text = data.Hex;
 		if (data.T == null || data.T.Trim() == "")
@@ -1225,8 +1225,8 @@ public class TrafficDataManager : MonoBehaviour
 	/// </summary>
 	public GameObject UpdateTrafficCubeAdsxV2Details(GameObject clone, AdsbXsApiV2Data.Ac data, string aircraftID)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float verticalRate = 0f;
+		float altitude = 0f;
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
 		if (data.Emergency != null)
 		{
@@ -1238,21 +1238,21 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		if (data.GeomRate.HasValue)
 		{
-			num = data.GeomRate.Value;
+			verticalRate = data.GeomRate.Value;
 		}
 		else
 		{
-			num = 0f;
+			verticalRate = 0f;
 		}
-		num2 = this.FindTempAlt(data);
-		float num3;
+		altitude = this.FindTempAlt(data);
+		float track;
 		if (data.Track.HasValue)
 		{
-			num3 = (float)data.Track.Value;
+			track = (float)data.Track.Value;
 		}
 		else
 		{
-			num3 = 0f;
+			track = 0f;
 		}
 		clone.GetComponent<TrafficCube>().targetID = aircraftID;
 		if (data.Gs.HasValue)
@@ -1265,13 +1265,13 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)num);
-		clone.GetComponent<TrafficCube>().altCngTxt.text = num.ToString();
-		clone.GetComponent<TrafficCube>().geo_altitude = num2;
-		clone.GetComponent<TrafficCube>().baro_altitude = num2;
-		clone.GetComponent<TrafficCube>().altNumTxt.text = num2.ToString() + "'";
-		clone.GetComponent<TrafficCube>().track = num3;
-		clone.GetComponent<TrafficCube>().headingTxt.text = num3.ToString() + "°";
+		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
+		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
+		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
+		clone.GetComponent<TrafficCube>().altNumTxt.text = altitude.ToString() + "'";
+		clone.GetComponent<TrafficCube>().track = track;
+		clone.GetComponent<TrafficCube>().headingTxt.text = track.ToString() + "°";
 		clone.GetComponent<TrafficCube>().icaoCode = data.Hex;
 		clone.GetComponent<TrafficCube>().icaoTxt.text = data.Hex;
 		if (data.T == null || data.T.Trim() == "")
@@ -1321,14 +1321,14 @@ public class TrafficDataManager : MonoBehaviour
 	private IEnumerator ReloadLoadBatchIEnum()
 	{
 		// A zero span: reload timing starts from now.
-		TimeSpan timeSpan = new TimeSpan(0L);
+		TimeSpan timeSoFar = new TimeSpan(0L);
 		// In military mode only the military-feed batch is redrawn. Otherwise both ADSBx formats
 		// are redrawn, the first one only when loadAllToggle is off.
 		if (this.dataController.playerSettings.milFlag)
 		{
 			if (this.dataController.rapidAdsbxData.ac != null)
 			{
-				yield return base.StartCoroutine(this.ShowRapidApiTraffic(this.dataController.rapidAdsbxData.ac, timeSpan, DateTime.Now));
+				yield return base.StartCoroutine(this.ShowRapidApiTraffic(this.dataController.rapidAdsbxData.ac, timeSoFar, DateTime.Now));
 				this.typeListManager.BuildRapidAdsxAcTypeList(this.dataController.rapidAdsbxData, true);
 			}
 			else
@@ -1340,12 +1340,12 @@ public class TrafficDataManager : MonoBehaviour
 		{
 			if (this.dataController.adsbxApiData.Aircraft != null && !this.gameController.loadAllToggle)
 			{
-				yield return base.StartCoroutine(this.ShowADSXsApiTraffic(this.dataController.adsbxApiData.Aircraft, timeSpan));
+				yield return base.StartCoroutine(this.ShowADSXsApiTraffic(this.dataController.adsbxApiData.Aircraft, timeSoFar));
 				this.typeListManager.BuildAdsxApiAcTypeList(this.dataController.adsbxApiData, true);
 			}
 			if (this.dataController.adsbxApiV2Data.Ac != null)
 			{
-				yield return base.StartCoroutine(this.ShowADSXsApiV2Traffic(this.dataController.adsbxApiV2Data.Ac, timeSpan, DateTime.Now));
+				yield return base.StartCoroutine(this.ShowADSXsApiV2Traffic(this.dataController.adsbxApiV2Data.Ac, timeSoFar, DateTime.Now));
 				this.typeListManager.BuildAdsxApiV2AcTypeList(this.dataController.adsbxApiV2Data, true);
 			}
 			if (this.dataController.adsbxApiData.Aircraft == null && this.dataController.adsbxApiV2Data.Ac == null)
@@ -1367,28 +1367,28 @@ public class TrafficDataManager : MonoBehaviour
 	/// category filter. Only DbFlags of exactly 0, 1, 2, 4 or 8 can be shown, so combined flag
 	/// values fall to default and are hidden.
 	/// </summary>
-	public bool IsToBeDisplayedV1(AdsbExchangeApi.Aircraft flag)
+	public bool IsToBeDisplayedV1(AdsbExchangeApi.Aircraft aircraft)
 	{
 		if (this.dataController.playerSettings.directFeedUUIDBool || this.dataController.playerSettings.directFeedReceiverIPBool)
 		{
 			return true;
 		}
 		// An emergency is shown whatever the filters, and this call raises the emergency counters.
-		if (this.IsAnEmergencySquakV1(flag))
+		if (this.IsAnEmergencySquakV1(aircraft))
 		{
 			return true;
 		}
 		if (this.gameController.limitSearchBySquak)
 		{
 			// This compares text exactly. A match raises squakMatchCount.
-			if (this.uIController.searchInputfieldText.text == flag.Squawk)
+			if (this.uIController.searchInputfieldText.text == aircraft.Squawk)
 			{
 				this.gameController.squakMatchCount++;
 				return true;
 			}
 			return false;
 		}
-		if (flag.DbFlags == null)
+		if (aircraft.DbFlags == null)
 		{
 			if (this.dataController.playerSettings.acLabelsNormies)
 			{
@@ -1397,7 +1397,7 @@ public class TrafficDataManager : MonoBehaviour
 			}
 			return false;
 		}
-		switch (flag.DbFlags.Value)
+		switch (aircraft.DbFlags.Value)
 		{
 		case 0L:
 			if (this.dataController.playerSettings.acLabelsNormies)
@@ -1437,17 +1437,17 @@ public class TrafficDataManager : MonoBehaviour
 	/// <summary>
 	/// Same rules as IsToBeDisplayedV1, but without the squawk-search filter.
 	/// </summary>
-	public bool IsToBeDisplayedV2(AdsbXsApiV2Data.Ac flag)
+	public bool IsToBeDisplayedV2(AdsbXsApiV2Data.Ac aircraft)
 	{
 		if (this.dataController.playerSettings.directFeedUUIDBool || this.dataController.playerSettings.directFeedReceiverIPBool)
 		{
 			return true;
 		}
-		if (this.IsAnEmergencySquakV2(flag))
+		if (this.IsAnEmergencySquakV2(aircraft))
 		{
 			return true;
 		}
-		if (flag.DbFlags == null)
+		if (aircraft.DbFlags == null)
 		{
 			if (this.dataController.playerSettings.acLabelsNormies)
 			{
@@ -1456,7 +1456,7 @@ public class TrafficDataManager : MonoBehaviour
 			}
 			return false;
 		}
-		switch (flag.DbFlags.Value)
+		switch (aircraft.DbFlags.Value)
 		{
 		case 0L:
 			if (this.dataController.playerSettings.acLabelsNormies)
