@@ -4,7 +4,6 @@ using System.Globalization;
 using Mapbox.Utils;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using WPM;
 
 /// <summary>
@@ -33,7 +32,6 @@ public class TrafficDataManager : MonoBehaviour
 		// Latitude and longitude are passed as strings, written with the invariant culture's dot
 		// decimal that the feed's URL takes.
 		yield return base.StartCoroutine(this.loadRapidAdsbxData.LoadRapidApiByDistance(this.dataController.playerSettings.playerLat.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerLon.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerSearchDst, this.dataController.playerSettings.milFlag));
-		yield break;
 	}
 
 	public IEnumerator LoadStandardTraffic(bool historical, DateTime startQueryTime)
@@ -43,19 +41,16 @@ public class TrafficDataManager : MonoBehaviour
 		DateTime startTime = DateTime.Now;
 		TimeSpan timeSoFar = DateTime.Now - startTime;
 		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbyDistanceAsync(this.dataController.playerSettings.playerLat.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerLon.ToString(CultureInfo.InvariantCulture), this.dataController.playerSettings.playerSearchDst, timeSoFar, historical, startQueryTime));
-		yield break;
 	}
 
 	public IEnumerator LoadRapidApiByCallGc(string callsign)
 	{
 		yield return base.StartCoroutine(this.loadRapidAdsbxData.LoadRapidApiBySearchType(callsign.ToLower(), "callsign", false));
-		yield break;
 	}
 
 	public IEnumerator LoadRapidApiByIcaoGc(string icao)
 	{
 		yield return base.StartCoroutine(this.loadRapidAdsbxData.LoadRapidApiBySearchType(icao.ToLower(), "icao", false));
-		yield break;
 	}
 
 	public IEnumerator LoadAdsbxByType(string calltype, string searchString)
@@ -64,7 +59,6 @@ public class TrafficDataManager : MonoBehaviour
 		// The search text is lower-cased before the query. A zero span starts the loader's own
 		// timing.
 		yield return base.StartCoroutine(this.loadAdsbxApisData.LoadADSXbySearchType(searchString.ToLower(), calltype, timeSoFar, false));
-		yield break;
 	}
 
 	public void SearchByCallSign(TextMeshProUGUI call)
@@ -108,10 +102,10 @@ public class TrafficDataManager : MonoBehaviour
 					// still the bare icao.
 					if (string.Empty != adsxData[t].icao.ToString() && "0" != adsxData[t].icao.ToString())
 					{
-						// TrimEnd with an empty array removes trailing white space. Lookup and
+						// TrimEnd with no arguments removes trailing white space. Lookup and
 						// spawn must trim the same way or the marker is not found again.
-						existingTraffic = GameObject.Find(adsxData[t].icao.ToString().TrimEnd(new char[0]));
-						aircraftID = adsxData[t].icao.ToString().TrimEnd(new char[0]);
+						existingTraffic = GameObject.Find(adsxData[t].icao.ToString().TrimEnd());
+						aircraftID = adsxData[t].icao.ToString().TrimEnd();
 					}
 					else
 					{
@@ -141,7 +135,7 @@ public class TrafficDataManager : MonoBehaviour
 						{
 							// Globe height is altitude / ConvertM2F, scaled by
 							// relativeAltitudeMasterFactor.
-							Vector3 spherePoint = Conversion.GetSpherePointFromLatLon((double)lat, (double)lon, altitude / (double)this.gameController.ConvertM2F * (double)this.dataController.playerSettings.relativeAltitudeMasterFactor);
+							Vector3 spherePoint = Conversion.GetSpherePointFromLatLon(lat, lon, altitude / this.gameController.ConvertM2F * this.dataController.playerSettings.relativeAltitudeMasterFactor);
 							// As on the flat map, the current position is subtracted so the marker ends
 							// at the sphere point.
 							Vector3 translation = spherePoint - existingTraffic.transform.position;
@@ -149,11 +143,11 @@ public class TrafficDataManager : MonoBehaviour
 						}
 						else
 						{
-							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)lat, (double)lon);
+							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(lat, lon);
 							Vector3 translation;
 							translation.z = (float)worldPosition.y;
 							translation.x = (float)worldPosition.x;
-							translation.y = (float)((double)this.gameController.GetWorldAltitudeFromData(altitude));
+							translation.y = (float)this.gameController.GetWorldAltitudeFromData(altitude);
 							// Translate in world space adds a delta. Subtracting the current
 							// position first makes the marker end at the target point.
 							translation.x = translation.x - existingTraffic.transform.position.x;
@@ -191,7 +185,7 @@ public class TrafficDataManager : MonoBehaviour
 						}
 						else
 						{
-							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)lat, (double)lon);
+							Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(lat, lon);
 							this.spawnValue.z = (float)worldPosition.y;
 							this.spawnValue.x = (float)worldPosition.x;
 							// A null alt puts the spawned marker at height 0.
@@ -240,7 +234,6 @@ public class TrafficDataManager : MonoBehaviour
 			}
 		}
 		yield return true;
-		yield break;
 	}
 
 	/// <summary>
@@ -297,7 +290,7 @@ public class TrafficDataManager : MonoBehaviour
 								{
 									// A null DbFlags becomes 0, so the db_flags label shows "0"
 									// rather than empty.
-									adsxData[i].DbFlags = new long?(0L);
+									adsxData[i].DbFlags = 0L;
 								}
 								if (adsxData[i].Hex == null)
 								{
@@ -310,19 +303,19 @@ public class TrafficDataManager : MonoBehaviour
 								// never null, so only "" or "0" keeps the untrimmed Hex as the ID.
 								if (string.Empty != adsxData[i].Flight.ToString() && "0" != adsxData[i].Flight.ToString())
 								{
-									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd(new char[0]));
-									aircraftID = adsxData[i].Hex.ToString().TrimEnd(new char[0]);
+									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd());
+									aircraftID = adsxData[i].Hex.ToString().TrimEnd();
 								}
 								else
 								{
-									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd(new char[0]));
+									existingTraffic = GameObject.Find(adsxData[i].Hex.ToString().TrimEnd());
 									aircraftID = adsxData[i].Hex.ToString();
 								}
 								if (existingTraffic != null)
 								{
 									this.gameController.debugText.text = "[ PROCESSING RETURNS [+] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
 									Transform markerTransform = existingTraffic.GetComponentInChildren<Transform>();
-									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(adsxData[i].Lat.Value, adsxData[i].Lon.Value);
 									Vector3 translation;
 									translation.z = (float)worldPosition.y;
 									translation.x = (float)worldPosition.x;
@@ -370,7 +363,7 @@ public class TrafficDataManager : MonoBehaviour
 								}
 								else
 								{
-									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+									Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(adsxData[i].Lat.Value, adsxData[i].Lon.Value);
 									this.spawnValue.z = (float)worldPosition.y;
 									this.spawnValue.x = (float)worldPosition.x;
 									this.spawnValue.y = this.AltitudeCheck(adsxData[i]);
@@ -418,7 +411,6 @@ public class TrafficDataManager : MonoBehaviour
 			// only.
 			this.gameController.DebugTextTimeComplettionReporting(totalTimeSoFar, timeSoFar, startTime);
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -460,12 +452,12 @@ public class TrafficDataManager : MonoBehaviour
 				if (adsxData[i].Lat.ToString() != "" && adsxData[i].Lon.ToString() != "")
 				{
 					// Markers for this format are keyed only by the trimmed Hex.
-					GameObject existingTraffic = GameObject.Find(adsxData[i].Hex.TrimEnd(new char[0]));
-					string aircraftID = adsxData[i].Hex.TrimEnd(new char[0]);
+					GameObject existingTraffic = GameObject.Find(adsxData[i].Hex.TrimEnd());
+					string aircraftID = adsxData[i].Hex.TrimEnd();
 					if (existingTraffic != null)
 					{
 						this.gameController.debugText.text = "[ PROCESSING RETURNS [Moving] " + i.ToString() + " of " + adsxData.Length.ToString() + " ]";
-						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(adsxData[i].Lat.Value, adsxData[i].Lon.Value);
 						Vector3 targetPosition;
 						targetPosition.z = (float)worldPosition.y;
 						targetPosition.x = (float)worldPosition.x;
@@ -483,7 +475,7 @@ public class TrafficDataManager : MonoBehaviour
 						// then on.
 						if (adsxData[i].GeomRate == null)
 						{
-							adsxData[i].GeomRate = new long?(0L);
+							adsxData[i].GeomRate = 0L;
 						}
 						float pitch = adsxData[i].GeomRate.Value * 0.01f;
 						Quaternion rotation = Quaternion.Euler(0f, track, pitch);
@@ -501,13 +493,13 @@ public class TrafficDataManager : MonoBehaviour
 					}
 					else
 					{
-						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData((double)adsxData[i].Lat.Value, (double)adsxData[i].Lon.Value);
+						Vector2d worldPosition = this.gameController.GetWorldPositionsFromData(adsxData[i].Lat.Value, adsxData[i].Lon.Value);
 						this.spawnValue.z = (float)worldPosition.y;
 						this.spawnValue.x = (float)worldPosition.x;
 						this.spawnValue.y = this.AltitudeCheckV2(adsxData[i]);
 						if (adsxData[i].GeomRate == null)
 						{
-							adsxData[i].GeomRate = new long?(0L);
+							adsxData[i].GeomRate = 0L;
 						}
 						float pitch = adsxData[i].GeomRate.Value * 0.01f;
 						if (adsxData[i].Track.HasValue)
@@ -548,7 +540,6 @@ public class TrafficDataManager : MonoBehaviour
 			this.gameController.DebugTextTimeComplettionReporting(timeSinceStart, timeSoFar, masterStartTime);
 			yield return true;
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -561,8 +552,8 @@ public class TrafficDataManager : MonoBehaviour
 		clone.transform.position = spawnPosition;
 		clone.transform.rotation = spawnRotation;
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		clone.name = aircraftID.TrimEnd(new char[0]);
-		clone.GetComponent<TrafficCube>().targetID = aircraftID.TrimEnd(new char[0]);
+		clone.name = aircraftID.TrimEnd();
+		clone.GetComponent<TrafficCube>().targetID = aircraftID.TrimEnd();
 		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
 		// Both the marker name and targetID must match the name used by GameObject.Find in
 		// ShowRapidApiTraffic.
@@ -704,7 +695,6 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		clone.GetComponent<TrafficCube>().isTraceHistoryMarked = false;
 		yield return true;
-		yield break;
 	}
 
 	/// <summary>
@@ -724,7 +714,7 @@ public class TrafficDataManager : MonoBehaviour
 		{
 			Debug.Log(ex);
 		}
-		clone.name = data.Hex.TrimEnd(new char[0]);
+		clone.name = data.Hex.TrimEnd();
 		clone.GetComponent<TrafficCube>().targetID = aircraftID;
 		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
 		float verticalRate;
@@ -758,7 +748,7 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
 		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
 		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
 		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
@@ -804,7 +794,7 @@ public class TrafficDataManager : MonoBehaviour
 		base.StartCoroutine(clone.GetComponent<TrafficCubeLabelsUpdater>().CheckforLabelsChanges());
 		if (clone.GetComponent<TrafficMover>() != null)
 		{
-			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.y = verticalRate * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
 			if (data.Gs != null)
 			{
 				this.spawnMoveVector.x = (float)data.Gs.Value * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
@@ -816,14 +806,12 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		else
 		{
-			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
-			this.spawnMoveVector.x = (float)((double)data.Gs.Value * (double)clone.GetComponent<TrafficMover>().forwardSpeedFactor);
+			this.spawnMoveVector.y = verticalRate * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
+			this.spawnMoveVector.x = (float)(data.Gs.Value * clone.GetComponent<TrafficMover>().forwardSpeedFactor);
 		}
-		long? spi = data.Spi;
-		long num4 = 0L;
 		// The special material is used when Spi is missing or is not 0. Only an explicit 0 keeps
 		// the default material.
-		if ((spi.GetValueOrDefault() != num4) | (spi == null))
+		if (data.Spi != 0L)
 		{
 			clone.GetComponentInChildren<MeshRenderer>().material = this.gameController.specialMat;
 		}
@@ -855,7 +843,6 @@ public class TrafficDataManager : MonoBehaviour
 		clone.GetComponent<TrafficCube>().isTraceHistoryMarked = false;
 		clone.GetComponent<TrafficCubeScaler>().ForceUpdate();
 		yield return true;
-		yield break;
 	}
 
 	/// <summary>
@@ -864,12 +851,10 @@ public class TrafficDataManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator SpawnADSXsApiV2Traffic(Vector3 spawnPosition, Quaternion spawnRotation, string aircraftID, int targetIndex, AdsbXsApiV2Data.Ac data)
 	{
-		long? geomRate = data.GeomRate;
 		float verticalRate;
-		if (geomRate != null)
+		if (data.GeomRate != null)
 		{
-			geomRate = data.GeomRate;
-			verticalRate = (float)geomRate.Value;
+			verticalRate = (float)data.GeomRate.Value;
 		}
 		else
 		{
@@ -879,7 +864,7 @@ public class TrafficDataManager : MonoBehaviour
 		clone.transform.position = spawnPosition;
 		clone.transform.rotation = spawnRotation;
 		clone.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		clone.name = data.Hex.TrimEnd(new char[0]);
+		clone.name = data.Hex.TrimEnd();
 		clone.GetComponent<TrafficCube>().targetIndex = targetIndex;
 		clone.GetComponent<TrafficCubeLabelsUpdater>().currentDbFlagMaskedState = false;
 		clone.GetComponent<TrafficCubeLabelsUpdater>().currentDbFlagMilOpsState = false;
@@ -898,7 +883,7 @@ public class TrafficDataManager : MonoBehaviour
 		// With no Gs, spawnMoveVector is zero.
 		if (clone.GetComponent<TrafficMover>() != null && data.Gs != null)
 		{
-			this.spawnMoveVector.y = (float)((double)verticalRate * (double)clone.GetComponent<TrafficMover>().verticalSpeedFactor);
+			this.spawnMoveVector.y = verticalRate * clone.GetComponent<TrafficMover>().verticalSpeedFactor;
 			this.spawnMoveVector.x = (float)data.Gs.Value * clone.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		else
@@ -907,7 +892,6 @@ public class TrafficDataManager : MonoBehaviour
 			this.spawnMoveVector.x = 0f;
 		}
 		yield return true;
-		yield break;
 	}
 
 	/// <summary>
@@ -968,8 +952,8 @@ public class TrafficDataManager : MonoBehaviour
 		Quaternion rotation = Quaternion.Euler(0f, this.spawnRot, pitch);
 		globeMarker.transform.rotation = rotation;
 		globeMarker.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
-		globeMarker.name = data.icao.TrimEnd(new char[0]);
-		globeMarker.GetComponent<TrafficCube>().targetID = data.icao.TrimEnd(new char[0]);
+		globeMarker.name = data.icao.TrimEnd();
+		globeMarker.GetComponent<TrafficCube>().targetID = data.icao.TrimEnd();
 		globeMarker.GetComponent<TrafficCube>().acDataString = JsonUtility.ToJson(data);
 		if (this.dataController.playerSettings.milFlag)
 		{
@@ -1026,13 +1010,13 @@ public class TrafficDataManager : MonoBehaviour
 		int.TryParse(data.postime, out globeMarker.GetComponent<TrafficCube>().last_contact);
 		if (globeMarker.GetComponent<TrafficMover>() != null)
 		{
-			this.spawnMoveVector.y = (float)((double)verticalRate * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
-			this.spawnMoveVector.x = (float)((double)speed * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
+			this.spawnMoveVector.y = verticalRate * globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor;
+			this.spawnMoveVector.x = speed * globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		else
 		{
-			this.spawnMoveVector.y = (float)((double)verticalRate * (double)globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor);
-			this.spawnMoveVector.x = (float)((double)speed * (double)globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor);
+			this.spawnMoveVector.y = verticalRate * globeMarker.GetComponent<TrafficMover>().verticalSpeedFactor;
+			this.spawnMoveVector.x = speed * globeMarker.GetComponent<TrafficMover>().forwardSpeedFactor;
 		}
 		if (data.gnd == 1L)
 		{
@@ -1062,7 +1046,6 @@ public class TrafficDataManager : MonoBehaviour
 		globeMarker.GetComponent<TrafficCube>().isOtherwiseMarked = false;
 		globeMarker.GetComponent<TrafficCube>().isTraceHistoryMarked = false;
 		yield return true;
-		yield break;
 	}
 
 	/// <summary>
@@ -1128,13 +1111,13 @@ public class TrafficDataManager : MonoBehaviour
 		// A callsign of "0" counts as missing and shows as "[icao]".
 		if (data.call != null && data.call.ToString() != "0")
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = data.call.TrimEnd(new char[0]);
-			clone.GetComponent<TrafficCube>().callsign = data.call.TrimEnd(new char[0]);
+			clone.GetComponent<TrafficCube>().callsignText.text = data.call.TrimEnd();
+			clone.GetComponent<TrafficCube>().callsign = data.call.TrimEnd();
 		}
 		else
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.icao.TrimEnd(new char[0]) + "]";
-			clone.GetComponent<TrafficCube>().callsign = "[" + data.icao.TrimEnd(new char[0]) + "]";
+			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.icao.TrimEnd() + "]";
+			clone.GetComponent<TrafficCube>().callsign = "[" + data.icao.TrimEnd() + "]";
 		}
 		clone.GetComponent<TrafficCube>().last_contact = (int)data.pos;
 		clone.GetComponent<TrafficCube>().colorNeedsUpdating = true;
@@ -1180,7 +1163,7 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
 		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
 		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
 		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
@@ -1205,13 +1188,13 @@ public class TrafficDataManager : MonoBehaviour
 		clone.GetComponent<TrafficCube>().currentLon = (float)data.Lon.Value;
 		if (data.Flight != null && data.Flight.ToString() != "0")
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = data.Flight.TrimEnd(new char[0]);
-			clone.GetComponent<TrafficCube>().callsign = data.Flight.TrimEnd(new char[0]);
+			clone.GetComponent<TrafficCube>().callsignText.text = data.Flight.TrimEnd();
+			clone.GetComponent<TrafficCube>().callsign = data.Flight.TrimEnd();
 		}
 		else
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.Hex.TrimEnd(new char[0]) + "]";
-			clone.GetComponent<TrafficCube>().callsign = "[" + data.Hex.TrimEnd(new char[0]) + "]";
+			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.Hex.TrimEnd() + "]";
+			clone.GetComponent<TrafficCube>().callsign = "[" + data.Hex.TrimEnd() + "]";
 		}
 		clone.GetComponent<TrafficCube>().last_contact = (int)data.SeenPos.Value;
 		clone.GetComponent<TrafficCube>().colorNeedsUpdating = true;
@@ -1265,7 +1248,7 @@ public class TrafficDataManager : MonoBehaviour
 			clone.GetComponent<TrafficCube>().aircraftSpeed = 0f;
 			clone.GetComponent<TrafficCube>().speedTxt.text = data.Gs.ToString() + "[ NA ]";
 		}
-		clone.GetComponent<TrafficCube>().verticalSpeed = (float)((double)verticalRate);
+		clone.GetComponent<TrafficCube>().verticalSpeed = verticalRate;
 		clone.GetComponent<TrafficCube>().altCngTxt.text = verticalRate.ToString();
 		clone.GetComponent<TrafficCube>().geo_altitude = altitude;
 		clone.GetComponent<TrafficCube>().baro_altitude = altitude;
@@ -1291,13 +1274,13 @@ public class TrafficDataManager : MonoBehaviour
 		clone.GetComponent<TrafficCube>().country = "[NA]";
 		if (data.Flight != null && data.Flight.ToString() != "0")
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = data.Flight.TrimEnd(new char[0]);
-			clone.GetComponent<TrafficCube>().callsign = data.Flight.TrimEnd(new char[0]);
+			clone.GetComponent<TrafficCube>().callsignText.text = data.Flight.TrimEnd();
+			clone.GetComponent<TrafficCube>().callsign = data.Flight.TrimEnd();
 		}
 		else
 		{
-			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.Hex.TrimEnd(new char[0]) + "]";
-			clone.GetComponent<TrafficCube>().callsign = "[" + data.Hex.TrimEnd(new char[0]) + "]";
+			clone.GetComponent<TrafficCube>().callsignText.text = "[" + data.Hex.TrimEnd() + "]";
+			clone.GetComponent<TrafficCube>().callsign = "[" + data.Hex.TrimEnd() + "]";
 		}
 		// If SeenPos is missing, last_contact keeps its previous value.
 		if (data.SeenPos.HasValue)
@@ -1358,7 +1341,6 @@ public class TrafficDataManager : MonoBehaviour
 		{
 			yield return base.StartCoroutine(this.typeListManager.RefreshTypeListButtons());
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -1590,7 +1572,7 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		if (adsxData.AltGeom != null && adsxData.AltGeom.Value.ToString() != "Ground")
 		{
-			return (float)this.gameController.GetWorldAltitudeFromData((double)adsxData.AltGeom.Value);
+			return (float)this.gameController.GetWorldAltitudeFromData(adsxData.AltGeom.Value);
 		}
 		return 0f;
 	}
@@ -1603,7 +1585,7 @@ public class TrafficDataManager : MonoBehaviour
 		}
 		if (adsxData.AltGeom != null && adsxData.AltGeom.Value.ToString() != "Ground")
 		{
-			return (float)this.gameController.GetWorldAltitudeFromData((double)adsxData.AltGeom.Value);
+			return (float)this.gameController.GetWorldAltitudeFromData(adsxData.AltGeom.Value);
 		}
 		return 0f;
 	}
