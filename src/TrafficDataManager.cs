@@ -164,7 +164,6 @@ public class TrafficDataManager : MonoBehaviour
 						existingTraffic.transform.position = markerTransform.position;
 						existingTraffic.transform.rotation = rotation;
 						this.UpdateTrafficCubeRapidDetails(existingTraffic, adsxData[t], adsxData[t].icao);
-						// trafficCountActual is only ever incremented here, never reset.
 						this.gameController.trafficCountActual++;
 						// Markers flagged for trace history get their trace reloaded on every
 						// update.
