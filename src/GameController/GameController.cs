@@ -1234,7 +1234,7 @@ namespace GameController
                 countLoop = 0;
                 Vector3 worldPos;
                 var longitudeConversion = GetWorldPositionsFromData(
-                    (double) gridline.latMin, (double) gridline.lonMin);
+                    gridline.latMin, gridline.lonMin);
 
                 worldPos.x = (float) longitudeConversion.x;
                 worldPos.z = (float) longitudeConversion.y;
@@ -1249,7 +1249,7 @@ namespace GameController
                 //MSW to MNW
 
                 longitudeConversion = GetWorldPositionsFromData(
-                    (double) gridline.latMax, (double) gridline.lonMin);
+                    gridline.latMax, gridline.lonMin);
 
                 worldPos.x = (float) longitudeConversion.x;
                 worldPos.z = (float) longitudeConversion.y;
@@ -1263,7 +1263,7 @@ namespace GameController
                 //MNW to MNE
 
                 longitudeConversion = GetWorldPositionsFromData(
-                    (double) gridline.latMax, (double) gridline.lonMax);
+                    gridline.latMax, gridline.lonMax);
 
                 worldPos.x = (float) longitudeConversion.x;
                 worldPos.z = (float) longitudeConversion.y;
@@ -1276,7 +1276,7 @@ namespace GameController
 
                 //MNE to MSE
                 longitudeConversion = GetWorldPositionsFromData(
-                    (double) gridline.latMin, (double) gridline.lonMax);
+                    gridline.latMin, gridline.lonMax);
 
                 worldPos.x = (float) longitudeConversion.x;
                 worldPos.z = (float) longitudeConversion.y;
@@ -1290,7 +1290,7 @@ namespace GameController
                 //Back to MSW
 
                 longitudeConversion = GetWorldPositionsFromData(
-                    (double) gridline.latMin, (double) gridline.lonMin);
+                    gridline.latMin, gridline.lonMin);
 
                 worldPos.x = (float) longitudeConversion.x;
                 worldPos.z = (float) longitudeConversion.y;
@@ -1302,7 +1302,7 @@ namespace GameController
 
                 //Actual load of traces
 
-                var newTrace = (GameObject) gridLinesPool.GetObject();
+                var newTrace = gridLinesPool.GetObject();
 
                 var acTraceDraw = newTrace.GetComponent<ACTraceDraw>();
                 var tempLineRenderer =
@@ -1411,7 +1411,7 @@ namespace GameController
                 // so positions always stay relative to the home location even after it changes.
                 var newGoVec3V2GC = GeoToWorldPositionGC(Lat, Lon,
                     Conversions.LatLonToMeters(dataController.playerSettings.playerLat,
-                        dataController.playerSettings.playerLon), (float) goMap.WorldRelativeScale);
+                        dataController.playerSettings.playerLon), goMap.WorldRelativeScale);
 
                 var v2 = new Vector2d {y = (float) newGoVec3V2GC.y, x = (float) newGoVec3V2GC.x};
                 return v2;
