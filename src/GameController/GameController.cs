@@ -203,10 +203,10 @@ namespace GameController
         private LoadRapidApiAdsbxData loadRapidAdsbxData;
         private LoadAdsbxApisData loadAdsbxApisData;
         private ADSBFeederProcessing aDSBFeederProcessing;
-        private OpenWeatherHandler GetWeather;
+        private OpenWeatherHandler openWeatherHandler;
 
         private GameObject[] toChangeArray;
-        private GameObject[] toRemoreArray;
+        private GameObject[] toRemoveArray;
 
         public TypeListManager typeListManager;
         public WatchListManager watchListManager;
@@ -259,7 +259,7 @@ namespace GameController
             loadRapidAdsbxData = FindObjectOfType<LoadRapidApiAdsbxData>();
             loadAdsbxApisData = FindObjectOfType<LoadAdsbxApisData>();
 
-            GetWeather = FindObjectOfType<OpenWeatherHandler>();
+            openWeatherHandler = FindObjectOfType<OpenWeatherHandler>();
             googleCloudGeocodeApi = FindObjectOfType<GoogleCloudGeocodeApi>();
 
 
@@ -372,7 +372,7 @@ namespace GameController
             // sets it to zero to force an immediate fetch for the new home location.
             if (timeUntilWxRefresh <= 0)
             {
-                StartCoroutine(GetWeather.GetWeatherByLatLon(dataController.playerSettings.playerLat.ToString(),
+                StartCoroutine(openWeatherHandler.GetWeatherByLatLon(dataController.playerSettings.playerLat.ToString(),
                     dataController.playerSettings.playerLon.ToString()));
                 timeUntilWxRefresh = timeToRefreshWx;
             }
@@ -755,8 +755,8 @@ namespace GameController
             {
                 // GetComponentsInChildren includes the pool itself, which stays; its copies' own
                 // children go with them.
-                toRemoreArray = obj.GetComponentsInChildren<Transform>().Where(x => x.parent == obj.transform).Select(x => x.gameObject).ToArray();
-                foreach (var childObj in toRemoreArray)
+                toRemoveArray = obj.GetComponentsInChildren<Transform>().Where(x => x.parent == obj.transform).Select(x => x.gameObject).ToArray();
+                foreach (var childObj in toRemoveArray)
                 {
                     debugText.text = "[ CLEARING ALL OBJECT POOLS ]";
                     DestroyImmediate(childObj);
@@ -908,9 +908,9 @@ namespace GameController
             var localZone = TimeZoneInfo.Local;
             var homeTimezone = localZone.BaseUtcOffset;
             var isdaylightSaving = TimeZoneInfo.Utc.IsDaylightSavingTime(DateTime.Now);
-            var currentLocalTime = DateTime.UtcNow.ToUniversalTime();
-            var currentTimeTxt = currentLocalTime.ToShortTimeString();
-            LocationTimeDisplayText.text = currentLocalTime.ToShortDateString() + " " +
+            var currentUtcTime = DateTime.UtcNow.ToUniversalTime();
+            var currentTimeTxt = currentUtcTime.ToShortTimeString();
+            LocationTimeDisplayText.text = currentUtcTime.ToShortDateString() + " " +
                                            currentTimeTxt + " UTC";
             yield return new WaitForSeconds(1);
         }
@@ -1143,11 +1143,11 @@ namespace GameController
             {
                 Vector3 worldPos;
 
-                var longitudeConversion = GetWorldPositionsFromData(
+                var worldXZ = GetWorldPositionsFromData(
                     (double) traceDatum.Lat, (double) traceDatum.Lon);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
 
 
                 {
@@ -1233,11 +1233,11 @@ namespace GameController
             {
                 countLoop = 0;
                 Vector3 worldPos;
-                var longitudeConversion = GetWorldPositionsFromData(
+                var worldXZ = GetWorldPositionsFromData(
                     gridline.latMin, gridline.lonMin);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
                 worldPos.y = (float) GetWorldAltitudeFromData(dataController.searchBoxAltitude);
 
                 // Moves this controller's own transform to every corner in turn. It finishes at
@@ -1248,11 +1248,11 @@ namespace GameController
 
                 //MSW to MNW
 
-                longitudeConversion = GetWorldPositionsFromData(
+                worldXZ = GetWorldPositionsFromData(
                     gridline.latMax, gridline.lonMin);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
                 worldPos.y = (float) GetWorldAltitudeFromData(dataController.searchBoxAltitude);
 
                 transform.position = worldPos;
@@ -1262,11 +1262,11 @@ namespace GameController
 
                 //MNW to MNE
 
-                longitudeConversion = GetWorldPositionsFromData(
+                worldXZ = GetWorldPositionsFromData(
                     gridline.latMax, gridline.lonMax);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
                 worldPos.y = (float) GetWorldAltitudeFromData(dataController.searchBoxAltitude);
 
                 transform.position = worldPos;
@@ -1275,11 +1275,11 @@ namespace GameController
                 countLoop++;
 
                 //MNE to MSE
-                longitudeConversion = GetWorldPositionsFromData(
+                worldXZ = GetWorldPositionsFromData(
                     gridline.latMin, gridline.lonMax);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
                 worldPos.y = (float) GetWorldAltitudeFromData(dataController.searchBoxAltitude);
 
                 transform.position = worldPos;
@@ -1289,11 +1289,11 @@ namespace GameController
 
                 //Back to MSW
 
-                longitudeConversion = GetWorldPositionsFromData(
+                worldXZ = GetWorldPositionsFromData(
                     gridline.latMin, gridline.lonMin);
 
-                worldPos.x = (float) longitudeConversion.x;
-                worldPos.z = (float) longitudeConversion.y;
+                worldPos.x = (float) worldXZ.x;
+                worldPos.z = (float) worldXZ.y;
                 worldPos.y = (float) GetWorldAltitudeFromData(dataController.searchBoxAltitude);
 
                 transform.position = worldPos;
@@ -1409,11 +1409,11 @@ namespace GameController
             {
                 // The reference point is recomputed from the current home lat/lon on every call,
                 // so positions always stay relative to the home location even after it changes.
-                var newGoVec3V2GC = GeoToWorldPositionGC(Lat, Lon,
+                var worldXZ = GeoToWorldPositionGC(Lat, Lon,
                     Conversions.LatLonToMeters(dataController.playerSettings.playerLat,
                         dataController.playerSettings.playerLon), goMap.WorldRelativeScale);
 
-                var v2 = new Vector2d {y = (float) newGoVec3V2GC.y, x = (float) newGoVec3V2GC.x};
+                var v2 = new Vector2d {y = (float) worldXZ.y, x = (float) worldXZ.x};
                 return v2;
             }
         }
@@ -1942,15 +1942,15 @@ public static Vector2d GeoToWorldPositionGC(double lat, double lon, Vector2d ref
         {
             // Seconds elapsed since a Unix epoch timestamp. A timestamp of 0 returns the full time
             // since 1970.
-            var ticks = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
-            var sinceEpoch = (int) (DateTime.UtcNow - ticks).TotalSeconds - targetInt;
+            var unixEpoch = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
+            var sinceEpoch = (int) (DateTime.UtcNow - unixEpoch).TotalSeconds - targetInt;
             return sinceEpoch;
         }
         public float TimeSinceContactFloat(float targetInt)
         {
-            var ticks = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
+            var unixEpoch = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
             // The whole-second cast applies only to now, and targetInt keeps its fractional part.
-            var sinceEpoch = (int) (DateTime.UtcNow - ticks).TotalSeconds - targetInt;
+            var sinceEpoch = (int) (DateTime.UtcNow - unixEpoch).TotalSeconds - targetInt;
             return sinceEpoch;
         }
 
