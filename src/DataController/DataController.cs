@@ -456,7 +456,7 @@ namespace DataController
         /// </summary>
         public void AdjustGridSize(double latlonDiff)
         {
-            GridSize = Mathf.RoundToInt((float)(Convert.ChangeType(latlonDiff, typeof(float)))/ 3) + 1;
+            GridSize = Mathf.RoundToInt((float)latlonDiff/ 3) + 1;
         }
 
         /// <summary>
