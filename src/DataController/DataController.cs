@@ -339,29 +339,29 @@ namespace DataController
                     // is skipped here, as is any record with an empty ICAO.
                     if (splitItem[0] != "")
                     {
-                        WatchListAc watchListAc1 = new WatchListAc();
+                        WatchListAc watchListAc = new WatchListAc();
                        
-                        watchListAc1.FavIcao = item.Split(char.Parse(","))[0].ToString();
-                        if ((splitItem.Length >= 2) && (item.Split(char.Parse(","))[1].ToString() != ""))
+                        watchListAc.FavIcao = splitItem[0];
+                        if ((splitItem.Length >= 2) && (splitItem[1] != ""))
                         {
-                            watchListAc1.LastCallsign = item.Split(char.Parse(","))[1].ToString();
+                            watchListAc.LastCallsign = splitItem[1];
                         }
                        
-                        if (splitItem.Length >= 3 && item.Split(char.Parse(","))[2].ToString() != "")
+                        if (splitItem.Length >= 3 && splitItem[2] != "")
                         {
-                            watchListAc1.AcType = item.Split(char.Parse(","))[2].ToString();
+                            watchListAc.AcType = splitItem[2];
                         }
-                        if (splitItem.Length >= 4 && item.Split(char.Parse(","))[3].ToString() != "")
+                        if (splitItem.Length >= 4 && splitItem[3] != "")
                         {
-                            watchListAc1.AcDbFlag = item.Split(char.Parse(","))[3].ToString();
+                            watchListAc.AcDbFlag = splitItem[3];
                         }
                       
-                        if ( (splitItem.Length >= 5)  && ( item.Split(char.Parse(","))[4].ToString() != "")        )
+                        if ( (splitItem.Length >= 5)  && ( splitItem[4] != "")        )
                         {
-                            watchListAc1.Registration = item.Split(char.Parse(","))[4].ToString();
+                            watchListAc.Registration = splitItem[4];
                         }
                        
-                        acWatchlist.Add(watchListAc1);
+                        acWatchlist.Add(watchListAc);
                     }
                 }
             }
