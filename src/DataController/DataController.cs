@@ -305,7 +305,7 @@ namespace DataController
                 }
                 else
                 {
-                    playerSettings.favoritesAircraftListString = WatchlististToText(acWatchlist);
+                    playerSettings.favoritesAircraftListString = WatchlistToText(acWatchlist);
                 }
             }
 
@@ -335,7 +335,7 @@ namespace DataController
                 foreach (string item in splitStringArray)
                 {
                     string[] splitItem = item.Split(char.Parse(","));
-                    // The trailing '|' written by WatchlististToText leaves an empty last item. It
+                    // The trailing '|' written by WatchlistToText leaves an empty last item. It
                     // is skipped here, as is any record with an empty ICAO.
                     if (splitItem[0] != "")
                     {
@@ -434,7 +434,7 @@ namespace DataController
         /// Writes ICAO, callsign, type, database flag and registration for each entry, each record
         /// ending in '|'. For example, "A1,CS1,T1,8,R1|A2,CS2,T2,,|".
         /// </summary>
-        private string WatchlististToText(List<WatchListAc> list)
+        private string WatchlistToText(List<WatchListAc> list)
         {
             string sentString = "";
            
@@ -474,14 +474,14 @@ namespace DataController
             int numDivisions = 1;
 
             double derivedLatIndvidualStep = derivedLatMove * numDivisions;
-            double initialLatMove = derivedLonMove * numDivisions;
+            double derivedLonStep = derivedLonMove * numDivisions;
             GeoGrid[] returnGrid = new GeoGrid[numDivisions];
 
 
             double lowerLat = lat - derivedLatIndvidualStep;
             double upperLat = lat + derivedLatIndvidualStep;
-            double lowerLon = lon - initialLatMove;
-            double upperLon = lon + initialLatMove;
+            double lowerLon = lon - derivedLonStep;
+            double upperLon = lon + derivedLonStep;
             double diffrenceInLatstep = upperLat - lowerLat;
             double diffrenceInLonStep = upperLon - lowerLon;
             double[] latArray = new double[numDivisions];
@@ -493,7 +493,7 @@ namespace DataController
                 // example, with a step of 2 and a divisor of 4, latMin is lat-2.5 and latMax is
                 // lat+1.5, since the box height stays 2*step.
                 latArray[i] = lowerLat - (i + 1) * derivedLatIndvidualStep / numGridDivStepsTest;
-                lonArray[i] = lowerLon - (i + 1) * initialLatMove / numGridDivStepsTest ;
+                lonArray[i] = lowerLon - (i + 1) * derivedLonStep / numGridDivStepsTest ;
             }
 
             int counter = 0;
@@ -812,20 +812,20 @@ namespace DataController
         public T[] AppendToArray<T>(T[] arrayToResize, T[] elementsArray)
         {
             int newElementsLength = arrayToResize.Length + elementsArray.Length;
-            T[] newResizedUrlArray = new T[newElementsLength];
+            T[] resizedArray = new T[newElementsLength];
 
             for (int i = 0; i < arrayToResize.Length; i++)
             {
-                newResizedUrlArray[i] = arrayToResize[i];
+                resizedArray[i] = arrayToResize[i];
             }
 
             int iterator = 0;
             for (int i = arrayToResize.Length; i < newElementsLength; i++)
             {
-                newResizedUrlArray[i] = elementsArray[iterator];
+                resizedArray[i] = elementsArray[iterator];
                 iterator += 1;
             }
-            return newResizedUrlArray;
+            return resizedArray;
         }
 
         /// <summary>
