@@ -499,7 +499,7 @@ public class UIController : MonoBehaviour
         }
 
         gameController.mouseSensitivityGlobal = dataController.playerSettings.mouseSensitivityFactor;
-        gameController.canvasScaler.scaleFactor = (float)dataController.playerSettings.masterUiScale;
+        gameController.canvasScaler.scaleFactor = dataController.playerSettings.masterUiScale;
 
         if (dataController.playerSettings.uiSlidersPanelBool)
         {
@@ -566,7 +566,7 @@ public class UIController : MonoBehaviour
         gameController.poiVector2D = new Vector2d(cordsImport.y, cordsImport.x);
         mapOptionsPanel.SetActive(dataController.playerSettings.showMapOptionsPanelBool);
         gameController.MapChangeStyle(dataController.playerSettings.currentMapStyle);
-        gameController.goMap.UpdateMap(cordsImport, (float)dataController.playerSettings.mapzoom);
+        gameController.goMap.UpdateMap(cordsImport, dataController.playerSettings.mapzoom);
         gameController.utcOffset = gameController.timeTravelMode.GetHomeTimeOffset();
         preferencesSlidersUpdate.RenderSearchDistanceBox();
     }
