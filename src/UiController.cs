@@ -1252,10 +1252,10 @@ public class UIController : MonoBehaviour
 
     public void ChooseFileSaveLocation()
     {
-        var singleFile = OpenSingleFolder();
-        prefsPanel_fileSavePathText.text = singleFile;
-        gameController.debugText.text = "<b>Selected folder</b>: " + singleFile;
-        dataController.playerSettings.saveDataPathString = singleFile;
+        var folderPath = OpenSingleFolder();
+        prefsPanel_fileSavePathText.text = folderPath;
+        gameController.debugText.text = "<b>Selected folder</b>: " + folderPath;
+        dataController.playerSettings.saveDataPathString = folderPath;
         dataController.SavePlayerPreferences();
 
     }
