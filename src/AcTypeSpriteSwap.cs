@@ -99,7 +99,7 @@ public class AcTypeSpriteSwap : MonoBehaviour
         Vector3 vector3 = vector2;
         lineRenderer.SetPosition(0, vector1);
         lineRenderer.SetPosition(1, vector3);
-        yield return (object)true;
+        yield return true;
 
     }
 

@@ -78,7 +78,7 @@ public class TFRGeoHeightAdjuster : MonoBehaviour
             currentHeightFactor = dataController.playerSettings.relativeAltitudeMasterFactor;
             currentMapZoom = gameController.goMap.Zoom;
         }
-        yield return (object)true;
+        yield return true;
     }
 
     IEnumerator WaitaBit()

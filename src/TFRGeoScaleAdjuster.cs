@@ -71,6 +71,6 @@ public class TFRGeoScaleAdjuster : MonoBehaviour
 
         }
         
-        yield return (object)true;
+        yield return true;
     }
 }

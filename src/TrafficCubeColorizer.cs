@@ -113,7 +113,7 @@ public class TrafficCubeColorizer : MonoBehaviour
                 break;
         }
 
-        yield return (object)true;
+        yield return true;
 
     }
 
@@ -143,7 +143,7 @@ public class TrafficCubeColorizer : MonoBehaviour
 
         }
 
-        yield return (object)true;
+        yield return true;
 
     }
 
@@ -184,7 +184,7 @@ public class TrafficCubeColorizer : MonoBehaviour
 
         }
 
-        yield return (object)true;
+        yield return true;
 
     }
 }

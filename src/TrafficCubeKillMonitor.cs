@@ -59,7 +59,7 @@ public class TrafficCubeKillMonitor : MonoBehaviour
         // An aircraft under the mouse or otherwise marked is never removed by the filter.
         if (trafficCube.isOtherwiseMarked )
         {
-            yield return (object)true;
+            yield return true;
         }
         else
         {
@@ -105,7 +105,7 @@ public class TrafficCubeKillMonitor : MonoBehaviour
             }
         }
 
-        yield return (object)true;
+        yield return true;
     }
 
 }
