@@ -84,13 +84,13 @@ public class TrafficCubeColorizer : MonoBehaviour
             yield break;
         }
 
-        // If db_flags does not parse to a number, temp is 0 and the aircraft is coloured as a
+        // If db_flags does not parse to a number, dbFlags is 0 and the aircraft is coloured as a
         // normal one.
-        int.TryParse(TargetCube.db_flags, out int temp);
+        int.TryParse(TargetCube.db_flags, out int dbFlags);
 
         // Only the single values 0, 1, 2, 4 and 8 have a colour; combined flags such as 3 fall to
         // white.
-        switch (temp)
+        switch (dbFlags)
         {
             case 0:
                 TargetCube.iconSprite.color = targetCubeColors.colorNormies;
@@ -120,10 +120,10 @@ public class TrafficCubeColorizer : MonoBehaviour
 
     public IEnumerator UpdateIconFrameColor()
     {
-       int.TryParse(TargetCube.db_flags, out int temp);
+       int.TryParse(TargetCube.db_flags, out int dbFlags);
 
         // There is no default case, so combined flags keep the previous frame colour.
-        switch (temp)
+        switch (dbFlags)
         {
             case 0:
                 TargetCube.iconOctagon.color = targetCubeColors.iconFrameNormies;
@@ -150,12 +150,12 @@ public class TrafficCubeColorizer : MonoBehaviour
     public IEnumerator UpdateIconOctogonBackgroundColor()
     {
 
-        int.TryParse(TargetCube.db_flags, out int temp);
+        int.TryParse(TargetCube.db_flags, out int dbFlags);
 
         // In light mode the opaque octagon is made fully transparent whatever the flags.
         if (!dataController.playerSettings.isLightMode)
         {
-            switch (temp)
+            switch (dbFlags)
             {
                 case 0:
                     TargetCube.iconOctagonOpaque.color = targetCubeColors.iconFrameBgNormies;

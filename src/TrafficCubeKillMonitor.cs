@@ -54,7 +54,7 @@ public class TrafficCubeKillMonitor : MonoBehaviour
 
     public IEnumerator isMydBFlagShowing()
     {
-        int.TryParse(trafficCube.db_flags, out int temp);
+        int.TryParse(trafficCube.db_flags, out int dbFlags);
 
         // An aircraft under the mouse or otherwise marked is never removed by the filter.
         if (trafficCube.isOtherwiseMarked )
@@ -63,7 +63,7 @@ public class TrafficCubeKillMonitor : MonoBehaviour
         }
         else
         {
-            switch (temp)
+            switch (dbFlags)
             {
                 case 0:   // this shows
                     if (!dataController.playerSettings.acLabelsNormies)

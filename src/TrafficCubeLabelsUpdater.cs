@@ -173,15 +173,15 @@ public class TrafficCubeLabelsUpdater : MonoBehaviour
 
     public IEnumerator DeclutterIcons()
     {
-        int i;
+        int dbFlags;
         // If db_flags does not parse, including when it is null, TryParse leaves 0. That takes the
         // case-0 (normal) branch.
-        int.TryParse(trafficCube.db_flags, out i);
+        int.TryParse(trafficCube.db_flags, out dbFlags);
 
         // if user has icon setting switched on 
         if (dataController.playerSettings.acLabelIconGlobalState == true)
         {
-            switch (i)
+            switch (dbFlags)
             {
                 // Non filter icon populations 
                 case 2:
