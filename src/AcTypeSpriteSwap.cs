@@ -71,8 +71,8 @@ public class AcTypeSpriteSwap : MonoBehaviour
             AcIconSpriteSheetLoader = FindObjectOfType<AcIconSpriteSheetLoader>();
         }
 
-        int temp = AcIconSpriteSheetLoader.GetIconNumberFromAcType(trafficCube.aircraftTypeCode);
-        ChangeSprite(temp.ToString());
+        int iconNumber = AcIconSpriteSheetLoader.GetIconNumberFromAcType(trafficCube.aircraftTypeCode);
+        ChangeSprite(iconNumber.ToString());
         trafficCube.iconNeedsUpdating = false;
     }
     void ChangeSprite(string acTypeString){
@@ -91,14 +91,13 @@ public class AcTypeSpriteSwap : MonoBehaviour
 
     IEnumerator DrawImageLine()
     {
-        Vector3 vector1 = trafficCube.transform.position;
-        Vector3 vector2 = vector1;
+        Vector3 stemBottom = trafficCube.transform.position;
+        Vector3 stemTop = stemBottom;
         // The stem height grows with the traffic scale. For example, an offset of 10 at a scale of
         // 2 puts the top 20 units above the aircraft.
-        vector2.y = vector2.y + (lineYoffset * dataController.playerSettings.trafficScaleFactor);
-        Vector3 vector3 = vector2;
-        lineRenderer.SetPosition(0, vector1);
-        lineRenderer.SetPosition(1, vector3);
+        stemTop.y = stemTop.y + (lineYoffset * dataController.playerSettings.trafficScaleFactor);
+        lineRenderer.SetPosition(0, stemBottom);
+        lineRenderer.SetPosition(1, stemTop);
         yield return true;
 
     }
