@@ -168,10 +168,10 @@ public class FlightHistoryProcessing : MonoBehaviour
     /// </summary>
     public void ClearFlightHistoryUI()
     {
-        var ptdest = GameObject.FindGameObjectsWithTag("flightHistoryButton");
-		foreach (GameObject pt in ptdest)
+        var historyButtons = GameObject.FindGameObjectsWithTag("flightHistoryButton");
+		foreach (GameObject historyButton in historyButtons)
 		{
-			GameObjectExtensions.Destroy(pt);
+			GameObjectExtensions.Destroy(historyButton);
 		}
         dateTimesFound = new List<System.DateTime>();
         returnCount = 0;
@@ -341,8 +341,8 @@ public class FlightHistoryProcessing : MonoBehaviour
 		var traceButt = GameObject.Find(icaoSearchString + ConvertToRealTimeFromEpoch(tourOffEpoch).ToString("MMddyy"));
 		traceButt.GetComponent<AcFlightHistoryEntry>().timeOff_Text.text = ConvertToRealTimeFromEpoch(tourOffEpoch).ToShortTimeString();
         traceButt.GetComponent<AcFlightHistoryEntry>().timeOn_Text.text = ConvertToRealTimeFromEpoch(tourOnEpoch).ToShortTimeString();
-        int differtinceInSeconds = (int)(tourOffEpoch - tourOnEpoch);
-        System.TimeSpan difference = new System.TimeSpan(0, 0, 0, differtinceInSeconds);
+        int differenceInSeconds = (int)(tourOffEpoch - tourOnEpoch);
+        System.TimeSpan difference = new System.TimeSpan(0, 0, 0, differenceInSeconds);
         // Only hours and minutes are shown. For example, 5400 s reads "1h 30 m". A whole day of
         // 86400 s would show as "0h 0 m", because the extra day is not displayed.
         traceButt.GetComponent<AcFlightHistoryEntry>().flightTime_Text.text = difference.Hours.ToString() + "h " + difference.Minutes.ToString() + " m";
@@ -350,11 +350,11 @@ public class FlightHistoryProcessing : MonoBehaviour
         yield return true;
     }
 
-	public DateTime ConvertToRealTimeFromEpoch(double targetInt)
+	public DateTime ConvertToRealTimeFromEpoch(double epochSeconds)
 	{
 		// Trace timestamps are Unix seconds, so the resulting time is in UTC.
 		DateTime epocZero = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		return epocZero.AddSeconds((double)targetInt);
+		return epocZero.AddSeconds(epochSeconds);
 	}
 
 
@@ -367,19 +367,19 @@ public class FlightHistoryProcessing : MonoBehaviour
 
     public void SortFlightHistoryButtonList()
     {
-		FlightHistoryProcessing.CompareFlightHistoryDate comparer = new FlightHistoryProcessing.CompareFlightHistoryDate();
+		CompareFlightHistoryDate comparer = new CompareFlightHistoryDate();
 		dateTimesFound.Sort(comparer);
 
 		// Moving each matched button to the end in sorted order leaves the container listing dates
 		// newest first.
-		var paramTag = GameObject.FindGameObjectsWithTag("flightHistoryButton");
-        foreach (System.DateTime sdt in dateTimesFound)
+		var historyButtons = GameObject.FindGameObjectsWithTag("flightHistoryButton");
+        foreach (System.DateTime foundDate in dateTimesFound)
         {
-            foreach (GameObject pt in paramTag)
+            foreach (GameObject historyButton in historyButtons)
             {
-                if (pt.name == icaoSearchString + sdt.Date.ToString("MMddyy"))
+                if (historyButton.name == icaoSearchString + foundDate.Date.ToString("MMddyy"))
                 {
-                    pt.transform.SetAsLastSibling();
+                    historyButton.transform.SetAsLastSibling();
                 }
             }
         }
