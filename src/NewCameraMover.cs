@@ -154,8 +154,8 @@ public class NewCameraMover : MonoBehaviour
 	/// </summary>
 	public void OnScrollButton(InputAction.CallbackContext context)
 	{
-		var paa = context.ReadValue<float>();
-		Vector2 vec = new Vector2(paa, paa);
+		var scrollValue = context.ReadValue<float>();
+		Vector2 vec = new Vector2(scrollValue, scrollValue);
 
 		m_Scroll = vec;
 
@@ -277,10 +277,10 @@ public class NewCameraMover : MonoBehaviour
 
 		// Height stays within camContainerMinY to camContainerMaxY. For example, with a max of
 		// 500, a y of 498 plus a lift of 5 gives 500.
-		var zClamp = Mathf.Clamp(camContainer.transform.position.y + (liftSpeedCalc), camContainerMinY, camContainerMaxY);
+		var clampedHeight = Mathf.Clamp(camContainer.transform.position.y + (liftSpeedCalc), camContainerMinY, camContainerMaxY);
 		var padQ = camContainer.transform.rotation;
 
-		Vector3 pad = new Vector3(camContainer.transform.position.x, zClamp, camContainer.transform.position.z);
+		Vector3 pad = new Vector3(camContainer.transform.position.x, clampedHeight, camContainer.transform.position.z);
 		camContainer.transform.SetPositionAndRotation(pad, padQ);
 
 	}
@@ -326,7 +326,7 @@ public class NewCameraMover : MonoBehaviour
 		
     }
 
-	public IEnumerator JumpPositionReverseGeocode(Vector3 hitInfo)
+	public IEnumerator JumpPositionReverseGeocode(Vector3 hitPoint)
     {
 		if (gameController.goMap.InitialZoom == 0)
         {
@@ -334,7 +334,7 @@ public class NewCameraMover : MonoBehaviour
         }
         else
         {
-			var locationTouch = hitInfo.GetGeoPosition(gameController.goMap.CenterMercator, gameController.goMap.WorldRelativeScale);
+			var locationTouch = hitPoint.GetGeoPosition(gameController.goMap.CenterMercator, gameController.goMap.WorldRelativeScale);
 			// poiVector2D holds lon in x and lat in y, the reverse of the geo position returned
 			// above.
 			gameController.poiVector2D.x = locationTouch.y;
