@@ -90,13 +90,13 @@ public class TfrProcessing : MonoBehaviour
                         GameObject curTFR_Line2 = objectPoolGeos.GetObject();
 
                         // List for all the points of the line itself
-                        int amt = item.Coordinates[0].Count;
-                        Vector3[] vectorfL = new Vector3[amt];
-                        Vector3[] vectorfL2 = new Vector3[amt];
+                        int pointCount = item.Coordinates[0].Count;
+                        Vector3[] topOutline = new Vector3[pointCount];
+                        Vector3[] bottomOutline = new Vector3[pointCount];
                         // The stored outlines keep longitude in x, feet in y and latitude in z;
                         // TFRGeoHeightAdjuster projects them again on each height or zoom change.
-                        Vector3[] geoTop = new Vector3[amt];
-                        Vector3[] geoBottom = new Vector3[amt];
+                        Vector3[] geoTop = new Vector3[pointCount];
+                        Vector3[] geoBottom = new Vector3[pointCount];
                         Vector3 tempV;
                         Vector3 tempV2;
                         int i = 0;
@@ -165,29 +165,29 @@ public class TfrProcessing : MonoBehaviour
                             tempV.y = (float)gameController.GetWorldAltitudeFromData(floatUpperLimit);
                             tempV2.y = (float)gameController.GetWorldAltitudeFromData(floatBottomLimit);
 
-                            vectorfL[i] = tempV;
-                            vectorfL2[i] = tempV2;
+                            topOutline[i] = tempV;
+                            bottomOutline[i] = tempV2;
                             geoTop[i] = new Vector3((float)double_lng, floatUpperLimit, (float)double_lat);
                             geoBottom[i] = new Vector3((float)double_lng, floatBottomLimit, (float)double_lat);
 
                             // finalVector ends up holding the top outline's first point; it is the
                             // position stored for the list item and button.
-                            finalvector = vectorfL[0];
+                            finalvector = topOutline[0];
 
                             i++;
                         }
 
                         // Top of TFR Rect
-                        curTFR_Line.GetComponent<LineRenderer>().positionCount = vectorfL.Length;
-                        curTFR_Line.GetComponent<LineRenderer>().SetPositions(vectorfL);
-                        curTFR_Line.GetComponent<LineRenderer>().startColor = (Color)curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType1;
+                        curTFR_Line.GetComponent<LineRenderer>().positionCount = topOutline.Length;
+                        curTFR_Line.GetComponent<LineRenderer>().SetPositions(topOutline);
+                        curTFR_Line.GetComponent<LineRenderer>().startColor = curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType1;
                         curTFR_Line.GetComponent<TFRGeometryDraw>().posVectorArray = geoTop;
                         curTFR_Line.GetComponent<TFRGeometryDraw>().tfrDetails = feature.Properties.Location + " : " + feature.Properties.Text;
                         curTFR_Line.GetComponent<TFRGeometryDraw>().tfrDates = feature.Properties.Issued.ToString();
 
                         // Bottom of TFR Rect
-                        curTFR_Line2.GetComponent<LineRenderer>().positionCount = vectorfL2.Length;
-                        curTFR_Line2.GetComponent<LineRenderer>().SetPositions(vectorfL2);
+                        curTFR_Line2.GetComponent<LineRenderer>().positionCount = bottomOutline.Length;
+                        curTFR_Line2.GetComponent<LineRenderer>().SetPositions(bottomOutline);
                         curTFR_Line2.GetComponent<TFRGeometryDraw>().posVectorArray = geoBottom;
                         curTFR_Line2.GetComponent<TFRGeometryDraw>().tfrDetails = feature.Properties.Location + " : " + feature.Properties.Text;
                         curTFR_Line2.GetComponent<TFRGeometryDraw>().tfrDates = feature.Properties.Issued.ToString();
@@ -202,7 +202,7 @@ public class TfrProcessing : MonoBehaviour
 
                         // This is the same array as the top outline; the top line has already
                         // copied its positions, so the y rewrites below do not move it.
-                        Vector3[] tfrBaseVector = vectorfL;
+                        Vector3[] tfrBaseVector = topOutline;
 
                         Vector3[][] combined = new Vector3[steps][];
 
@@ -230,8 +230,8 @@ public class TfrProcessing : MonoBehaviour
                             GameObject curTFR_LineStep = objectPoolGeos.GetObject();
                             curTFR_LineStep.GetComponent<LineRenderer>().positionCount = tfrBaseVector.Length;
                             curTFR_LineStep.GetComponent<LineRenderer>().SetPositions(combined[iStepBuild]);
-                            curTFR_LineStep.GetComponent<LineRenderer>().startColor = (Color)curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType2;
-                            curTFR_LineStep.GetComponent<LineRenderer>().endColor = (Color)curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType2;
+                            curTFR_LineStep.GetComponent<LineRenderer>().startColor = curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType2;
+                            curTFR_LineStep.GetComponent<LineRenderer>().endColor = curTFR_Line.GetComponent<TFRGeometryDraw>().colorTFRType2;
                             curTFR_LineStep.GetComponent<LineRenderer>().startWidth = 0.07f;
                             curTFR_LineStep.GetComponent<LineRenderer>().endWidth = 0.07f;
                             curTFR_LineStep.GetComponent<TFRGeometryDraw>().posVectorArray = geoStep;
@@ -242,12 +242,12 @@ public class TfrProcessing : MonoBehaviour
             }
             // A list item is added for every feature, even one without geometry, and then gets the
             // finalVector of the previous feature (or zero).
-            TFRListItem TFRListItem = new TFRListItem();
-            TFRListItem.TfrCode = feature.Properties.Location;
-            TFRListItem.TfrDescription = feature.Properties.Text;
-            TFRListItem.featureProperties = feature.Properties;
-            TFRListItem.finalVector = finalvector;
-            dataController.tfrNotamList.Add(TFRListItem);
+            TFRListItem tfrListItem = new TFRListItem();
+            tfrListItem.TfrCode = feature.Properties.Location;
+            tfrListItem.TfrDescription = feature.Properties.Text;
+            tfrListItem.featureProperties = feature.Properties;
+            tfrListItem.finalVector = finalvector;
+            dataController.tfrNotamList.Add(tfrListItem);
 
             // Yields once per feature so a long list is spread over several frames.
             yield return true;
