@@ -59,9 +59,9 @@ public class TFRGeoHeightAdjuster : MonoBehaviour
             foreach (Vector3 posVector in TFRTraceDraw.posVectorArray)
             {
                 // The stored vectors keep latitude in z, longitude in x and altitude in y.
-                Vector2d tempV2d1 = gameController.GetWorldPositionsFromData(posVector.z, posVector.x);
-                tempPos.x = (float)(tempV2d1.x);
-                tempPos.z = (float)(tempV2d1.y);
+                Vector2d worldPosition = gameController.GetWorldPositionsFromData(posVector.z, posVector.x);
+                tempPos.x = (float)worldPosition.x;
+                tempPos.z = (float)worldPosition.y;
                 // The altitude float goes through a string round trip into a double; if parsing
                 // fails, tempAlt is 0 and the point sits at ground height.
                 double.TryParse(TFRTraceDraw.posVectorArray[posVectorArrayIndex].y.ToString(), out double tempAlt);
