@@ -56,11 +56,11 @@ public static class SC_ScreenAPI
                 {
                     // Longer side becomes limitSize; 1920x1080 with 512 gives 512x288.
                     tWidth = limitSize;
-                    tHeight = (int)((float)limitSize / aspectRatio);
+                    tHeight = (int)(limitSize / aspectRatio);
                 }
                 else
                 {
-                    tWidth = (int)((float)limitSize * aspectRatio);
+                    tWidth = (int)(limitSize * aspectRatio);
                     tHeight = limitSize;
                 }
 
@@ -78,10 +78,10 @@ public static class SC_ScreenAPI
             // Creates a new texture; the source it replaces is destroyed below.
             Texture2D result = new Texture2D(width, height, source.format, true);
             Color[] rpixels = result.GetPixels(0);
-            float incX = (1.0f / (float)width);
-            float incY = (1.0f / (float)height);
+            float incX = (1.0f / width);
+            float incY = (1.0f / height);
             for(int px = 0; px < rpixels.Length; px++)
-                rpixels[px] = source.GetPixelBilinear(incX * ((float)px % width), incY * ((float)Mathf.Floor(px / width)));
+                rpixels[px] = source.GetPixelBilinear(incX * ((float)px % width), incY * Mathf.Floor(px / width));
             result.SetPixels(rpixels, 0);
             result.Apply();
             Object.Destroy(source);
