@@ -57,10 +57,10 @@ public class PreferencesSlidersUpdate : MonoBehaviour
     {
         // Grids are fetched even when the box is hidden; they are only drawn while searchRadiusBox
         // is active.
-        GeoGrid[] fooGeoGrids = dataController.GetGeoGrids(dataController.playerSettings.playerLat, dataController.playerSettings.playerLon);
+        GeoGrid[] geoGrids = dataController.GetGeoGrids(dataController.playerSettings.playerLat, dataController.playerSettings.playerLon);
         if (searchRadiusBox.activeSelf)
         {
-            gameController.ShowGridLines(fooGeoGrids);
+            gameController.ShowGridLines(geoGrids);
         }
     }
 

@@ -39,10 +39,10 @@ public class ResizePanel : MonoBehaviour, IPointerDownHandler, IDragHandler
     {
         // Max size is screen size minus margins, divided by UI scale to get canvas units; screen
         // 1080 wide, margin 80, scale 0.5 gives 2000.
-        Vector2 fooMaxSize = new Vector2((Screen.width - sideEmptySpace) / cameraMover.dataController.playerSettings.masterUiScale, (Screen.height - topEmptySpace) / cameraMover.dataController.playerSettings.masterUiScale);
+        Vector2 screenMaxSize = new Vector2((Screen.width - sideEmptySpace) / cameraMover.dataController.playerSettings.masterUiScale, (Screen.height - topEmptySpace) / cameraMover.dataController.playerSettings.masterUiScale);
         if(adjustMaxSize)
         {
-            maxSize = fooMaxSize;
+            maxSize = screenMaxSize;
         }
     }
     public void OnPointerDown(PointerEventData data)
@@ -92,9 +92,9 @@ public class ResizePanel : MonoBehaviour, IPointerDownHandler, IDragHandler
         
         // Rows that fit = whole cells in the height, at least one; columns = buttons / rows, rounded
         // up. 30 buttons, height 350, cell 100 gives 3 rows and 10 columns.
-        int x = Mathf.CeilToInt(myButtons.Length / Mathf.Max(1f, Mathf.Floor(sizeDelta.y / gridLayoutGroup.cellSize.y)));// Based on the height of the window, how many buttons can I fit in the window horizontally
+        int columnCount = Mathf.CeilToInt(myButtons.Length / Mathf.Max(1f, Mathf.Floor(sizeDelta.y / gridLayoutGroup.cellSize.y)));// Based on the height of the window, how many buttons can I fit in the window horizontally
 
-        float newContentWidth = gridLayoutGroup.cellSize.x * x; // Cell.x cell size of the buttons
+        float newContentWidth = gridLayoutGroup.cellSize.x * columnCount; // Cell.x cell size of the buttons
         float newContentHeight = sizeDelta.y; 
         Vector2 newContentSize = new Vector2(newContentWidth, newContentHeight);
        

@@ -49,11 +49,11 @@ public class ResizeUiScale : MonoBehaviour, IPointerDownHandler, IDragHandler
 
         dataController.playerSettings.masterUiScale = gameController.canvasScaler.scaleFactor;
 
-        ResizePanel[] fooResizePanels = FindObjectsOfType<ResizePanel>();
-        foreach (ResizePanel resitop in fooResizePanels)
+        ResizePanel[] resizePanels = FindObjectsOfType<ResizePanel>();
+        foreach (ResizePanel resizePanel in resizePanels)
         {
             // Panel limits depend on masterUiScale, so every panel recomputes them after a change.
-            resitop.UpdateScaleLimits();
+            resizePanel.UpdateScaleLimits();
         }
 
         dataController.SavePlayerPreferences();
