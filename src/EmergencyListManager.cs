@@ -31,9 +31,9 @@ public class EmergencyListManager : MonoBehaviour
             uIController.EmergencyPanel.SetActive(true);
         }
 
-        for (int _ = 0; _ < dataController.emerAcList.Count(); _++)
+        for (int i = 0; i < dataController.emerAcList.Count(); i++)
         {
-            var icao = dataController.emerAcList[_];
+            var icao = dataController.emerAcList[i];
             // Buttons are found by the name EmerButton_ plus the ICAO code, so an aircraft already
             // shown is not added twice.
             if (!DoesEmerButtonExist(icao))
