@@ -29,8 +29,8 @@ public class TypeButtonSpriteSwap : MonoBehaviour
 
         // The parameter is ignored and overwritten; the icon comes from the button label, so the
         // label must be set before Start runs.
-        int x = AcIconSpriteSheetLoader.GetIconNumberFromAcType(typeButton.buttonText.text);
-        acTypeString = AcIconSpriteSheetLoader.adsbxSpriteSheetName + "_" + x;
+        int iconNumber = AcIconSpriteSheetLoader.GetIconNumberFromAcType(typeButton.buttonText.text);
+        acTypeString = AcIconSpriteSheetLoader.adsbxSpriteSheetName + "_" + iconNumber;
         // Sprite keys are the sheet name, an underscore and the icon number; the indexer throws if
         // the key is missing.
         Sprite newSprite = AcIconSpriteSheetLoader.AcTypeIconSprites[acTypeString];
