@@ -68,21 +68,21 @@ public class TypeButton : MonoBehaviour
         if (cPicker == null) { cPicker = tracePickerObjectPanel.GetComponentInChildren<ColorPicker>(); }
 
         var whereAmI = typeButtonTraceRefObj.transform;
-        var nearby = Quaternion.identity;
+        var noRotation = Quaternion.identity;
         // The offset is scaled by the canvas scale factor so the panel stays the same visual
         // distance from the button at any resolution.
         var offSetFollow = new Vector3(xOffset * gameController.canvasScaler.scaleFactor, 0, 0);
-        tracePickerObjectPanel.transform.SetPositionAndRotation(whereAmI.position + offSetFollow, nearby);
+        tracePickerObjectPanel.transform.SetPositionAndRotation(whereAmI.position + offSetFollow, noRotation);
 
         cPicker.currentType = buttonText.text;
         cPicker.typeReadout.text = buttonText.text;
 
         // The button label is the lookup key; Find returns null if no entry has that type, and the
         // next lines would then throw.
-        var thisTypesColorList = dataController.acTypeCountList.Find(x => x.ACType == buttonText.text);
+        var typeRow = dataController.acTypeCountList.Find(x => x.ACType == buttonText.text);
 
-        cPicker.startColorImage.color = thisTypesColorList.traceColorStart;
-        cPicker.endColorImage.color = thisTypesColorList.traceColorEnd;
+        cPicker.startColorImage.color = typeRow.traceColorStart;
+        cPicker.endColorImage.color = typeRow.traceColorEnd;
 
         tracePickerObjectPanel.SetActive(true);
     }
