@@ -63,22 +63,22 @@ public class TimeTravelMode : MonoBehaviour
             timeToGet = System.DateTime.UtcNow;
         }
 
-        GoogleTimeZoneReturn googTime = GoogleTimeZoneApi.GetTimeAtLocation(dataController.playerSettings.playerLat.ToString(), dataController.playerSettings.playerLon.ToString(), timeToGet);
+        GoogleTimeZoneReturn timeZoneReturn = GoogleTimeZoneApi.GetTimeAtLocation(dataController.playerSettings.playerLat.ToString(), dataController.playerSettings.playerLon.ToString(), timeToGet);
 
 
 
-        if (googTime != null)
+        if (timeZoneReturn != null)
         {
             try
             {
-                if (googTime.RawOffset != null)
+                if (timeZoneReturn.RawOffset != null)
                 {
-                    return (int)googTime.RawOffset;
+                    return (int)timeZoneReturn.RawOffset;
                 }
                 else
                 {
-                    gameController.debugText.text = "[ GoogleTimeZoneApi Error | "+ googTime.Status +" ]";
-                    Debug.LogError(googTime.Status);
+                    gameController.debugText.text = "[ GoogleTimeZoneApi Error | "+ timeZoneReturn.Status +" ]";
+                    Debug.LogError(timeZoneReturn.Status);
                     return 0;
                 }
             }
@@ -199,7 +199,7 @@ public class TimeTravelMode : MonoBehaviour
         }
 
         // The first tick fires after 0.1 s, then repeats every waitForSecondsFloat seconds.
-        InvokeRepeating("PlayFwdWait", 0.100000f, waitForSecondsFloat);
+        InvokeRepeating("PlayFwdWait", 0.1f, waitForSecondsFloat);
 
         playFwdButtonImage.color = Color.green;
         playRevButtonImage.color = Color.white;
@@ -222,7 +222,7 @@ public class TimeTravelMode : MonoBehaviour
             CancelInvoke("PlayFwdWait");
         }
 
-        InvokeRepeating("PlayRevWait", 0.100000f, waitForSecondsFloat);
+        InvokeRepeating("PlayRevWait", 0.1f, waitForSecondsFloat);
 
         playRevButtonImage.color = Color.green;
         playFwdButtonImage.color = Color.white;
