@@ -57,11 +57,11 @@ public class GoogleTimeZoneApi : MonoBehaviour
             DateTime utc1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Seconds since the Unix epoch, as the timestamp parameter expects. An int runs out in
             // 2038.
-            int timevar = (int) (dateTimeUTC - utc1970).TotalSeconds;
+            int timestamp = (int) (dateTimeUTC - utc1970).TotalSeconds;
 
             // build the url to query for time
             url = "https://maps.googleapis.com/maps/api/timezone/json?location=" + lat
-                  + "%2C" + lon + "&timestamp=" + timevar + "&key=" + KeyValue;
+                  + "%2C" + lon + "&timestamp=" + timestamp + "&key=" + KeyValue;
 
             using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
             {
