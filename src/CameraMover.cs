@@ -177,12 +177,12 @@ public class CameraMover : MonoBehaviour
         var newContainerRot = Quaternion.identity;
         camContainer.transform.SetPositionAndRotation(newContainerVecPos, newContainerRot);
 
-        var newContainerVecPosPitch = new Quaternion();
-        newContainerVecPosPitch.eulerAngles = new Vector3(20, 0, 0);
-        camPitchContainer.transform.SetPositionAndRotation(newContainerVecPos, newContainerVecPosPitch);
+        var newPitchRotation = new Quaternion();
+        newPitchRotation.eulerAngles = new Vector3(20, 0, 0);
+        camPitchContainer.transform.SetPositionAndRotation(newContainerVecPos, newPitchRotation);
 
         // The camera ends 12 units up and 37 units back from the rig.
-        var newMapCameraVecPos = new Vector3(0, 12, -15 * 2 - 7);
+        var newMapCameraVecPos = new Vector3(0, 12, -37);
         mainCamera.transform.localPosition = newMapCameraVecPos;
         mainCamera.transform.localRotation = newContainerRot;
     }
@@ -304,16 +304,16 @@ public class CameraMover : MonoBehaviour
         }
     }
 
-    IEnumerator JumpPositionReverseGeocode(Vector3 hitInfo)
+    IEnumerator JumpPositionReverseGeocode(Vector3 hitPoint)
     {
         // Skipped while the map's initial zoom is 0.
         if (gameController.goMap.InitialZoom != 0)
         {
-            Vector2d hit = gameController.GeoFromGlobePositionGC(hitInfo);
-            gameController.poiVector2D = hit;
+            Vector2d geoPosition = gameController.GeoFromGlobePositionGC(hitPoint);
+            gameController.poiVector2D = geoPosition;
             string readoutPlaceholder = "";
             locationReadout.text =
-                readoutPlaceholder + "\n" + "Lat: " + hit.x + "\n" + "Lon: " + hit.y;
+                readoutPlaceholder + "\n" + "Lat: " + geoPosition.x + "\n" + "Lon: " + geoPosition.y;
         }
 
         yield return true;
