@@ -216,18 +216,17 @@ public class SaveSerial : MonoBehaviour
 
         // The JSON is built by hand; the field names must match what
         // TypeTraceColorsStored.FromJson reads on load.
-        string jsonTest = "{ \"AcTypeTraceColors\" : [";
+        string jsonString = "{ \"AcTypeTraceColors\" : [";
 
         foreach (var tc in dataController.typeTraceColors)
         {
-            jsonTest = jsonTest + "{\"ACType\":\"" + tc.acType + "\",\"traceColorStart\":\"" + tc.traceColorStart.ToString() + "\",\"traceColorEnd\":\"" + tc.traceColorEnd.ToString() + "\"},";
+            jsonString = jsonString + "{\"ACType\":\"" + tc.acType + "\",\"traceColorStart\":\"" + tc.traceColorStart.ToString() + "\",\"traceColorEnd\":\"" + tc.traceColorEnd.ToString() + "\"},";
         }
 
         // Drops the trailing comma after the last entry; an empty list has none.
-        jsonTest = jsonTest.TrimEnd(',');
-        jsonTest = jsonTest + "]}";
+        jsonString = jsonString.TrimEnd(',');
+        jsonString = jsonString + "]}";
 
-        string jsonString = jsonTest;
         FileStream dataStream = File.Create(dataPath);
 
         BinaryFormatter bf = new BinaryFormatter();
