@@ -33,10 +33,10 @@ public class MapZoom : MonoBehaviour
         mapZoomLevel = (int)mapSlider.value;
         goMap.SetZoom(mapZoomLevel);
         goMap.UpdateMap(goMap.CenterLatitudeLongitude, mapZoomLevel);
-        Mapbox.Utils.Vector2d txy = gameController.GetWorldPositionsFromData(mapCenter.x, mapCenter.y);
+        Mapbox.Utils.Vector2d newWorldPosition = gameController.GetWorldPositionsFromData(mapCenter.x, mapCenter.y);
         // Puts the camera back over the same lat/lon at the new scale, so zooming does not slide
         // the view.
-        newCameraMover.camContainer.transform.SetPositionAndRotation(txy.ToVector3xz(), newCameraMover.camContainer.transform.rotation);
+        newCameraMover.camContainer.transform.SetPositionAndRotation(newWorldPosition.ToVector3xz(), newCameraMover.camContainer.transform.rotation);
         dataController.playerSettings.mapzoom = mapZoomLevel;
         gameController.homeLocationChangeEvent.Invoke();
         // The zoom is stored in playerSettings.mapzoom and saved, so it persists with the other
