@@ -54,8 +54,7 @@ public class TrafficHeightAdjuster : MonoBehaviour
 
     IEnumerator AdjustAcHeight()
     {
-        Vector3 newPositionVector3;
-        newPositionVector3 = new Vector3();
+        Vector3 newPositionVector3 = new Vector3();
 
         Quaternion spawnRotation = trafficCube.transform.rotation;
 
