@@ -63,8 +63,8 @@ public class FavAcButton : MonoBehaviour
     public void Pressed()
     {
         gameController.FlyToACPosfromICAO(this.icao);
-        var cub = gameController.TrafficCubeFromIcao(this.icao);
-        gameController.TargetCubeMouseOver(cub, false);
+        var trafficCube = gameController.TrafficCubeFromIcao(this.icao);
+        gameController.TargetCubeMouseOver(trafficCube, false);
     }
 
     public void SearchFromFavButton()
