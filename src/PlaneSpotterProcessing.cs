@@ -117,27 +117,27 @@ public class PlaneSpotterProcessing : MonoBehaviour
                 yield return webData;
 
                 
-                using (UnityWebRequest conditionRequest = UnityWebRequestTexture.GetTexture(thumbLink))
+                using (UnityWebRequest thumbnailRequest = UnityWebRequestTexture.GetTexture(thumbLink))
                 {
-                    yield return conditionRequest.SendWebRequest();
+                    yield return thumbnailRequest.SendWebRequest();
 
-                    switch (conditionRequest.result)
+                    switch (thumbnailRequest.result)
                     {
                         case UnityWebRequest.Result.ConnectionError:
                         case UnityWebRequest.Result.DataProcessingError:
-                            Debug.LogError(pages[page] + ": Error: " + conditionRequest.error);
+                            Debug.LogError(pages[page] + ": Error: " + thumbnailRequest.error);
                             errorCount++;
-                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + conditionRequest.error;
+                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + thumbnailRequest.error;
                             break;
                         case UnityWebRequest.Result.ProtocolError:
-                            Debug.LogError(pages[page] + ": HTTP Error: " + conditionRequest.error);
+                            Debug.LogError(pages[page] + ": HTTP Error: " + thumbnailRequest.error);
                             errorCount++;
-                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + conditionRequest.error;
+                            gameController.debugText.text = " LOAD ERROR: [" + errorCount + "] : " + thumbnailRequest.error;
                             break;
                         case UnityWebRequest.Result.Success:
 
 
-                            var texture = DownloadHandlerTexture.GetContent(conditionRequest);
+                            var texture = DownloadHandlerTexture.GetContent(thumbnailRequest);
 
                             // The sprite is built only when this URP 2D shader exists in the
                             // build; otherwise the "not available" slugs are shown as if no photo
@@ -154,7 +154,7 @@ public class PlaneSpotterProcessing : MonoBehaviour
 
                                 // The RectTransform is sized from the API's reported thumbnail
                                 // size, one pixel per unit, so the image shows at its native size.
-                                hudElements.planeSpotterImageSmall.GetComponent<RectTransform>().sizeDelta = new Vector2((float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value));
+                                hudElements.planeSpotterImageSmall.GetComponent<RectTransform>().sizeDelta = new Vector2(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value, planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value);
                                 // The sprite rect uses the reported size, not the texture's size;
                                 // if the API reports more than the downloaded texture holds,
                                 // Sprite.Create throws. The pivot is bottom centre.
@@ -163,7 +163,7 @@ public class PlaneSpotterProcessing : MonoBehaviour
                                     Destroy(smallSprite.texture);
                                     Destroy(smallSprite);
                                 }
-                                smallSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                                smallSprite = Sprite.Create(texture, new Rect(0, 0, planeSpotterHexResult.Photos[0].Thumbnail.Size.Width.Value, planeSpotterHexResult.Photos[0].Thumbnail.Size.Height.Value), new Vector2(.5f, 0f), 1f);
                                 hudElements.planeSpotterImageSmall.GetComponent<Image>().sprite = smallSprite;
                                 // call for the larger thumbnail
                                 StartCoroutine(LoadLargeImage(thumbLgLink, planeSpotterHexResult));
@@ -196,19 +196,19 @@ public class PlaneSpotterProcessing : MonoBehaviour
     /// </summary>
     public IEnumerator LoadLargeImage(string uriImage, PlaneSpotterApi.PlaneSpotterHexResult planeSpotterHexResult)
     {
-        using (UnityWebRequest conditionRequestLg = UnityWebRequestTexture.GetTexture(uriImage))
+        using (UnityWebRequest largeThumbnailRequest = UnityWebRequestTexture.GetTexture(uriImage))
         {
-            yield return conditionRequestLg.SendWebRequest();
+            yield return largeThumbnailRequest.SendWebRequest();
 
             // Reads the shared url field, so if a new lookup has started meanwhile, the log tag
             // names the newer hex.
             string[] pages = url.Split('/');
             int page = pages.Length - 1;
 
-            if (conditionRequestLg.isNetworkError || conditionRequestLg.isHttpError)
+            if (largeThumbnailRequest.isNetworkError || largeThumbnailRequest.isHttpError)
 
             {
-                Debug.Log(pages[page] + ": Error: " + conditionRequestLg.error);
+                Debug.Log(pages[page] + ": Error: " + largeThumbnailRequest.error);
                 hudElements.planeSpotterImageLarge.SetActive(false);
                 hudElements.imageNotAvailableLg.SetActive(true);
                 hudElements.imageSlugLg.SetActive(true);
@@ -217,7 +217,7 @@ public class PlaneSpotterProcessing : MonoBehaviour
             }
             else
             {
-                var texture = DownloadHandlerTexture.GetContent(conditionRequestLg);
+                var texture = DownloadHandlerTexture.GetContent(largeThumbnailRequest);
 
                 if (Shader.Find("Universal Render Pipeline/2D/Sprite-Lit-Default") != null)
                 {
@@ -227,7 +227,7 @@ public class PlaneSpotterProcessing : MonoBehaviour
                         Destroy(largeSprite.texture);
                         Destroy(largeSprite);
                     }
-                    largeSprite = Sprite.Create(texture, new Rect(0, 0, (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Width.Value), (float)(planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Height.Value)), new Vector2(.5f, 0f), 1f);
+                    largeSprite = Sprite.Create(texture, new Rect(0, 0, planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Width.Value, planeSpotterHexResult.Photos[0].ThumbnailLarge.Size.Height.Value), new Vector2(.5f, 0f), 1f);
                     hudElements.planeSpotterImageLarge.GetComponent<Image>().sprite = largeSprite;
                     hudElements.photographerCredit.text = "image by " + planeSpotterHexResult.Photos[0].Photographer;
                     
