@@ -54,16 +54,16 @@ public class TrafficCubeKillMonitor : MonoBehaviour
 
     public IEnumerator isMydBFlagShowing()
     {
-        int.TryParse(trafficCube.db_flags, out int temp);
+        int.TryParse(trafficCube.db_flags, out int dbFlags);
 
         // An aircraft under the mouse or otherwise marked is never removed by the filter.
         if (trafficCube.isOtherwiseMarked )
         {
-            yield return (object)true;
+            yield return true;
         }
         else
         {
-            switch (temp)
+            switch (dbFlags)
             {
                 case 0:   // this shows
                     if (!dataController.playerSettings.acLabelsNormies)
@@ -105,7 +105,7 @@ public class TrafficCubeKillMonitor : MonoBehaviour
             }
         }
 
-        yield return (object)true;
+        yield return true;
     }
 
 }
